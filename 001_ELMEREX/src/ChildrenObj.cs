@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ChildrenObj : MonoBehaviour {
+
+    public GameObject[] objs;
+}

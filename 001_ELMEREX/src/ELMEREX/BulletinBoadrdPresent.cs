@@ -1,0 +1,17 @@
+using protobuf;
+using TinyJSON;
+using UnityEngine;
+
+namespace ELMEREX
+{
+    /// <summary>
+    /// Presenter with no setup of its own; Open always succeeds.
+    /// </summary>
+    public class BulletinBoadrdPresent : Presenter
+    {
+        public override bool Open()
+        {
+            return true;
+        }
+    }
+}

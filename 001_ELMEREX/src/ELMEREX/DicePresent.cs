@@ -1,0 +1,18 @@
+using UnityEngine;
+using protobuf;
+using TinyJSON;
+using TNAnalytics;
+
+namespace ELMEREX
+{
+	/// <summary>
+	/// Presenter with no setup of its own; Open always succeeds.
+	/// </summary>
+	public class DicePresent:Presenter
+	{
+		public override bool Open()
+		{
+			return true;
+		}
+	}
+}

@@ -1,0 +1,61 @@
+using UnityEngine;
+
+namespace ELMEREX
+{
+    /// <summary>
+    /// Base for fight commands. Present and Model are fetched at construction, so the "fight"
+    /// presenter must already exist by then.
+    /// </summary>
+    public class FightCommand : ICommand
+    {
+        protected int cid;
+        protected FightPresent Present;
+        protected FightModel Model;
+
+        public FightCommand(int id)
+        {
+            cid = id;
+            Present = PresenterMgr.Instance.GetPresenter<FightPresent>("fight");
+            Model = Present.GetModel();
+        }
+
+        /// <summary>
+        /// 本地显示服务器返回的数据
+        /// </summary>
+        public virtual void HandleUpdateData(protobuf.pbRubikCube data)
+        {
+
+        }
+
+        /// <summary>
+        /// 本地执行指令
+        /// </summary>
+        public virtual void ExecuteLocal()
+        {
+            
+        }
+
+        /// <summary>
+        /// 向服务器发送指令
+        /// </summary>
+        public virtual void Execute()
+        {
+            
+        }
+
+        public virtual void SetParam(params object[] objs)
+        {
+            
+        }
+
+		public virtual void Clear()
+		{
+
+		}
+
+		public virtual bool CanExecute()
+        {
+            return true;
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using protobuf;
+using UnityEngine;
+using DG.Tweening;
+using TinyJSON;
+using TNAnalytics;
+
+namespace ELMEREX
+{
+	public class GuideFightPresent:Presenter
+	{
+		public override bool Open()
+		{
+			return true;
+		}
+
+		public void UnSelectItem()
+		{
+			(GetView("guidefight") as GuideFightView).UnSelectItem();
+			FightCmdMgr.Instance.SelectItemCmdClear();
+			(BattleManager.Instance.CurrentBattle as GuideBattle).OnUnSelectedItem();
+		}
+
+	}
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+using TNAnalytics;
+
+namespace ELMEREX
+{
+	public class GuideFinishPresent : Presenter
+	{
+		public override bool Open()
+		{
+			return true;
+		}
+	}
+}

@@ -1,0 +1,2 @@
+using UnityEngine;
+namespace ELMEREX{public class NewMonoBehaviour:MonoBehaviour{void Start(){}}}
