@@ -1,0 +1,180 @@
+// Part of the stand-in for the Unity engine: ScriptableObject, TextAsset, Resources and AssetBundle (folders of plain files).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+
+namespace UnityEngine
+{
+    public class ScriptableObject : Object
+    {
+        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
+        public static ScriptableObject CreateInstance(Type type)
+        {
+            var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            so.name = "";
+            return so;
+        }
+    }
+
+    public class TextAsset : Object
+    {
+        readonly byte[] m_Bytes;
+        public TextAsset() : this("") { }
+        public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
+        internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
+        public string text { get { return new StreamReader(new MemoryStream(m_Bytes), Encoding.UTF8).ReadToEnd(); } }
+        public byte[] bytes { get { return m_Bytes; } }
+        public override string ToString() { return text; }
+    }
+
+    // Reads assets out of a folder: a ScriptableObject from name.json (JsonUtility), a TextAsset from name.txt,
+    // name.bytes, name.json or the bare name, anything else (or anything missing) as a blank placeholder.
+    internal sealed class AssetFolder
+    {
+        readonly string m_Root;
+        readonly Dictionary<string, Object> m_Cache = new Dictionary<string, Object>();
+        internal AssetFolder(string root) { m_Root = root; }
+
+        internal string[] Names()
+        {
+            var names = new List<string>();
+            if (m_Root != null && Directory.Exists(m_Root))
+                foreach (var f in Directory.GetFiles(m_Root, "*", SearchOption.AllDirectories))
+                {
+                    string n = Path.GetFileNameWithoutExtension(f);
+                    if (!names.Contains(n)) names.Add(n);
+                }
+            return names.ToArray();
+        }
+
+        string FindFile(string name)
+        {
+            if (m_Root == null || !Directory.Exists(m_Root)) return null;
+            foreach (var ext in new[] { "", ".json", ".txt", ".bytes" })
+                if (File.Exists(Path.Combine(m_Root, name + ext))) return Path.Combine(m_Root, name + ext);
+            string stem = Path.GetFileNameWithoutExtension(name);
+            foreach (var f in Directory.GetFiles(m_Root, "*", SearchOption.AllDirectories))
+                if (string.Equals(Path.GetFileNameWithoutExtension(f), stem, StringComparison.OrdinalIgnoreCase)) return f;
+            return null;
+        }
+
+        internal Object Load(string name, Type type)
+        {
+            string key = name + "|" + type.FullName;
+            if (m_Cache.TryGetValue(key, out var cached) && cached) return cached;
+            Object o = Create(name, type);
+            if (o != null) m_Cache[key] = o;
+            return o;
+        }
+
+        Object Create(string name, Type type)
+        {
+            string file = FindFile(name);
+            string shortName = name.Substring(name.LastIndexOf('/') + 1);
+            Object o;
+            if (type == typeof(AssetBundleManifest)) o = new AssetBundleManifest(file);
+            else if (typeof(ScriptableObject).IsAssignableFrom(type))
+            {
+                var so = ScriptableObject.CreateInstance(type);
+                if (file != null) JsonUtility.FromJsonOverwrite(File.ReadAllText(file), so);
+                o = so;
+            }
+            else if (type == typeof(TextAsset) || (type == typeof(Object) && file != null)) o = file == null ? null : new TextAsset(File.ReadAllBytes(file));
+            else if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            {
+                var go = new GameObject(shortName, true);
+                o = type == typeof(Object) || type == typeof(GameObject) ? (Object)go : go.AddComponent(type);
+            }
+            else if (!type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null) o = (Object)Activator.CreateInstance(type);
+            else return null;
+            if (o != null && !(o is Component)) o.name = shortName;
+            return o;
+        }
+
+        internal void Clear() { m_Cache.Clear(); }
+    }
+
+    public static class Resources
+    {
+        static AssetFolder s_Folder;
+        static AssetFolder Folder { get { return s_Folder ?? (s_Folder = new AssetFolder(Path.Combine(Application.dataPath, "Resources"))); } }
+
+        public static Object Load(string path) { return Folder.Load(path, typeof(Object)); }
+        public static T Load<T>(string path) where T : Object { return Folder.Load(path, typeof(T)) as T; }
+        public static Object Load(string path, Type systemTypeInstance) { return Folder.Load(path, systemTypeInstance); }
+        public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
+        public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
+        public static ResourceRequest LoadAsync(string path, Type type)
+        {
+            var r = new ResourceRequest { asset = Load(path, type) };
+            r.Complete();
+            return r;
+        }
+        public static void UnloadAsset(Object assetToUnload) { }
+        public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
+        internal static void ClearCache() { s_Folder = null; }
+    }
+
+    public class ResourceRequest : AsyncOperation { public Object asset { get; internal set; } }
+    public class AssetBundleRequest : AsyncOperation
+    {
+        public Object asset { get; internal set; }
+        public Object[] allAssets { get; internal set; }
+    }
+    public class AssetBundleCreateRequest : AsyncOperation { public AssetBundle assetBundle { get; internal set; } }
+
+    // A bundle is the folder at the path it is loaded from (no folder: an empty bundle of placeholders).
+    public class AssetBundle : Object
+    {
+        AssetFolder m_Folder;
+
+        public static AssetBundle LoadFromFile(string path)
+        {
+            var ab = new AssetBundle { m_Folder = new AssetFolder(Directory.Exists(path) ? path : null) };
+            ab.name = Path.GetFileName(path);
+            return ab;
+        }
+        public static AssetBundleCreateRequest LoadFromFileAsync(string path)
+        {
+            var r = new AssetBundleCreateRequest { assetBundle = LoadFromFile(path) };
+            r.Complete();
+            return r;
+        }
+
+        public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
+        public T LoadAsset<T>(string name) where T : Object { return LoadAsset(name, typeof(T)) as T; }
+        public Object LoadAsset(string name, Type type) { return m_Folder.Load(name, type); }
+        public AssetBundleRequest LoadAssetAsync(string name) { return LoadAssetAsync(name, typeof(Object)); }
+        public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return LoadAssetAsync(name, typeof(T)); }
+        public AssetBundleRequest LoadAssetAsync(string name, Type type)
+        {
+            var r = new AssetBundleRequest { asset = LoadAsset(name, type) };
+            r.allAssets = new[] { r.asset };
+            r.Complete();
+            return r;
+        }
+        public Object[] LoadAllAssets() { return Array.ConvertAll(m_Folder.Names(), n => LoadAsset(n)); }
+        public string[] GetAllAssetNames() { return m_Folder.Names(); }
+        public void Unload(bool unloadAllLoadedObjects) { m_Folder.Clear(); }
+    }
+
+    // Read from a plain text file in the bundle: one line per bundle, "name: dependency dependency ...".
+    public class AssetBundleManifest : Object
+    {
+        readonly Dictionary<string, string[]> m_Deps = new Dictionary<string, string[]>();
+        internal AssetBundleManifest(string file)
+        {
+            if (file == null) return;
+            foreach (var line in File.ReadAllLines(file))
+            {
+                int colon = line.IndexOf(':');
+                string bundle = (colon < 0 ? line : line.Substring(0, colon)).Trim();
+                if (bundle.Length == 0) continue;
+                m_Deps[bundle] = colon < 0 ? new string[0] : line.Substring(colon + 1).Split(new[] { ' ', '\t', ',' }, StringSplitOptions.RemoveEmptyEntries);
+            }
+        }
+        public string[] GetAllAssetBundles() { return new List<string>(m_Deps.Keys).ToArray(); }
+        public string[] GetAllDependencies(string assetBundleName) { return m_Deps.TryGetValue(assetBundleName, out var d) ? (string[])d.Clone() : new string[0]; }
+    }
+}

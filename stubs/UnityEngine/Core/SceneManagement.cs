@@ -1,0 +1,88 @@
+// Part of the stand-in for the Unity engine: UnityEngine.SceneManagement (scenes have no contents here).
+using System.Collections.Generic;
+using UnityEngine.Events;
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode { Single, Additive }
+
+    public struct Scene
+    {
+        internal int m_Handle;
+        public string name { get; internal set; }
+        public int buildIndex { get; internal set; }
+        public int handle { get { return m_Handle; } }
+        public bool isLoaded { get { return m_Handle != 0; } }
+        public bool IsValid() { return m_Handle != 0; }
+        public GameObject[] GetRootGameObjects()
+        {
+            var l = new List<GameObject>();
+            foreach (var go in EngineLoop.s_Objects) if (go.transform.parent == null && go.m_Scene == m_Handle && go) l.Add(go);
+            return l.ToArray();
+        }
+        public static bool operator ==(Scene a, Scene b) { return a.m_Handle == b.m_Handle; }
+        public static bool operator !=(Scene a, Scene b) { return a.m_Handle != b.m_Handle; }
+        public override bool Equals(object o) { return o is Scene s && s.m_Handle == m_Handle; }
+        public override int GetHashCode() { return m_Handle; }
+    }
+
+    public static class SceneManager
+    {
+        class Request { public string name; public int index; public LoadSceneMode mode; public AsyncOperation op; }
+        static readonly List<Request> s_Requests = new List<Request>();
+        static Scene s_Active;
+        static int s_NextHandle;
+        internal static int s_ActiveHandle { get { return s_Active.m_Handle; } }
+
+        static SceneManager() { ResetScenes(); }
+
+        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
+        public static int sceneCount { get { return 1; } }
+
+        public static Scene GetActiveScene() { return s_Active; }
+
+        public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
+        public static void LoadScene(string sceneName, LoadSceneMode mode) { Queue(sceneName, -1, mode); }
+        public static void LoadScene(int sceneBuildIndex) { LoadScene(sceneBuildIndex, LoadSceneMode.Single); }
+        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { Queue(null, sceneBuildIndex, mode); }
+        public static AsyncOperation LoadSceneAsync(string sceneName) { return Queue(sceneName, -1, LoadSceneMode.Single); }
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return Queue(sceneName, -1, mode); }
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return Queue(null, sceneBuildIndex, LoadSceneMode.Single); }
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) { return Queue(null, sceneBuildIndex, mode); }
+
+        static AsyncOperation Queue(string name, int index, LoadSceneMode mode)
+        {
+            var r = new Request { name = name ?? "Scene" + index, index = index, mode = mode, op = new AsyncOperation() };
+            s_Requests.Add(r);
+            return r.op;
+        }
+
+        // Called once a frame by the player loop: loads, in order, the scenes whose activation is allowed.
+        internal static void Process()
+        {
+            while (s_Requests.Count > 0)
+            {
+                Request r = s_Requests[0];
+                r.op.progress = 0.9f;
+                if (!r.op.allowSceneActivation) return;
+                s_Requests.RemoveAt(0);
+                var scene = new Scene { m_Handle = ++s_NextHandle, name = r.name, buildIndex = r.index };
+                if (r.mode == LoadSceneMode.Single)
+                {
+                    foreach (var go in EngineLoop.s_Objects.ToArray())
+                        if (go && go.transform.parent == null && go.m_Scene != -1) go.DestroyNow();
+                    s_Active = scene;
+                }
+                r.op.Complete();
+                sceneLoaded?.Invoke(scene, r.mode);
+            }
+        }
+
+        internal static void ResetScenes()
+        {
+            s_Requests.Clear();
+            s_NextHandle = 1;
+            s_Active = new Scene { m_Handle = 1, name = "Main", buildIndex = 0 };
+        }
+    }
+}
