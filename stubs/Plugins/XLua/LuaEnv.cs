@@ -1,0 +1,100 @@
+// Stand-in for XLua: a Lua environment handed on to MoonSharp, with the CS global that reaches C# types by full name.
+using System;
+using System.Collections.Generic;
+using System.Text;
+using MoonSharp.Interpreter;
+using MoonSharp.Interpreter.Interop;
+using MoonSharp.Interpreter.Loaders;
+
+namespace XLua
+{
+    public enum GenFlag { No = 0, GCOptimize = 1 }
+    public enum OptimizeFlag { Default = 0, PackAsTable = 1 }
+
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct | AttributeTargets.Enum | AttributeTargets.Interface | AttributeTargets.Delegate | AttributeTargets.Field | AttributeTargets.Property)]
+    public class LuaCallCSharpAttribute : Attribute
+    {
+        public GenFlag Flag { get; private set; }
+        public LuaCallCSharpAttribute(GenFlag flag = GenFlag.No) { Flag = flag; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct | AttributeTargets.Field | AttributeTargets.Property)]
+    public class GCOptimizeAttribute : Attribute
+    {
+        public OptimizeFlag Flag { get; private set; }
+        public GCOptimizeAttribute(OptimizeFlag flag = OptimizeFlag.Default) { Flag = flag; }
+    }
+
+    public class LuaEnv : IDisposable
+    {
+        public delegate byte[] CustomLoader(ref string filepath);
+
+        readonly Script script;
+        readonly List<CustomLoader> loaders = new List<CustomLoader>();
+
+        static LuaEnv() { UserData.RegistrationPolicy = InteropRegistrationPolicy.Automatic; }
+
+        public LuaEnv()
+        {
+            script = new Script(CoreModules.Preset_Complete);
+            script.Options.ScriptLoader = new Loader(this);
+            script.Globals.Set("CS", Namespace(""));
+        }
+
+        public object[] DoString(string chunk, string chunkName = "chunk")
+        {
+            DynValue r = script.DoString(chunk, null, chunkName);
+            if (r.IsVoid()) return null;
+            if (r.Type != DataType.Tuple) return new[] { r.ToObject() };
+            var list = new object[r.Tuple.Length];
+            for (int i = 0; i < list.Length; i++) list[i] = r.Tuple[i].ToObject();
+            return list;
+        }
+
+        public void AddLoader(CustomLoader loader) { loaders.Add(loader); }
+
+        // MoonSharp's objects are collected by the .NET collector, so there is nothing to step each frame.
+        public void Tick() { }
+
+        public void Dispose() { loaders.Clear(); }
+
+        // CS.a.b.C: a table per namespace whose missing keys resolve to a type's static side or a deeper namespace.
+        DynValue Namespace(string prefix)
+        {
+            var table = new Table(script);
+            var meta = new Table(script);
+            meta.Set("__index", DynValue.NewCallback((ctx, args) =>
+            {
+                string key = args[1].CastToString(), full = prefix + key;
+                Type type = null;
+                foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+                    if ((type = asm.GetType(full, false)) != null) break;
+                if (type != null && !UserData.IsTypeRegistered(type)) UserData.RegisterType(type);
+                DynValue v = type != null ? UserData.CreateStatic(type) : Namespace(full + ".");
+                table.Set(key, v);
+                return v;
+            }));
+            table.MetaTable = meta;
+            return DynValue.NewTable(table);
+        }
+
+        // 'require' asks the added loaders, in order, for the module's bytes.
+        class Loader : ScriptLoaderBase
+        {
+            readonly LuaEnv env;
+            public Loader(LuaEnv env) { this.env = env; }
+            public override string ResolveModuleName(string modname, Table globalContext) { return modname; }
+            public override bool ScriptFileExists(string name) { return true; }
+            public override object LoadFile(string file, Table globalContext)
+            {
+                foreach (CustomLoader loader in env.loaders)
+                {
+                    string path = file;
+                    byte[] bytes = loader(ref path);
+                    if (bytes != null) return Encoding.UTF8.GetString(bytes);
+                }
+                throw new ScriptRuntimeException("module '" + file + "' not found");
+            }
+        }
+    }
+}
