@@ -121,6 +121,23 @@ namespace protobuf
         private bool ShouldSerializegoods_cell() { return goods_cellSpecified; }
         private void Resetgoods_cell() { goods_cellSpecified = false; }
 
+        private int? _lottery_times;
+        [global::ProtoBuf.ProtoMember(9, IsRequired = false, Name=@"lottery_times", DataFormat = global::ProtoBuf.DataFormat.TwosComplement)]
+        public int? lottery_times
+        {
+            get { return _lottery_times; }
+            set { _lottery_times = value; }
+        }
+        [global::System.Xml.Serialization.XmlIgnore]
+        [global::System.ComponentModel.Browsable(false)]
+        public bool lottery_timesSpecified
+        {
+            get { return _lottery_times != null; }
+            set { if (value == (_lottery_times == null)) _lottery_times = value ? this.lottery_times : (int?)null; }
+        }
+        private bool ShouldSerializelottery_times() { return lottery_timesSpecified; }
+        private void Resetlottery_times() { lottery_timesSpecified = false; }
+
         /// <summary>
         /// Unknown tags from a newer schema are kept here and survive a decode/encode round trip.
         /// </summary>
