@@ -1,5 +1,5 @@
 /// <summary>
-/// Values are implicit, from Appear = 0 to Win = 8; inserting a member shifts the later ones.
+/// Values are implicit, from Appear = 0 to Run = 9; inserting a member shifts the later ones.
 /// </summary>
 public enum ActorState
 {
@@ -12,4 +12,5 @@ public enum ActorState
     Sleep, 
     Start, 
     Win, 
+    Run, 
 }

@@ -21,4 +21,18 @@ public enum BattleType
     Pve, 
     Dungeon, 
     Test, 
+    // Before any battle has been chosen; no branch takes it.
+    None = -1,
+    // The PvP battle: BattleLoadingView creates a RubikBattle for it and callers set Default before it opens.
+    Pvp = Default,
+    PVP = Default,
+    Fight = Default,
+    Live = Default,
+    Replay = Default,
+    Daily = Default,
+    // Server battle_type of a friend in a fight (ChatListView reads the same field as 1..4).
+    SingleBattle = 1,
+    RandomDouble = 2,
+    CreateRoom = 3,
+    RoomDouble = 4,
 }

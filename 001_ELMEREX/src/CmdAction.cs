@@ -15,7 +15,7 @@ public class CmdAction : GuideActionBase
 
     public override bool IsFinished()
     {
-        return isFinished;
+        return _isFinished;
     }
 
     public override bool OnGuideBegin()
@@ -60,7 +60,7 @@ public class CmdAction : GuideActionBase
         }
         // The step counts as finished at once, even while the guide commands may still be running;
         // IsCmdFinished tracks those.
-        isFinished = true;
+        _isFinished = true;
         return true;
     }
 

@@ -872,8 +872,8 @@ public class Data
                                         {
                                             if (fightModel.ResultList.list[i].user_id == userModel.userInfo.id)
                                             {
-                                                protobuf.pbFightResult result = fightModel.ResultList.list[i];
-                                                int val = result.acc_ret.GetValueOrDefault();
+                                                protobuf.pbFightResult fightResult = fightModel.ResultList.list[i];
+                                                int val = fightResult.acc_ret.GetValueOrDefault();
                                                 if (val < 0)
                                                 {
                                                     // A negative streak value is stored as its absolute
@@ -919,8 +919,8 @@ public class Data
                                         {
                                             if (fightModel.ResultList.list[i].user_id == userModel.userInfo.id)
                                             {
-                                                protobuf.pbFightResult result = fightModel.ResultList.list[i];
-                                                expression = expression.Replace("var_" + item.Key, result.first_win.GetValueOrDefault() + string.Empty);
+                                                protobuf.pbFightResult fightResult = fightModel.ResultList.list[i];
+                                                expression = expression.Replace("var_" + item.Key, fightResult.first_win.GetValueOrDefault() + string.Empty);
                                                 expression = expression.Replace(item.Key, System.Convert.ToInt32(item.Value).ToString());
                                             }
                                         }
@@ -942,8 +942,8 @@ public class Data
                                         {
                                             if (fightModel.ResultList.list[i].user_id == userModel.userInfo.id)
                                             {
-                                                protobuf.pbFightResult result = fightModel.ResultList.list[i];
-                                                expression = expression.Replace("var_" + item.Key, result.first_fail.GetValueOrDefault() + string.Empty);
+                                                protobuf.pbFightResult fightResult = fightModel.ResultList.list[i];
+                                                expression = expression.Replace("var_" + item.Key, fightResult.first_fail.GetValueOrDefault() + string.Empty);
                                                 expression = expression.Replace(item.Key, System.Convert.ToInt32(item.Value).ToString());
                                             }
                                         }

@@ -12,13 +12,6 @@ public enum UIPanelType
     Base, //基本界面
 }
 
-public enum UIShowMode
-{
-    Normal, //普通，自己隐藏自己的
-    Stack, //叠加
-    HideOther, //隐藏其他，最常用的模式
-}
-
 //游戏模式
 public enum GameMode
 {

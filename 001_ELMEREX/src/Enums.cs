@@ -256,6 +256,7 @@ public enum SeasonStage
     Prepare, // 赛事开始 
     OnGoing, // 赛事进行 
     Result, // 赛事结束 
+    Error = -1,
 }
 
 /// <summary>
@@ -304,6 +305,22 @@ public enum FightEffType
     /// </summary>
     SkillDeProp = 700,
     SkillAddProp = 200,
+    // Other names the effect code reads, for the codes above.
+    ReduceHp = Hurt,
+    AddHp = Heal,
+    AddShield = AddSheild,
+    ChangeShield = DeSheild,
+    RebornShield = DeSheild,
+    ChangeItem = RefreshProp,
+    TraverseBoom = AttackCube,
+    SkillId = ActiveSkill,
+    SkillValue = TurnEnery,
+    Attack = 22,
+    PassiveSkillBegin = PassiveSkill,
+    PassiveSkillEnd = FinishPassiveSkill,
+    // Passive-chain codes remapped from the server's (100 times the server code, as above).
+    PassiveSkillAdd = SkillAddProp,
+    PassiveEventProp = 1400,
 }
 
 /// <summary>

@@ -4,6 +4,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Collections.Generic;
 using TinyNet;
+using Buffer = TinyNet.Buffer;
 
 
 /// <summary>
@@ -295,7 +296,7 @@ public class GameNetManager : MonoBehaviour
     /// <summary>
     /// Creates and parks the client if this type has none yet.
     /// </summary>
-    public static System.IO.BinaryWriter BeginSend(short type, ClientType ctype, PackageType packtype = PackageType.RC4)
+    public static System.IO.BinaryWriter BeginSend(short type, ClientType ctype = ClientType.Game, PackageType packtype = PackageType.RC4)
     {
         NetClient client = GetClient(ctype);
         return client.BeginSend(type, packtype);
@@ -304,7 +305,7 @@ public class GameNetManager : MonoBehaviour
     /// <summary>
     /// 写完数据包
     /// </summary>
-    public static void EndSend(ClientType ctype, bool cache = true)
+    public static void EndSend(ClientType ctype = ClientType.Game, bool cache = true)
     {
         NetClient client = GetClient(ctype);
         if (client.isConnected == true)

@@ -11,8 +11,3 @@ public interface IGuideable
     /// </summary>
     GuideBase OnHighlight();
 }
-
-
-public interface IGuide
-{
-}

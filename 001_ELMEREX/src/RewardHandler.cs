@@ -1,13 +1,8 @@
 using protobuf;
-using RCG.Packet;
 using ELMEREX;
-using RedisProtocol;
 using System;
 using System.Collections.Generic;
-using Msg.ClientMessage;
-using Msg.ServerMessage;
 using UnityEngine.Assertions;
-using DUIEvent;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Spine.Unity;
 public class SkillEditorEngine : MonoBehaviour
 {
     public static SkillEditorEngine _instance;

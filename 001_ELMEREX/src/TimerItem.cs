@@ -188,7 +188,7 @@ public class TimerItem
         _list.Clear();
     }
 
-    public void RegistCallBack(float interval, int times, System.Action<object> callback, object param, bool realtime = true)
+    public void RegistCallBack(float interval, int times, System.Action<object> callback, object param = null, bool realtime = true)
     {
         if (interval <= 0)
         {

@@ -568,4 +568,14 @@ public class Util
         object src = Source, desc = Desc;
         IncUpdateDataType(ref desc, ref src, _listCover);
     }
+
+    public static void LogError(string format, params object[] args)
+    {
+        Debug.LogError(string.Format(format, args));
+    }
+
+    public static void LogWarning(string format, params object[] args)
+    {
+        Debug.LogWarning(string.Format(format, args));
+    }
 } 

@@ -48,10 +48,10 @@ public class action_delete_effect : action_processor
 			return;
 		}
 		st = _effect.skill.GetTarget("effect");
-		var firebase = _effect.skill.GetTarget(new string[] { "attack", "firebase" });
+		var firebase = _effect.skill.GetTarget("attack", "firebase");
 		if (firebase == null)
 		{
-			firebase = _effect.skill.GetTarget(new string[] { "effect", "firebase" });
+			firebase = _effect.skill.GetTarget("effect", "firebase");
 		}
 		if (firebase != null)
 		{

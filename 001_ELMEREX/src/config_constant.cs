@@ -55,6 +55,7 @@ public class config_constant : ISerializationCallbackReceiver
     public int info_des_max ;
     public int info_name_max ;
     public int[] lottery_cost ;
+    public int lottery_special_count ;
     public int init_goods_cell ;
     public int[][] goods_cell_cost ;
     [SerializeField]

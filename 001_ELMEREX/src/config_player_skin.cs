@@ -19,4 +19,5 @@ public class config_player_skin {
 	public string icon;
 	public string from_desc;
 	public string mount;
+	public System.Collections.Generic.List<int> buf_skills;
 }

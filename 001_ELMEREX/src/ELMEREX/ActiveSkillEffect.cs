@@ -196,7 +196,7 @@ namespace ELMEREX
                 var item = fightEffectCmd.effect_list.list[i];
                 if(item.type == (int)FightEffType.CreateEventProp)
                 {
-                    var ssssss = HandleCmd(fightEffectCmd.effect_list.list[i],fightEffectCmd);
+                    var ssssss = HandleCmd(fightEffectCmd.effect_list.list[i], new object[] { fightEffectCmd });
                     time += 0.2f; 
                     (ssssss as CreateEventProp).startTime = time;
                     ssssss.IsStart = true;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using FairyGUI;
 using DG.Tweening;
 using System;
 

@@ -1,7 +1,5 @@
-using BestHTTP;
 using DG.Tweening;
 using protobuf;
-using TinyJSON;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

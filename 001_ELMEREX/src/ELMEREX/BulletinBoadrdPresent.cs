@@ -1,5 +1,4 @@
 using protobuf;
-using TinyJSON;
 using UnityEngine;
 
 namespace ELMEREX

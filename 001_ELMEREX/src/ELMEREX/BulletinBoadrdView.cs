@@ -68,7 +68,7 @@ namespace ELMEREX
             {
                 for (int i = 1; i < _root.allItemChildren.Length; i++)
                 {
-                    _root.allItemChildren[i] = Instantiate(_root.allItemChildren[0]);
+                    _root.allItemChildren[i] = UnityEngine.Object.Instantiate(_root.allItemChildren[0]);
                     _root.allItemChildren[i].transform.SetParent(_root.allItemChildren[0].transform.parent, false);
                     _root.allItemChildren[i].transform.localScale = Vector3.one;
                     _root.allItemChildren[i].transform.position = _root.Pos[i - 1].position;

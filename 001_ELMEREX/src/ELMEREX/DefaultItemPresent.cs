@@ -1,7 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
 using protobuf;
-using TNAnalytics;
 
 namespace ELMEREX
 {

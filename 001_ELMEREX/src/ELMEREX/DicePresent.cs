@@ -1,7 +1,5 @@
 using UnityEngine;
 using protobuf;
-using TinyJSON;
-using TNAnalytics;
 
 namespace ELMEREX
 {

@@ -359,7 +359,7 @@ namespace ELMEREX{
 
             FightModel fmodel = fp.GetModel();
 
-            rule cur_rule = fmodel.RubikCube.rule;
+            protobuf.pbFightRule cur_rule = fmodel.RubikCube.rule;
 
 			//首先是背面清除规则
 			if (cur_rule.prop_back_clear == 1)

@@ -76,6 +76,16 @@ namespace ELMEREX
 	/// </summary>
 	public class FightCmdMgr
 	{
+		/// <summary>
+		/// Rubik's names for the rotation commands.
+		/// </summary>
+		public static class AnswerType
+		{
+			public const int Sync = FightCmdDefine.Rotate;
+			public const int Spin = FightCmdDefine.ConfirmRotate;
+			public const int CancelSpin = FightCmdDefine.CancelRotate;
+		}
+
 		public FightEffectMgr fightEffectMgr;
 		public FightCmdMgr()
 		{

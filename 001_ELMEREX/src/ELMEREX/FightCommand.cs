@@ -8,6 +8,18 @@ namespace ELMEREX
     /// </summary>
     public class FightCommand : ICommand
     {
+        // FightView's names for the FightCmdDefine ids.
+        public const int PlayerFinishTurn = FightCmdDefine.ActPreEnd;
+        public const int FinishTurn = FightCmdDefine.ActEnd;
+        public const int RollDice = FightCmdDefine.UseDice;
+        public const int BeginUseSkill = FightCmdDefine.Skill;
+        public const int SendEmoji = FightCmdDefine.Emoji;
+        public const int SelectConsumeProp = FightCmdDefine.UseProp;
+        public const int OnSendItemOver = FightCmdDefine.SelectItem;
+        public const int SelectFight = FightCmdDefine.UseShield;
+        public const int SelectDefense = FightCmdDefine.RegHP;
+        public const int ExitOb = FightCmdDefine.FailedLeave;
+
         protected int cid;
         protected FightPresent Present;
         protected FightModel Model;

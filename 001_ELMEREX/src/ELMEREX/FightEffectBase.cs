@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using protobuf;
-using LitJson;
 using UnityEngine;
 using DG.Tweening;
 using UnityEngine.UI;

@@ -2,11 +2,8 @@ using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using protobuf;
-using BestHTTP;
-using TinyJSON;
 using TinyNet;
 using DG.Tweening;
-using TNAnalytics;
 
 namespace ELMEREX
 {

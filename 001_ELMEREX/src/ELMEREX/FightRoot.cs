@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Google.Protobuf;
 using protobuf;
 using UnityEngine;
 using UnityEngine.UI;

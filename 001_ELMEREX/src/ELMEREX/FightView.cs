@@ -997,7 +997,7 @@ namespace ELMEREX
                                 {
                                     GameObject go = ResourceManager.Instance.LoadGameObject("effect/vfx_ui_item_smoke");
                                     go.transform.position = _root.Items[i].transform.position;
-                                    go.SetLayer(5);
+                                    GoUtils.SetLayer(go, 5);
                                 }
                             }
                         }

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
 using protobuf;
-using Spine.Unity;
 
 namespace ELMEREX
 {

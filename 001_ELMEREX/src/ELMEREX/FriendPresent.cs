@@ -1,8 +1,5 @@
 using System.Collections.Generic;
-using BestHTTP;
-using LitJson;
 using protobuf;
-using TinyJSON;
 using UnityEngine;
 using UnityEngine.UI;
 

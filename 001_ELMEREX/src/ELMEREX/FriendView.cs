@@ -1,7 +1,6 @@
 using protobuf;
 using System.Collections.Generic;
 using UnityEngine;
-using Data;
 using DG.Tweening;
 using System.Linq;
 using System;

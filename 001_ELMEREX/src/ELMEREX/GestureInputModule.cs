@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Google.Protobuf.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -79,7 +78,7 @@ namespace ELMEREX
             {
                 // Once the round is finishing or over, any half-made swipe and its effects are
                 // dropped so nothing rotates afterwards.
-                if (_battle.TM.GameStage == ELMEREX.GameStage.StagePrefinish || _battle.TM.GameStage == ELMEREX.GameStage.StageEnd)
+                if (_battle.TM.GameStage == GameStage.StagePrefinish || _battle.TM.GameStage == GameStage.StageEnd)
                 {
                     if (_effects.Count > 0)
                         ClearEffect();
@@ -539,7 +538,7 @@ namespace ELMEREX
                 if (click)
                 {
                     // During StagePrefinish a click shows a tip instead of selecting the cube.
-                    if (_battle.TM.GameStage != ELMEREX.GameStage.StagePrefinish)
+                    if (_battle.TM.GameStage != GameStage.StagePrefinish)
                     {
                         _battle.OnSelectedCube(hit.collider.gameObject);
                     }

@@ -2,7 +2,6 @@ namespace ELMEREX
 {
     using UnityEngine;
     using System.Collections.Generic;
-    using LuaInterface;
     public class GuideBattle : BattleBase
     {
         private bool _isDestroy;

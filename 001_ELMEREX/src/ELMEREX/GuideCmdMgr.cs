@@ -2,7 +2,6 @@ using protobuf;
 using System;
 using System.Collections.Generic;
 using ProtoBuf;
-using FairyGUI;
 
 namespace ELMEREX
 {

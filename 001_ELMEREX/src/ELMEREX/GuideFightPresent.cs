@@ -1,8 +1,6 @@
 using protobuf;
 using UnityEngine;
 using DG.Tweening;
-using TinyJSON;
-using TNAnalytics;
 
 namespace ELMEREX
 {

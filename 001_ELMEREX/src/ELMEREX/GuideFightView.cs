@@ -6,7 +6,6 @@ using fastJSON;
 using protobuf;
 using UnityEngine.UI;
 using DG.Tweening;
-using Spine.Unity;
 
 namespace ELMEREX
 {

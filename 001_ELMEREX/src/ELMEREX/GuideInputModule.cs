@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Google.Protobuf.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using protobuf;
 using UnityEngine.SceneManagement;
-using brave;
 
 namespace ELMEREX
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using FairyGUI;
 using protobuf;
 using DG.Tweening;
 using UnityEngine;

@@ -45,6 +45,9 @@ namespace ELMEREX
         /// None is 2, so default(RotateDirection) is ClockWise.
         /// </summary>
         None,
+        Clockwise = ClockWise,
+        Clock = ClockWise,
+        Right = ClockWise,
     }
 
     public enum RotateLayer
@@ -128,6 +131,26 @@ namespace ELMEREX
         ConsumeProp = 30, //吃掉道具
         ChangeTime = 31, //修改时间(通过时间差)
         Exception = 32, //异常事件
+        // Other names the effect code reads, for the kinds above.
+        MoveProp = MoveEventProp,
+        Apply = MoveEventPropEnd,
+        MovePlayer = DirectMove,
+        EventProp = TriggerEventProp,
+        CreateProp = RefreshProp,
+        RefreshCube = RefreshProp,
+        OilBoom = AttackCube,
+        OilUp = RepairCube,
+        PlayEffect = PassiveSkill,
+        EndPlayEffect = FinishPassiveSkill,
+        PassiveSkillTrigger = PassiveSkill,
+        PassiveSkillTriggerEnd = FinishPassiveSkill,
+        ActiveSkillRangeGroup = ActiveSkill,
+        PSkillBattleResult = AddProp,
+        AttributeChanged = DeProp,
+        SSData = TurnTime,
+        // End markers the code names without a number; they take the unused codes.
+        EndActiveSkillRangeGroup = 11,
+        TriggerEventEnd = 26,
     }
 
     public enum EffectSource

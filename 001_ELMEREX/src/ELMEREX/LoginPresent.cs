@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using protobuf;
-using LitJson;
-using BestHTTP;
 using TinyNet;
 
 namespace ELMEREX

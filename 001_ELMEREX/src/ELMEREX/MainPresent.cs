@@ -258,7 +258,7 @@ namespace ELMEREX
             this.mainScene.porCameraAni.SetFloat(name, value);
         }
 
-        public void CameraPlayAnimator(string name, int layer, float startValue)
+        public void CameraPlayAnimator(string name, int layer = -1, float startValue = float.NegativeInfinity)
         {
             this.mainScene.porCameraAni.Play(name, layer, startValue);
             this.mainScene.lanCameraAni.Play(name, layer, startValue);

@@ -92,7 +92,7 @@ namespace ELMEREX
           
         }
 
-        public void ClickCancelMatch(GameObject go)
+        public void ClickCancelMatch(GameObject go = null)
         {
 #if UNITY_EDITOR
             Debug.Log("take count " + (_count - TimeManager.Instance.CurrentTime));

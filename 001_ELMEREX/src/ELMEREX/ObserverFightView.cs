@@ -1,13 +1,10 @@
-using Data;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
-using Utils;
 using protobuf;
 using System.Collections.Generic;
 using DG.Tweening.Core.Easing;
 using System;
-using Extension = Utils.Extension;
 
 namespace ELMEREX
 {

@@ -1,5 +1,3 @@
-using Protocol;
-using ResCfg;
 using System;
 using System.Collections.Generic;
 using System.Linq;

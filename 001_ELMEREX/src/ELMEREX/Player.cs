@@ -267,11 +267,11 @@ namespace ELMEREX
                 }
                 if (this.IsLocal)
                 {
-                    base.Type = PlayerType.LocalPlayer;
+                    base.Type = global::PlayerType.LocalPlayer;
                 }
                 else
                 {
-                    base.Type = PlayerType.OtherPlayer;
+                    base.Type = global::PlayerType.OtherPlayer;
                 }
                 this.UpdateBufferShow();
             }
@@ -369,9 +369,9 @@ namespace ELMEREX
                             int num;
                             if (int.TryParse(transform3.name, out num))
                             {
-                                for (int j = 0; j < base._pbRole.buffs.Count; j++)
+                                for (int j = 0; j < base._pbRole.buff_list.Count; j++)
                                 {
-                                    if (base._pbRole.buffs[j].id == num)
+                                    if (base._pbRole.buff_list[j].id == num)
                                     {
                                         transform3.gameObject.SetActive(true);
                                         break;
@@ -402,16 +402,16 @@ namespace ELMEREX
                             // or no player id throws here.
                             skin = Data.Player_skins[Data.Players[base._pbRole.player_id.Value].skin];
                         }
-                        for (int i = 0; i < base._pbRole.buffs.Count; i++)
+                        for (int i = 0; i < base._pbRole.buff_list.Count; i++)
                         {
                             // A buff is only shown when the skin lists it in buf_skills. Children
                             // are never hidden here, so buffs that have ended stay visible until
                             // InitHideOrShowBuffer runs.
-                            if (skin.buf_skills.Contains(base._pbRole.buffs[i].id))
+                            if (skin.buf_skills.Contains(base._pbRole.buff_list[i].id.GetValueOrDefault()))
                             {
                                 foreach (Transform transform in componentsInChildren[j])
                                 {
-                                    if (transform.gameObject.name == base._pbRole.buffs[i].id.ToString())
+                                    if (transform.gameObject.name == base._pbRole.buff_list[i].id.ToString())
                                     {
                                         transform.gameObject.SetActive(true);
                                         break;

@@ -20,7 +20,7 @@ namespace ELMEREX
         //Network player Id
         public int NetViewId;
 
-        public PlayerType Type;
+        public global::PlayerType Type;
 
         protected bool _isMoving;
 

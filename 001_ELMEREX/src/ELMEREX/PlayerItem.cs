@@ -649,7 +649,7 @@ namespace ELMEREX
                     this.Bubble.gameObject.SetActive(false);
                 });
             }
-            config_emoji ce = Data.Emojis.GetValue(id);
+            config_emoji ce = Data.Emojis.GetValueOrDefault(id);
             if (ce != null)
             {
                 if (ce.sound != 0)

@@ -1,5 +1,3 @@
-using Protocol;
-using ResCfg;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -142,7 +140,7 @@ namespace ELMEREX
                 }
             }
         }
-        public void UserInfoChange(KeyValuesUpdate kvu)
+        public void UserInfoChange(KeyValuesUpdate kvu = null)
         {
             if (kvu != null && kvu.Values != null)
             {

@@ -1,6 +1,4 @@
 using DG.Tweening;
-using Protocol;
-using ResCfg;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -139,7 +137,7 @@ namespace ELMEREX
                 {
                     return;
                 }
-                BattleManager.battleType = ResCfg.BattleType.Default;
+                BattleManager.battleType = BattleType.Default;
                 var userModel = userPresent.GetModel();
                 if (userModel.GuideData.list.Count == 0)//new player
                 {

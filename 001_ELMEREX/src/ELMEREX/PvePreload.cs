@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using fastJSON;
 using protobuf;
 using ProtoBuf;
-using PureMVC.Patterns;
 using System;
 
 namespace ELMEREX

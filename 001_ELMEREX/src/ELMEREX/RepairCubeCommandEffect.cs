@@ -1,4 +1,3 @@
-using Spine.Unity;
 using protobuf;
 
 namespace ELMEREX

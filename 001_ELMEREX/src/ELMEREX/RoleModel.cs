@@ -1,5 +1,4 @@
 using System;
-using ca.junctionbox.util.CBinary;
 namespace ELMEREX
 {
     /// <summary>

@@ -5,7 +5,6 @@ using DG.Tweening;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using protobuf;
-using Spine.Unity;
 
 namespace ELMEREX
 {

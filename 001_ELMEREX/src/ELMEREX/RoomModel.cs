@@ -14,7 +14,7 @@ namespace ELMEREX
     /// <summary>
     /// 房间模块Model 发送协议和处理返回协议
     /// </summary>
-    public class RoomModel : ELMEREX.IModel
+    public class RoomModel : IModel
     {
         public const short RoomInit = 2001;
         public const short RoomChange = 2002;
@@ -457,7 +457,7 @@ namespace ELMEREX
             // first match is used.
             for (int i = 0; i < presenter.Friends.Count; i++)
             {
-                pbFriend friend = presenter.Friends[i];
+                RoomFriendData friend = presenter.Friends[i];
                 if (friend.FUser.id == id.id)
                 {
                     TipsPresent tipPresenter = PresenterMgr.Instance.GetPresenter<TipsPresent>("tips");

@@ -240,8 +240,8 @@ namespace ELMEREX
             {
                 CommandEffectMgr.Instance.ExecCommandEffect(
                 this._data.fight_cmd.effect_list.list,
-                forceExec: true, addToQueue: false,
-                sourceType: EffectSource.Normal);
+                copy: true, stageSwitch: false,
+                source: EffectSource.Normal);
             }
 
             foreach (pbSquare square in _data.square_list)
@@ -268,8 +268,8 @@ namespace ELMEREX
             {
                 CommandEffectMgr.Instance.ExecCommandEffect(
                 this._data.fight_cmd.effect_list.list,
-                forceExec: true, addToQueue: false,
-                sourceType: EffectSource.Normal);
+                copy: true, stageSwitch: false,
+                source: EffectSource.Normal);
                 TriggerMgr.Instance.TryTriggerByEvent(TriggerEventType.RotateConfirm);
             }
         }

@@ -1,4 +1,3 @@
-using Sfs2X.Entities.Data;
 
 namespace ELMEREX
 {

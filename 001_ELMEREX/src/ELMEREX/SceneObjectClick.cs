@@ -18,7 +18,7 @@ namespace ELMEREX
 
         public object param;
 
-        public static SceneObjectClick Get(GameObject go, Camera cam,LayerMask mask,Action<GameObject> onClick)
+        public static SceneObjectClick Get(GameObject go, Camera cam,LayerMask mask,Action<GameObject> onClick = null)
         {
             // Reuses an existing component, so calling Get twice on one object only rebinds it.
             var com = Util.AddMissingComponent<SceneObjectClick>(go);

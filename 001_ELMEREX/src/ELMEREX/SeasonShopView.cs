@@ -81,9 +81,9 @@ namespace ELMEREX
             var sModel = sPresent.GetModel<SeasonModel>();
             _sRoot.allItemChildren[1].textList[0].text = sModel.FightSeasonInfo.ticket + string.Empty;
             _sRoot.allItemChildren[1].imgList[0].overrideSprite = ResourceManager.Instance.LoadSprite(AssetBundleName.UI_COMMON, Data.Items[5].icon);
-            protobuf.config_fight_shop cfs = null;
-            protobuf.config_fight_level cfl = null;
-            protobuf.config_fight_level cflc = null;
+            config_fight_shop cfs = null;
+            config_fight_level cfl = null;
+            config_fight_level cflc = null;
             // The player's level comes from max_score, the best score reached, not the current
             // score. Both the lock overlay and the level check in BuyItem rely on that same
             // choice.

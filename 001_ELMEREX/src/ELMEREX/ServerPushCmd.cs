@@ -1,12 +1,9 @@
 namespace ELMEREX
 {
     using System.Collections.Generic;
-    using com.tencent.pandora;
     using protobuf;
     using TinyNet;
     using UnityEngine;
-    using GreatClan.RapidIoC.Runtime.Library;
-    using GreatClan.RapidIoC.Runtime.Library.Context.Config;
 
     /// <summary>
     /// Handles effects the server sends without a local request; Execute also lets this command be

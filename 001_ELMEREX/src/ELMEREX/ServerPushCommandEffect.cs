@@ -1,4 +1,3 @@
-using Spine.Unity;
 using System.Collections.Generic;
 using protobuf;
 

@@ -3,8 +3,6 @@ namespace ELMEREX
     using protobuf;
     using TinyNet;
     using UnityEngine;
-    using GreatClan.RapidIoC.Runtime.Library;
-    using GreatClan.RapidIoC.Runtime.Library.Context.Config;
 
     /// <summary>
     /// Shield command; CanExecute needs SetParam to have been given the target tower first.

@@ -3,8 +3,6 @@ namespace ELMEREX
     using protobuf;
     using TinyNet;
     using UnityEngine;
-    using GreatClan.RapidIoC.Runtime.Library;
-    using GreatClan.RapidIoC.Runtime.Library.Context.Config;
 
     public class SkillCmd : FightCommand
     {

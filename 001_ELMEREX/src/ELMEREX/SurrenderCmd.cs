@@ -6,8 +6,6 @@ namespace ELMEREX
     using TinyNet;
     using UnityEngine;
     using XLua;
-    using GreatClan.RapidIoC.Runtime.Library;
-    using GreatClan.RapidIoC.Runtime.Library.Context.Config;
 
     public class SurrenderCmd : FightCommand
     {

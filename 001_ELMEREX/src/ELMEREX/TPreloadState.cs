@@ -1,6 +1,5 @@
 using System;
 using protobuf;
-using PureMVC.Patterns;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameMessage;
 using protobuf;
 /// <summary>
 /// 测试类，临时用

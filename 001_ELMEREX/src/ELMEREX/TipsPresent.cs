@@ -51,7 +51,7 @@ namespace ELMEREX
         /// <summary>
         /// 根据key显示提示，生成可配置的客户端提示
         /// </summary>
-        public void ShowTip(string key, TipsType type)
+        public void ShowTip(string key, TipsType type = TipsType.Default)
         {
             Param = new TipsParam()
             {
@@ -73,7 +73,7 @@ namespace ELMEREX
         /// <summary>
         /// 根据key在"key"表中显示提示
         /// </summary>
-        public void ShowFloatTipWithKey(string key, object[] par)
+        public void ShowFloatTipWithKey(string key, params object[] par)
         {
             Param = new TipsParam()
             {

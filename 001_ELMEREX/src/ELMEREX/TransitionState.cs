@@ -1,5 +1,4 @@
 using UnityEngine;
-using brave;
 using protobuf;
 using System.Collections.Generic;
 using DG.Tweening;

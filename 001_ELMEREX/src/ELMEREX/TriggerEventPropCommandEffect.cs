@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using DG.Tweening;
-using DragonBones;
-using DragonBonesHelper;
 using protobuf;
 using UnityEngine;
 using UnityEngine.UI;

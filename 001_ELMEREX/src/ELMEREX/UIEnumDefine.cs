@@ -7,6 +7,7 @@ namespace ELMEREX
         Top,
         Left,
         Right,
+        Self = Top,
     }
 
     public enum StandDirection
@@ -44,7 +45,8 @@ namespace ELMEREX
         Default, //默认模式：收到什么奖励就显示什么奖励
         Gift, //礼包
         WinReward, //胜利奖励（翻倍）
-        SkillProp  //技能道具（翻倍）
+        SkillProp,  //技能道具（翻倍）
+        Attach,
     }
 
     public enum ButtonColor
@@ -59,6 +61,7 @@ namespace ELMEREX
     {
         Tips,
         Loading,
+        STR_XML = Tips,
     }
 
     /// <summary>

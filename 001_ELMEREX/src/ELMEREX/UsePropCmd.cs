@@ -4,8 +4,6 @@ namespace ELMEREX
     using protobuf;
     using TinyNet;
     using UnityEngine;
-    using GreatClan.RapidIoC.Runtime.Library;
-    using GreatClan.RapidIoC.Runtime.Library.Context.Config;
 
     /// <summary>
     /// Item use: the first client param picks the item kind, the rest are passed through unchanged.

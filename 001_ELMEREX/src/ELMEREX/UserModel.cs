@@ -4,7 +4,6 @@ using UnityEngine;
 using protobuf;
 using System.Collections.Generic;
 using TinyNet;
-using TNAnalytics;
 
 namespace ELMEREX
 {

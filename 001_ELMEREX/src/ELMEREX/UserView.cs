@@ -1,7 +1,6 @@
 using System;
 using System.Security.Cryptography;
 using UnityEngine;
-using UDBSDK.General;
 using Object = UnityEngine.Object;
 
 namespace ELMEREX

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using protobuf;
-using Sfs2X.Entities.Data;
-using JetBrains.Annotations;
 
 
 namespace ELMEREX

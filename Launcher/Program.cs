@@ -1,0 +1,84 @@
+// The start: does the host's part of Unity's boot scene (the objects the code finds by name, with
+// their components) and then runs the player loop frame by frame, until Ctrl-C, the end of input,
+// Application.Quit or the optional --seconds N.
+using System;
+using System.Diagnostics;
+using System.Threading;
+using ELMEREX;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        double seconds = double.PositiveInfinity;
+        int at = Array.IndexOf(args, "--seconds");
+        if (at >= 0 && at + 1 < args.Length)
+        {
+            seconds = double.Parse(args[at + 1], System.Globalization.CultureInfo.InvariantCulture);
+        }
+        // The version server the code names is reached on this machine, where the stand-in server listens.
+        if (Environment.GetEnvironmentVariable("UNITY_URL_MAP") == null)
+        {
+            Environment.SetEnvironmentVariable("UNITY_URL_MAP", "https://dev.game.example:5555=http://127.0.0.1:5555");
+        }
+
+        bool stop = false;
+        Console.CancelKeyPress += (sender, e) => { e.Cancel = true; stop = true; };
+        // Without --seconds, the end of the input stops it too.
+        if (double.IsPositiveInfinity(seconds))
+        {
+            new Thread(() => { while (Console.In.Read() >= 0) { } stop = true; }) { IsBackground = true }.Start();
+        }
+
+        CreateBootScene();
+        Stopwatch clock = Stopwatch.StartNew();
+        while (!stop && !EngineLoop.QuitRequested && clock.Elapsed.TotalSeconds < seconds)
+        {
+            EngineLoop.Frame();
+            Thread.Sleep(1000 / GameConst.TargetFrameRate);
+        }
+        return 0;
+    }
+
+    /// <summary>
+    /// The objects of the boot scene, in the order their Awake needs one another.
+    /// </summary>
+    public static void CreateBootScene()
+    {
+        new GameObject("ResourceManager").AddComponent<ResourceManager>();
+
+        GameObject uiRoot = new GameObject("UIRoot");
+        uiRoot.layer = 5;
+        uiRoot.AddComponent<Canvas>();
+        uiRoot.AddComponent<CanvasScaler>();
+        GameObject uiCamera = new GameObject("UICamera");
+        uiCamera.transform.SetParent(uiRoot.transform);
+        uiCamera.AddComponent<Camera>();
+        uiRoot.AddComponent<UIManager>();
+        GameObject uiTop = new GameObject("UITop");
+        uiTop.layer = 24;
+        UnityEngine.Object.DontDestroyOnLoad(uiTop);
+        new GameObject("EventSystem").AddComponent<EventSystem>();
+
+        // NetLoading's Awake reads its inspector fields, so they are set before it wakes.
+        GameObject netLoading = new GameObject("NetLoading");
+        netLoading.SetActive(false);
+        netLoading.transform.SetParent(uiTop.transform);
+        NetLoading loading = netLoading.AddComponent<NetLoading>();
+        loading.Anim = new GameObject("Anim");
+        loading.Anim.transform.SetParent(netLoading.transform);
+        new GameObject("Loading").transform.SetParent(loading.Anim.transform);
+        loading.Collider = new GameObject("Collider");
+        loading.Collider.transform.SetParent(netLoading.transform);
+        netLoading.SetActive(true);
+
+        new GameObject("SDKManager").AddComponent<SDKManager>();
+
+        GameObject manager = new GameObject("Manager");
+        manager.AddComponent<GameManager>();
+        manager.AddComponent<SoundMgr>();
+    }
+}
