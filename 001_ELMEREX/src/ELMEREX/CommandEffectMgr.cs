@@ -418,14 +418,20 @@ namespace ELMEREX
             if (_delay > 0)
             {
                 GameManager gm = GameObject.Find("Manager").GetComponent<GameManager>();
-                // With a positive delay, this schedules the method named StartEffect on the
-                // GameManager component of the object named Manager, after _delay seconds.
-                gm.Invoke("StartEffect",_delay);
+                // With a positive delay, the GameManager component of the object named Manager
+                // runs StartEffect after _delay seconds.
+                gm.StartCoroutine(DelayStartEffect());
             }
             else
             {
                 StartEffect();
             }
+        }
+
+        private System.Collections.IEnumerator DelayStartEffect()
+        {
+            yield return new WaitForSeconds(_delay);
+            StartEffect();
         }
 
         /// <summary>
