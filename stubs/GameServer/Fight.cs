@@ -31,8 +31,8 @@ namespace GameServer
     /// A fight of network.md §5.4: the server holds the whole cube, plays the stages
     /// (Loading 1, Transition 2, Prepare 3, NewTurn 4, EventJudge 5, StageStart 6, StagePrefinish 7,
     /// StageEnd 8, TurnEnd 9, Over 10) and answers each 2113 act with a 2112 delta to every player
-    /// and observer. Deltas follow the client's merge: role and square lists are sent whole and in
-    /// order (the client merges them by index), hp, shield and goods change only through effects.
+    /// and observer: the act echoed with its effects (the client's live cube changes through them)
+    /// and the new state of the roles, squares or cubes (the client's confirmed copy).
     /// </summary>
     public sealed class Fight
     {
@@ -109,12 +109,8 @@ namespace GameServer
             foreach (User user in users)
             {
                 arena.FightOf[user] = fight;
-                pbEnterFight enter = new pbEnterFight();
-                enter.id = fight.Id;
-                enter.ip = Server.Host;
-                enter.port = server.FightPort;
                 if (user.Session != null)
-                    user.Session.Push(2101, enter);
+                    user.Session.Push(2101, fight.Address());
             }
             server.Log("fight " + fight.Id + " (type " + battleType + ") for " + string.Join(", ", fight.Roles.Select(r => r.Role.nickname)));
             fight.Later(LoadingTimeout, fight.BeginTransition);
@@ -131,7 +127,7 @@ namespace GameServer
             for (int i = 0; i < seats; i++)
             {
                 User user = i < users.Count ? users[i] : null;
-                pbFightSetting setting = user != null ? user.Setting : users.Count > 0 ? users[0].Setting : null;
+                pbFightSetting setting = user != null ? user.Setting : null;
                 pbRole role = new pbRole();
                 role.user_id = user != null ? user.Id : i + 1;
                 role.nickname = user != null ? user.Info.nickname : "Robot" + (i + 1);
@@ -217,6 +213,16 @@ namespace GameServer
             filled.prop_back_clear = filled.prop_back_clear ?? GameConfig.Int(row, "prop_clear");
             filled.event_prop_back_clear = filled.event_prop_back_clear ?? GameConfig.Int(row, "event_clear");
             return filled;
+        }
+
+        /// <summary>The fight's address, as 2101 carries it (also for a user coming back to it, or watching).</summary>
+        public pbEnterFight Address()
+        {
+            pbEnterFight enter = new pbEnterFight();
+            enter.id = Id;
+            enter.ip = Server.Host;
+            enter.port = Server.FightPort;
+            return enter;
         }
 
         /// <summary>The whole state, as 2111 and 2114 carry it.</summary>

@@ -125,12 +125,16 @@ namespace GameServer
                 fight.PushAll(2130, r.Read<pbObChat>());
         }
 
-        /// <summary>The user gives up its running fight (it chose not to go back to it).</summary>
+        /// <summary>The user gives up its running fight (it chose not to go back to it): out of it, and no results for it.</summary>
         private static void ExitFight(Request r)
         {
             Fight fight = Fight.Of(r.User);
             if (fight != null)
-                fight.Drop(fight.RoleOf(r.User.Id));
+            {
+                FightRole role = fight.RoleOf(r.User.Id);
+                role.Link = null;
+                fight.Drop(role);
+            }
             r.Reply(2008);
         }
 
@@ -152,11 +156,7 @@ namespace GameServer
                 Lobby.Fail(r, ErrNoFight);
                 return;
             }
-            pbEnterFight enter = new pbEnterFight();
-            enter.id = fight.Id;
-            enter.ip = Server.Host;
-            enter.port = r.Server.FightPort;
-            r.Reply(2101, enter);
+            r.Reply(2101, fight.Address());
         }
 
         /// <summary>The fights being played, each with its players; the one with most hp is shown as the hot one.</summary>

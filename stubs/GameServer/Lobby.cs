@@ -170,6 +170,8 @@ namespace GameServer
         /// <summary>
         /// What a request changed for its user; Send adds the matching pushes to the answer:
         /// 13002 (profile delta), 3002 (lineup and owned lists), 3022 (consumables), 2520 (season, tickets).
+        /// They go before the request's own answer, whose client handler often refreshes a view: an exception
+        /// there drops the rest of the packet.
         /// </summary>
         public sealed class Changes
         {

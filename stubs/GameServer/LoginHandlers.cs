@@ -42,7 +42,9 @@ namespace GameServer
             pbLoginAck ack = new pbLoginAck();
             ack.platform_uid = user.PlatformUid;
             ack.platform_id = login.platform_id;
-            ack.in_fight = 2;
+            // A user whose fight still runs is asked to rejoin it (1), with its address after the login batch.
+            Fight fight = Fight.Of(user);
+            ack.in_fight = fight != null ? 1 : 2;
             ack.is_new = user.IsNew ? 1 : 0;
             Session other = user.Session;
             if (other != null && other != r.Session && other.IsOpen)
@@ -83,6 +85,8 @@ namespace GameServer
             r.Reply(18001, mails);
             r.Reply(7001, dungeons);
             r.Reply(13020, guides);
+            if (fight != null)
+                r.Reply(2101, fight.Address());
             user.IsNew = false;
         }
 
@@ -97,7 +101,7 @@ namespace GameServer
                 user.Session = r.Session;
                 r.Session.User = user;
                 ack.ret = 1;
-                ack.in_fight = 2;
+                ack.in_fight = Fight.Of(user) != null ? 1 : 2;
             }
             else
             {

@@ -83,8 +83,8 @@ namespace GameServer
             Lobby.Changes changes = new Lobby.Changes(r.User);
             ClaimMail(mail, change, changes);
             r.Reply(18002, change);
-            r.Reply(18004);
             changes.Send(r);
+            r.Reply(18004);
         }
 
         private static void ClaimMail(pbMail mail, pbMailChange change, Lobby.Changes changes)
@@ -124,8 +124,8 @@ namespace GameServer
             foreach (pbMail mail in mails)
                 ClaimMail(mail, change, changes);
             r.Reply(18002, change);
-            r.Reply(18006);
             changes.Send(r);
+            r.Reply(18006);
         }
 
         /// <summary>Deletes what the client's "delete read" button means: claimed mails, and read mails without items.</summary>

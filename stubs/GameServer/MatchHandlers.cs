@@ -23,7 +23,7 @@ namespace GameServer
             server.Handlers[2530] = Practice;
         }
 
-        /// <summary>True while the user is matching, in a fight or in a room that fights.</summary>
+        /// <summary>True while the user is matching or in a fight.</summary>
         public static bool Busy(User user)
         {
             Arena arena = Arena.Of(user);

@@ -168,8 +168,8 @@ namespace GameServer
                 Lobby.Give(r.User, kv.key.GetValueOrDefault(), kv.value.GetValueOrDefault(), changes);
             r.User.DailyRewardTime = Server.Now();
             changes.Season = true;
-            r.Reply(2525);
             changes.Send(r);
+            r.Reply(2525);
         }
 
         /// <summary>Every Fight_shops row, with the stock left (max_num, over all users) and the user's own purchases left (single_times).</summary>

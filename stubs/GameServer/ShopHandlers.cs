@@ -110,8 +110,8 @@ namespace GameServer
             }
             Lobby.Give(user, id, 1, changes);
             ask.type = ask.type.GetValueOrDefault();
-            r.Reply(3003, ask);
             changes.Send(r);
+            r.Reply(3003, ask);
         }
 
         private static void ChangeItem(Request r)

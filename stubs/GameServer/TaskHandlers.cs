@@ -100,9 +100,9 @@ namespace GameServer
             }
             pbTaskUpdate update = new pbTaskUpdate();
             update.update_list.Add(task);
-            r.Reply(4003, reward);
             r.Reply(4002, update);
             changes.Send(r);
+            r.Reply(4003, reward);
         }
 
         private static void Read(Request r)
