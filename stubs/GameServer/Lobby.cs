@@ -38,7 +38,7 @@ namespace GameServer
             user.Season.win_count = 0;
             user.Season.ticket = GameConfig.Int(SeasonHandlers.Level(0), "season_init_ticket");
             MailHandlers.Add(user, "Welcome", "Welcome to the game!");
-            MailHandlers.Add(user, "Starter gift", "A little gold and diamonds to begin with.", Gold, 500, Diamond, 50);
+            MailHandlers.Add(user, "Starter gift", "A little gold, diamonds and a consumable to begin with.", Gold, 500, Diamond, 50, 500001, 2);
             MailHandlers.Add(user, "Season tickets", "Tickets for the season shop.", Ticket, 5);
         }
 

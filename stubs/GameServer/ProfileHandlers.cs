@@ -96,15 +96,23 @@ namespace GameServer
             card.dice = other.Setting.dice;
             card.ticket = other.Season.ticket;
             card.season_score = other.Season.score;
-            card.season_rank = SeasonHandlers.Info(r.Server, other).my_rank;
-            card.season_id = SeasonHandlers.Info(r.Server, other).id;
+            pbFightSeasonInfo season = SeasonHandlers.Info(r.Server, other);
+            card.season_rank = season.my_rank;
+            card.season_id = season.id;
             card.win_rate = WinRate(other);
             card.fans_count = 0;
             foreach (User user in r.Server.UsersById.Values)
                 if (user.Follows.ContainsKey(other.Id))
                     card.fans_count++;
             card.online_state = other.Online ? 1 : 0;
-            card.battle_state = 0;
+            Fight fight = SocialHandlers.Playing(other);
+            card.battle_state = fight != null ? 2 : 0;
+            if (fight != null)
+            {
+                card.battle_type = fight.BattleType;
+                card.battle_sub_type = fight.Cube.sub_battle_type;
+                card.fight_id = fight.Id;
+            }
             card.relation = r.User == null ? 0 : SocialHandlers.Relation(r.User, other);
             r.Reply(13006, card);
         }

@@ -190,7 +190,10 @@ namespace GameServer
             return info;
         }
 
-        /// <summary>The reels land on prop_default_count random lottery goods, which become the lineup's items; the gold won is a Lottery row's reward.</summary>
+        /// <summary>
+        /// The reels land on prop_default_count random lottery goods, which become the lineup's items; the gold won is a
+        /// Lottery row's reward. lottery_times counts the spins up to lottery_special_count.
+        /// </summary>
         private static void Lottery(Request r)
         {
             User user = r.User;
@@ -214,6 +217,7 @@ namespace GameServer
             for (int i = 0; i < GameConfig.Const("prop_default_count", 3); i++)
                 lottery.show_reward.Add(goods[sRandom.Next(goods.Count)]);
             SetGoods(user, lottery.show_reward);
+            user.Setting.lottery_times = (user.Setting.lottery_times.GetValueOrDefault() + 1) % Math.Max(GameConfig.Const("lottery_special_count", 10), 1);
             List<JsonElement> rewards = GameConfig.Table("Lottery");
             pbKv gold = new pbKv();
             gold.key = Lobby.Gold;

@@ -40,6 +40,13 @@ namespace GameServer
             return (viewer.Follows.ContainsKey(other.Id) ? 1 : 0) + (other.Follows.ContainsKey(viewer.Id) ? 2 : 0);
         }
 
+        /// <summary>The running fight of a user (battle_state 2, which friends can watch), or null.</summary>
+        public static Fight Playing(User user)
+        {
+            Fight fight = Fight.Of(user);
+            return fight != null && !fight.IsOver ? fight : null;
+        }
+
         private static pbFollowUser Entry(User viewer, User other)
         {
             int since;
@@ -56,7 +63,14 @@ namespace GameServer
             user.relation_timestamp = since;
             user.op_timestamp = since;
             user.online_state = other.Online ? 1 : 0;
-            user.battle_state = 0;
+            Fight fight = Playing(other);
+            user.battle_state = fight != null ? 2 : 0;
+            if (fight != null)
+            {
+                user.battle_type = fight.BattleType;
+                user.battle_sub_type = fight.Cube.sub_battle_type;
+                user.fight_id = fight.Id;
+            }
             user.season_score = other.Season.score;
             return user;
         }
@@ -200,7 +214,10 @@ namespace GameServer
                 user.lv = other == null ? 1 : other.Info.lv;
                 user.relation = other == null || r.User == null ? 0 : Relation(r.User, other);
                 user.online_state = other != null && other.Online ? 1 : 0;
-                user.battle_state = 0;
+                Fight fight = other == null ? null : Playing(other);
+                user.battle_state = fight != null ? 2 : 0;
+                if (fight != null)
+                    user.battle_type = fight.BattleType;
                 user.season_score = other == null ? 0 : other.Season.score;
                 query.user_list.Add(user);
             }

@@ -32,22 +32,6 @@ namespace GameServer
             }
         }
 
-        /// <summary>Adds amount to the user's unclaimed tasks of a config condition and pushes the change (4002).</summary>
-        public static void Advance(User user, int condition, int amount)
-        {
-            pbTaskUpdate update = new pbTaskUpdate();
-            foreach (pbTask task in user.Tasks)
-            {
-                int[] conditions = GameConfig.Ints(GameConfig.Row("Tasks", task.id.GetValueOrDefault()), "condition");
-                if (task.state != 0 || conditions.Length == 0 || conditions[0] != condition || task.value >= Target(task))
-                    continue;
-                task.value = System.Math.Min(task.value.GetValueOrDefault() + amount, Target(task));
-                update.update_list.Add(task);
-            }
-            if (update.update_list.Count > 0 && user.Online)
-                user.Session.Push(4002, update);
-        }
-
         private static int Target(pbTask task)
         {
             int[] target = GameConfig.Ints(GameConfig.Row("Tasks", task.id.GetValueOrDefault()), "target");
