@@ -14,10 +14,8 @@ namespace DG.Tweening
         public static T SetEase<T>(this T t, AnimationCurve curve) where T : Tween { t.curve = curve; return t; }
         public static T SetLoops<T>(this T t, int loops) where T : Tween { t.loops = loops == 0 ? 1 : loops; return t; }
         public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween { t.loopType = loopType; return t.SetLoops(loops); }
-        public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = delay; return t; }
         public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion) where T : Tween { t.autoKill = autoKillOnCompletion; return t; }
         public static T OnStart<T>(this T t, TweenCallback action) where T : Tween { t.onStart = action; return t; }
-        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { t.onUpdate = action; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
         public static T OnWaypointChange<T>(this T t, TweenCallback<int> action) where T : Tween { t.onWaypointChange = action; return t; }
 
@@ -34,7 +32,6 @@ namespace DG.Tweening
 
         public static Sequence Append(this Sequence s, Tween t) { return s.Add(s.duration, t, null, t.delay + t.FullDuration); }
         public static Sequence Join(this Sequence s, Tween t) { return s.Add(s.LastStart, t, null, t.delay + t.FullDuration); }
-        public static Sequence Insert(this Sequence s, float atPosition, Tween t) { return s.Add(atPosition, t, null, t.delay + t.FullDuration); }
         public static Sequence AppendInterval(this Sequence s, float interval) { return s.Add(s.duration, null, null, interval); }
         public static Sequence AppendCallback(this Sequence s, TweenCallback callback) { return s.Add(s.duration, null, callback, 0); }
     }
@@ -53,8 +50,6 @@ namespace DG.Tweening
             t.delayed = t.delay;
             t.Goto(t.FullDuration, true);
         }
-        public static void Pause(this Tween t) { t.playing = false; }
-        public static void Play(this Tween t) { t.playing = true; }
         public static void Restart(this Tween t, bool includeDelay = true)
         {
             if (t.killed) return;
@@ -70,7 +65,7 @@ namespace DG.Tweening
     {
         internal static TweenerCore<T, T, O> Make<T, O>(DOGetter<T> getter, DOSetter<T> setter, T endValue, float duration, UnityEngine.Object target, Func<T, T, float, T> lerp) where O : struct
         {
-            var t = new TweenerCore<T, T, O> { getter = getter, setter = setter, endValue = endValue, duration = duration, target = target };
+            var t = new TweenerCore<T, T, O> { endValue = endValue, duration = duration, target = target };
             t.read = () => getter();
             t.write = (a, b, f) => setter(lerp(a, b, f));
             return t;
@@ -115,7 +110,7 @@ namespace DG.Tweening
         // Turns by the shortest way on each axis to the given euler angles.
         public static TweenerCore<Quaternion, Vector3, QuaternionOptions> DORotate(this Transform target, Vector3 endValue, float duration)
         {
-            var t = new TweenerCore<Quaternion, Vector3, QuaternionOptions> { getter = () => target.rotation, setter = q => target.rotation = q, endValue = endValue, duration = duration, target = target };
+            var t = new TweenerCore<Quaternion, Vector3, QuaternionOptions> { endValue = endValue, duration = duration, target = target };
             t.read = () => target.eulerAngles;
             t.write = (a, b, f) =>
             {
@@ -129,7 +124,7 @@ namespace DG.Tweening
         public static TweenerCore<Vector3, Path, PathOptions> DOPath(this Transform target, Vector3[] path, float duration, PathType pathType = PathType.Linear, PathMode pathMode = PathMode.Full3D, int resolution = 10)
         {
             var p = new Path(pathType, path, resolution);
-            var t = new TweenerCore<Vector3, Path, PathOptions> { getter = () => target.position, setter = v => target.position = v, startValue = p, endValue = p, duration = duration, target = target };
+            var t = new TweenerCore<Vector3, Path, PathOptions> { startValue = p, endValue = p, duration = duration, target = target };
             t.read = () => { p.Begin(target.position); return p; };
             t.write = (a, b, f) =>
             {

@@ -104,8 +104,6 @@ namespace DG.Tweening.Core
     {
         public T2 startValue, endValue;
         public TPlugOptions plugOptions;
-        public DOGetter<T1> getter;
-        public DOSetter<T1> setter;
         internal Func<T2> read;                  // the target's current value
         internal Action<T2, T2, float> write;    // sets the target between two values
 

@@ -17,7 +17,6 @@ namespace UnityEngine.UI
     public class LoopScrollPrefabSource
     {
         public string prefabName;
-        public int poolSize = 5;
         readonly Stack<GameObject> pool = new Stack<GameObject>();
         GameObject prefab;
 

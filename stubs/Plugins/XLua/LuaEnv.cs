@@ -8,21 +8,19 @@ using MoonSharp.Interpreter.Loaders;
 
 namespace XLua
 {
-    public enum GenFlag { No = 0, GCOptimize = 1 }
+    public enum GenFlag { No = 0 }
     public enum OptimizeFlag { Default = 0, PackAsTable = 1 }
 
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct | AttributeTargets.Enum | AttributeTargets.Interface | AttributeTargets.Delegate | AttributeTargets.Field | AttributeTargets.Property)]
     public class LuaCallCSharpAttribute : Attribute
     {
-        public GenFlag Flag { get; private set; }
-        public LuaCallCSharpAttribute(GenFlag flag = GenFlag.No) { Flag = flag; }
+        public LuaCallCSharpAttribute(GenFlag flag = GenFlag.No) { }
     }
 
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct | AttributeTargets.Field | AttributeTargets.Property)]
     public class GCOptimizeAttribute : Attribute
     {
-        public OptimizeFlag Flag { get; private set; }
-        public GCOptimizeAttribute(OptimizeFlag flag = OptimizeFlag.Default) { Flag = flag; }
+        public GCOptimizeAttribute(OptimizeFlag flag = OptimizeFlag.Default) { }
     }
 
     public class LuaEnv : IDisposable

@@ -8,7 +8,6 @@ namespace UnityEngine
 {
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
         public static ScriptableObject CreateInstance(Type type)
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
@@ -24,7 +23,6 @@ namespace UnityEngine
         public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
         public string text { get { return new StreamReader(new MemoryStream(m_Bytes), Encoding.UTF8).ReadToEnd(); } }
-        public byte[] bytes { get { return m_Bytes; } }
         public override string ToString() { return text; }
     }
 
@@ -104,26 +102,14 @@ namespace UnityEngine
         public static Object Load(string path) { return Folder.Load(path, typeof(Object)); }
         public static T Load<T>(string path) where T : Object { return Folder.Load(path, typeof(T)) as T; }
         public static Object Load(string path, Type systemTypeInstance) { return Folder.Load(path, systemTypeInstance); }
-        public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
-        public static ResourceRequest LoadAsync(string path, Type type)
-        {
-            var r = new ResourceRequest { asset = Load(path, type) };
-            r.Complete();
-            return r;
-        }
-        public static void UnloadAsset(Object assetToUnload) { }
         public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
         internal static void ClearCache() { s_Folder = null; }
     }
 
-    public class ResourceRequest : AsyncOperation { public Object asset { get; internal set; } }
     public class AssetBundleRequest : AsyncOperation
     {
         public Object asset { get; internal set; }
-        public Object[] allAssets { get; internal set; }
     }
-    public class AssetBundleCreateRequest : AsyncOperation { public AssetBundle assetBundle { get; internal set; } }
 
     // A bundle is the folder at the path it is loaded from (no folder: an empty bundle of placeholders).
     public class AssetBundle : Object
@@ -136,26 +122,17 @@ namespace UnityEngine
             ab.name = Path.GetFileName(path);
             return ab;
         }
-        public static AssetBundleCreateRequest LoadFromFileAsync(string path)
-        {
-            var r = new AssetBundleCreateRequest { assetBundle = LoadFromFile(path) };
-            r.Complete();
-            return r;
-        }
 
         public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
         public T LoadAsset<T>(string name) where T : Object { return LoadAsset(name, typeof(T)) as T; }
         public Object LoadAsset(string name, Type type) { return m_Folder.Load(name, type); }
-        public AssetBundleRequest LoadAssetAsync(string name) { return LoadAssetAsync(name, typeof(Object)); }
         public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return LoadAssetAsync(name, typeof(T)); }
         public AssetBundleRequest LoadAssetAsync(string name, Type type)
         {
             var r = new AssetBundleRequest { asset = LoadAsset(name, type) };
-            r.allAssets = new[] { r.asset };
             r.Complete();
             return r;
         }
-        public Object[] LoadAllAssets() { return Array.ConvertAll(m_Folder.Names(), n => LoadAsset(n)); }
         public string[] GetAllAssetNames() { return m_Folder.Names(); }
         public void Unload(bool unloadAllLoadedObjects) { m_Folder.Clear(); }
     }
@@ -175,7 +152,6 @@ namespace UnityEngine
                 m_Deps[bundle] = colon < 0 ? new string[0] : line.Substring(colon + 1).Split(new[] { ' ', '\t', ',' }, StringSplitOptions.RemoveEmptyEntries);
             }
         }
-        public string[] GetAllAssetBundles() { return new List<string>(m_Deps.Keys).ToArray(); }
         public string[] GetAllDependencies(string assetBundleName) { return m_Deps.TryGetValue(assetBundleName, out var d) ? (string[])d.Clone() : new string[0]; }
     }
 }

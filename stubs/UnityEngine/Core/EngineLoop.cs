@@ -19,9 +19,6 @@ namespace UnityEngine
 
         internal class Invocation { public MonoBehaviour owner; public string method; public float at, rate; }
 
-        /// <summary>Set by Application.Quit: the host stops calling Frame.</summary>
-        public static bool QuitRequested { get; internal set; }
-
         /// <summary>Runs one frame of the player loop.</summary>
         public static void Frame()
         {
@@ -71,7 +68,6 @@ namespace UnityEngine
             s_Objects.Clear(); s_Behaviours.Clear(); s_Coroutines.Clear(); s_Invokes.Clear();
             s_PendingDestroy.Clear(); s_DelayedDestroy.Clear();
             s_FixedTime = 0f;
-            QuitRequested = false;
             Time.ResetClock();
             SceneManagement.SceneManager.ResetScenes();
             Resources.ClearCache();

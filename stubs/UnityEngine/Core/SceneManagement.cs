@@ -4,24 +4,12 @@ using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public struct Scene
     {
         internal int m_Handle;
         public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
-        public int handle { get { return m_Handle; } }
-        public bool isLoaded { get { return m_Handle != 0; } }
-        public bool IsValid() { return m_Handle != 0; }
-        public GameObject[] GetRootGameObjects()
-        {
-            var l = new List<GameObject>();
-            foreach (var go in EngineLoop.s_Objects) if (go.transform.parent == null && go.m_Scene == m_Handle && go) l.Add(go);
-            return l.ToArray();
-        }
-        public static bool operator ==(Scene a, Scene b) { return a.m_Handle == b.m_Handle; }
-        public static bool operator !=(Scene a, Scene b) { return a.m_Handle != b.m_Handle; }
         public override bool Equals(object o) { return o is Scene s && s.m_Handle == m_Handle; }
         public override int GetHashCode() { return m_Handle; }
     }
@@ -37,18 +25,13 @@ namespace UnityEngine.SceneManagement
         static SceneManager() { ResetScenes(); }
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static int sceneCount { get { return 1; } }
 
         public static Scene GetActiveScene() { return s_Active; }
 
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
         public static void LoadScene(string sceneName, LoadSceneMode mode) { Queue(sceneName, -1, mode); }
-        public static void LoadScene(int sceneBuildIndex) { LoadScene(sceneBuildIndex, LoadSceneMode.Single); }
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { Queue(null, sceneBuildIndex, mode); }
         public static AsyncOperation LoadSceneAsync(string sceneName) { return Queue(sceneName, -1, LoadSceneMode.Single); }
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return Queue(sceneName, -1, mode); }
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return Queue(null, sceneBuildIndex, LoadSceneMode.Single); }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) { return Queue(null, sceneBuildIndex, mode); }
 
         static AsyncOperation Queue(string name, int index, LoadSceneMode mode)
         {
@@ -66,7 +49,7 @@ namespace UnityEngine.SceneManagement
                 r.op.progress = 0.9f;
                 if (!r.op.allowSceneActivation) return;
                 s_Requests.RemoveAt(0);
-                var scene = new Scene { m_Handle = ++s_NextHandle, name = r.name, buildIndex = r.index };
+                var scene = new Scene { m_Handle = ++s_NextHandle, name = r.name };
                 if (r.mode == LoadSceneMode.Single)
                 {
                     foreach (var go in EngineLoop.s_Objects.ToArray())
@@ -82,7 +65,7 @@ namespace UnityEngine.SceneManagement
         {
             s_Requests.Clear();
             s_NextHandle = 1;
-            s_Active = new Scene { m_Handle = 1, name = "Main", buildIndex = 0 };
+            s_Active = new Scene { m_Handle = 1, name = "Main" };
         }
     }
 }

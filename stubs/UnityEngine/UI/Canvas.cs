@@ -12,7 +12,6 @@ namespace UnityEngine
     public sealed class CanvasRenderer : Component
     {
         private float m_Alpha = 1f;
-        public float GetAlpha() { return m_Alpha; }
         public void SetAlpha(float alpha) { m_Alpha = alpha; }
     }
 }

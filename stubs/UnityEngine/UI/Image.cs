@@ -10,7 +10,6 @@ namespace UnityEngine.UI
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
         public Sprite overrideSprite { get { return m_OverrideSprite != null ? m_OverrideSprite : m_Sprite; } set { m_OverrideSprite = value; } }
         public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
-        public override Texture mainTexture { get { return overrideSprite != null ? overrideSprite.texture : null; } }
 
         // The rect takes the pixel size of the sprite it shows.
         public void SetNativeSize()
@@ -39,6 +38,5 @@ namespace UnityEngine.UI
 
         public Texture texture { get { return m_Texture; } set { m_Texture = value; } }
         public Rect uvRect { get { return m_UVRect; } set { m_UVRect = value; } }
-        public override Texture mainTexture { get { return m_Texture; } }
     }
 }

@@ -7,14 +7,10 @@ namespace UnityEngine.UI
     public class InputField : Selectable
     {
         public class OnChangeEvent : UnityEvent<string> { }
-        public class SubmitEvent : UnityEvent<string> { }
 
         [SerializeField] protected string m_Text = string.Empty;
         [SerializeField] private int m_CharacterLimit;
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
-        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
-
-        public int characterLimit { get { return m_CharacterLimit; } set { m_CharacterLimit = value; text = m_Text; } }
 
         // A new text is cut to characterLimit (0 is no limit); a change raises onValueChanged.
         public string text
@@ -37,7 +33,6 @@ namespace UnityEngine.UI
         {
             public string text { get; set; }
             public OptionData() { }
-            public OptionData(string text) { this.text = text; }
         }
         public class DropdownEvent : UnityEvent<int> { }
 

@@ -1,4 +1,4 @@
-// Part of the stand-in for the Unity engine: the UGUI layout types (sizes are worked out when asked; groups place children only when their SetLayout methods are called).
+// Part of the stand-in for the Unity engine: the UGUI layout types (sizes are worked out when asked).
 using System;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
@@ -11,10 +11,8 @@ namespace UnityEngine.UI
         void CalculateLayoutInputVertical();
         float minWidth { get; }
         float preferredWidth { get; }
-        float flexibleWidth { get; }
         float minHeight { get; }
         float preferredHeight { get; }
-        float flexibleHeight { get; }
         int layoutPriority { get; }
     }
 
@@ -53,7 +51,7 @@ namespace UnityEngine.UI
     public class LayoutElement : UIBehaviour, ILayoutElement, ILayoutIgnorer
     {
         [SerializeField] private bool m_IgnoreLayout;
-        [SerializeField] private float m_MinWidth = -1, m_MinHeight = -1, m_PreferredWidth = -1, m_PreferredHeight = -1, m_FlexibleWidth = -1, m_FlexibleHeight = -1;
+        [SerializeField] private float m_MinWidth = -1, m_MinHeight = -1, m_PreferredWidth = -1, m_PreferredHeight = -1;
 
         public virtual bool ignoreLayout { get { return m_IgnoreLayout; } set { m_IgnoreLayout = value; } }
         public virtual void CalculateLayoutInputHorizontal() { }
@@ -62,14 +60,12 @@ namespace UnityEngine.UI
         public virtual float minHeight { get { return m_MinHeight; } set { m_MinHeight = value; } }
         public virtual float preferredWidth { get { return m_PreferredWidth; } set { m_PreferredWidth = value; } }
         public virtual float preferredHeight { get { return m_PreferredHeight; } set { m_PreferredHeight = value; } }
-        public virtual float flexibleWidth { get { return m_FlexibleWidth; } set { m_FlexibleWidth = value; } }
-        public virtual float flexibleHeight { get { return m_FlexibleHeight; } set { m_FlexibleHeight = value; } }
         public virtual int layoutPriority { get { return 1; } }
     }
 
     public class ContentSizeFitter : UIBehaviour
     {
-        public enum FitMode { Unconstrained, MinSize, PreferredSize }
+        public enum FitMode { Unconstrained, MinSize }
 
         [SerializeField] protected FitMode m_HorizontalFit = FitMode.Unconstrained;
         [SerializeField] protected FitMode m_VerticalFit = FitMode.Unconstrained;
@@ -117,15 +113,11 @@ namespace UnityEngine.UI
         }
 
         public abstract void CalculateLayoutInputVertical();
-        public abstract void SetLayoutHorizontal();
-        public abstract void SetLayoutVertical();
 
         public virtual float minWidth { get { return m_TotalMinSize.x; } }
         public virtual float preferredWidth { get { return m_TotalPreferredSize.x; } }
-        public virtual float flexibleWidth { get { return m_TotalFlexibleSize.x; } }
         public virtual float minHeight { get { return m_TotalMinSize.y; } }
         public virtual float preferredHeight { get { return m_TotalPreferredSize.y; } }
-        public virtual float flexibleHeight { get { return m_TotalFlexibleSize.y; } }
         public virtual int layoutPriority { get { return 0; } }
 
         protected void SetLayoutInputForAxis(float totalMin, float totalPreferred, float totalFlexible, int axis)
@@ -134,30 +126,9 @@ namespace UnityEngine.UI
             m_TotalPreferredSize[axis] = totalPreferred;
             m_TotalFlexibleSize[axis] = totalFlexible;
         }
-
-        // Anchors the child at the group's top-left and puts its edge pos along the axis (y grows downward).
-        protected void SetChildAlongAxis(RectTransform rect, int axis, float pos)
-        {
-            if (rect == null) return;
-            rect.anchorMin = new Vector2(0, 1);
-            rect.anchorMax = new Vector2(0, 1);
-            Vector2 p = rect.anchoredPosition;
-            float size = rect.sizeDelta[axis];
-            p[axis] = axis == 0 ? pos + size * rect.pivot.x : -pos - size * (1 - rect.pivot.y);
-            rect.anchoredPosition = p;
-        }
-
-        protected void SetChildAlongAxis(RectTransform rect, int axis, float pos, float size)
-        {
-            if (rect == null) return;
-            Vector2 s = rect.sizeDelta;
-            s[axis] = size;
-            rect.sizeDelta = s;
-            SetChildAlongAxis(rect, axis, pos);
-        }
     }
 
-    // Children keep their own sizes and are set one after another along the axis, spacing apart.
+    // Children keep their own sizes, one after another along the axis, spacing apart.
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
     {
         [SerializeField] protected float m_Spacing;
@@ -177,34 +148,12 @@ namespace UnityEngine.UI
             }
             SetLayoutInputForAxis(total, total, 0, axis);
         }
-
-        protected void SetChildrenAlongAxis(int axis, bool isVertical)
-        {
-            bool alongOtherAxis = isVertical ^ (axis == 1);
-            float pos = 0;
-            for (int i = 0; i < rectChildren.Count; i++)
-            {
-                RectTransform child = rectChildren[i];
-                SetChildAlongAxis(child, axis, alongOtherAxis ? 0 : pos);
-                pos += ChildSize(child, axis) + m_Spacing;
-            }
-        }
     }
 
     public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
     {
         public override void CalculateLayoutInputHorizontal() { base.CalculateLayoutInputHorizontal(); CalcAlongAxis(0, false); }
         public override void CalculateLayoutInputVertical() { CalculateLayoutInputHorizontal(); CalcAlongAxis(1, false); }
-        public override void SetLayoutHorizontal() { SetChildrenAlongAxis(0, false); }
-        public override void SetLayoutVertical() { SetChildrenAlongAxis(1, false); }
-    }
-
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
-    {
-        public override void CalculateLayoutInputHorizontal() { base.CalculateLayoutInputHorizontal(); CalcAlongAxis(0, true); }
-        public override void CalculateLayoutInputVertical() { CalculateLayoutInputHorizontal(); CalcAlongAxis(1, true); }
-        public override void SetLayoutHorizontal() { SetChildrenAlongAxis(0, true); }
-        public override void SetLayoutVertical() { SetChildrenAlongAxis(1, true); }
     }
 
     // Children fill the cells row by row.
@@ -247,19 +196,6 @@ namespace UnityEngine.UI
             int rows = Mathf.CeilToInt(rectChildren.Count / (float)Columns());
             float h = rows * m_CellSize.y + Mathf.Max(0, rows - 1) * m_Spacing.y;
             SetLayoutInputForAxis(h, h, 0, 1);
-        }
-
-        public override void SetLayoutHorizontal() { SetCellsAlongAxis(0); }
-        public override void SetLayoutVertical() { SetCellsAlongAxis(1); }
-
-        private void SetCellsAlongAxis(int axis)
-        {
-            int cols = Columns();
-            for (int i = 0; i < rectChildren.Count; i++)
-            {
-                int cell = axis == 0 ? i % cols : i / cols;
-                SetChildAlongAxis(rectChildren[i], axis, cell * (m_CellSize[axis] + m_Spacing[axis]), m_CellSize[axis]);
-            }
         }
     }
 }

@@ -9,7 +9,6 @@ namespace UnityEngine.UI
         [SerializeField] private int m_FontSize = 14;
 
         public virtual string text { get { return m_Text; } set { m_Text = value ?? string.Empty; } }
-        public int fontSize { get { return m_FontSize; } set { m_FontSize = value; } }
 
         // Rich-text tags take no room. A wide (CJK) character is fontSize wide, any other half that.
         private static readonly Regex s_Tags = new Regex("</?(b|i|size|color|material|quad)(=[^>]*)?>");
@@ -21,9 +20,7 @@ namespace UnityEngine.UI
         public virtual void CalculateLayoutInputHorizontal() { }
         public virtual void CalculateLayoutInputVertical() { }
         public virtual float minWidth { get { return 0; } }
-        public virtual float flexibleWidth { get { return -1; } }
         public virtual float minHeight { get { return 0; } }
-        public virtual float flexibleHeight { get { return -1; } }
         public virtual int layoutPriority { get { return 0; } }
 
         // Width of the widest line, unwrapped.
