@@ -1,6 +1,6 @@
 // The start: does the host's part of Unity's boot scene (the objects the code finds by name, with
-// their components) and then runs the player loop frame by frame, until Ctrl-C, the end of input,
-// Application.Quit or the optional --seconds N.
+// their components) and then runs the player loop frame by frame, until Ctrl-C, the end of input
+// or the optional --seconds N.
 using System;
 using System.Diagnostics;
 using System.Threading;
@@ -35,7 +35,7 @@ public static class Program
 
         CreateBootScene();
         Stopwatch clock = Stopwatch.StartNew();
-        while (!stop && !EngineLoop.QuitRequested && clock.Elapsed.TotalSeconds < seconds)
+        while (!stop && clock.Elapsed.TotalSeconds < seconds)
         {
             EngineLoop.Frame();
             Thread.Sleep(1000 / GameConst.TargetFrameRate);
