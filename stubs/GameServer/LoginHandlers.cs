@@ -42,9 +42,7 @@ namespace GameServer
             pbLoginAck ack = new pbLoginAck();
             ack.platform_uid = user.PlatformUid;
             ack.platform_id = login.platform_id;
-            // A user whose fight still runs is asked to rejoin it (1), with its address after the login batch.
-            Fight fight = Fight.Of(user);
-            ack.in_fight = fight != null ? 1 : 2;
+            ack.in_fight = 2;
             ack.is_new = user.IsNew ? 1 : 0;
             Session other = user.Session;
             if (other != null && other != r.Session && other.IsOpen)
@@ -64,6 +62,10 @@ namespace GameServer
             user.Token = login.token;
             user.Session = r.Session;
             r.Session.User = user;
+            // A user whose fight still runs is asked to rejoin it (1), with its address after the login batch.
+            Fight fight = Fight.Of(user);
+            if (fight != null)
+                ack.in_fight = 1;
             r.Server.Log("login " + user.PlatformUid + " as user " + user.Id + (created ? " (new)" : string.Empty));
 
             pbId32 time = new pbId32();
