@@ -57,6 +57,8 @@ namespace ELMEREX
             InitScene();
             _present.CheckFightPlayerCount();
             PresenterMgr.Instance.GetPresenter<PrefabPresent>("prefab").GetLotteryInfo();
+            // The season tips and level-up checks, and the fight result, read the season info.
+            PresenterMgr.Instance.GetPresenter<SeasonPresent>("season").GetModel().C2S_FightSeasonInit();
             _root.FightLvUp.SetActive(false);
             UpdateTips();
             CheckSeasonTip();
