@@ -82,7 +82,7 @@ namespace UnityEngine
             else if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
                 var go = new GameObject(shortName, true);
-                Debug.Log("Blank placeholder for the missing asset " + name + " (" + m_Root + ")");
+                Debug.Log("Blank placeholder for the missing asset " + name + " (" + (string.IsNullOrEmpty(m_Root) ? "no such bundle" : m_Root) + ")");
                 o = type == typeof(Object) || type == typeof(GameObject) ? (Object)go : go.AddComponent(type);
             }
             else if (!type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null) o = (Object)Activator.CreateInstance(type);
