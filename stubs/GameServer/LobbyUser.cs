@@ -20,6 +20,8 @@ namespace GameServer
         public readonly List<int> ChatBans = new List<int>();
         public int ChatConf;
         public int LotteryTime;
+        /// <summary>PvE levels whose first-clear award was taken.</summary>
+        public readonly List<int> PveAwarded = new List<int>();
         public int LotteryFreeTimes;
         public int NextMailId = 1;
 

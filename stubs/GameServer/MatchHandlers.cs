@@ -8,7 +8,8 @@ namespace GameServer
 {
     /// <summary>
     /// Message ids: 2523 players in fights per mode, 2501 start matching (then 2503 and 2101),
-    /// 2502 cancel matching, 2530 practice against bots.
+    /// 2502 cancel matching, 2530 practice against bots; 2220 the PvE levels whose first-clear award
+    /// is taken, 2221 take a level's first-clear award (the campaign itself is played on the client).
     /// </summary>
     public static class MatchHandlers
     {
@@ -21,6 +22,8 @@ namespace GameServer
             server.Handlers[2501] = StartMatch;
             server.Handlers[2502] = CancelMatch;
             server.Handlers[2530] = Practice;
+            server.Handlers[2220] = r => r.Reply(2220, PveAwarded(r.User));
+            server.Handlers[2221] = PveFirstAward;
         }
 
         /// <summary>True while the user is matching or in a fight.</summary>
@@ -119,6 +122,31 @@ namespace GameServer
             }
             FightHandlers.ReplyNow(r, 2530);
             Fight.Start(r.Server, new[] { r.User }, 4, null, kind == 1 ? 1 : 2);
+        }
+
+        private static pbId32R PveAwarded(User user)
+        {
+            pbId32R ids = new pbId32R();
+            if (user != null)
+                ids.id.AddRange(user.PveAwarded);
+            return ids;
+        }
+
+        /// <summary>A level's award (its levelInit row's award: item id, count) is given once.</summary>
+        private static void PveFirstAward(Request r)
+        {
+            int id = r.Read<pbId32>().id.GetValueOrDefault();
+            int[] award = GameConfig.Ints(GameConfig.Row("levelInit", id), "award");
+            if (r.User == null || r.User.PveAwarded.Contains(id) || award.Length < 2)
+            {
+                Lobby.Fail(r);
+                return;
+            }
+            r.User.PveAwarded.Add(id);
+            Lobby.Changes changes = new Lobby.Changes(r.User);
+            Lobby.Give(r.User, award[0], award[1], changes);
+            changes.Send(r);
+            r.Reply(2221, PveAwarded(r.User));
         }
     }
 }
