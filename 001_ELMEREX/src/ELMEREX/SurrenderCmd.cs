@@ -89,7 +89,8 @@ namespace ELMEREX
         {
             pbFightCmd info = new pbFightCmd();
             info.act = cid;
-            info.user_id = (PresenterMgr.Instance.GetPresenter<UserPresent>("user")).GetUserId();
+            // Players of a local battle are numbered by the battle, not by account.
+            info.user_id = BattleManager.Instance.CurrentBattle.LocalPlayer.NetViewId;
             pbRubikCube cube = new pbRubikCube();
             cube.fight_cmd = info;
             HandleUpdateData(cube);
