@@ -168,28 +168,7 @@ namespace ELMEREX.Tests
         {
             using (GameBoot boot = new GameBoot().LogIn())
             {
-                // The result's analytics read the season info, which the lobby requests as it opens;
-                // the practice window asks for the first-clear list as it opens.
-                SeasonModel season = GameBoot.P<SeasonPresent>("season").GetModel();
-                season.C2S_FightSeasonInit();
-                PracticeModel practice = GameBoot.P<PracticePresent>("practice").GetModel();
-                practice.C2S_PveFirstAwardInfo();
-                boot.RunUntil(() => season.FightSeasonInfo != null && practice.allAwardLevel != null, "the season info and the first-clear list (2220)");
-                GiveTheCubePrefabItsAnimator(1);
-                // Level 1's button, as PracticeView.ClickStartPve does.
-                GameBoot.P<PvePresent>("pve").LoadPveBattle(1);
-                BattleManager.battleType = BattleType.Pve;
-                PresenterMgr.Instance.OpenView("battleloading");
-                // The loading view's blank prefab stops it before it makes the battle; made as it does.
-                PveBattle battle = BattleManager.Instance.CreateBattle<PveBattle>();
-                battle.Init();
-                // The preload builds the level locally: cube, players and the level's triggers
-                // (the theme scene's camera is missing, so it stops there, before the rubik and views).
-                boot.RunUntil(() => battle.GetAllPlayers().Count == 2, "the level's players");
-                Assert.NotNull(battle.Cube);
-                Assert.Equal(99, Fight.RubikCube.battle_type);
-                Assert.Equal(new int?[] { 30, 10 }, Fight.RubikCube.role_list.Select(r => r.hp));
-                Assert.Equal("Preload", battle.GetState());
+                PveBattle battle = LoadCampaignLevel(boot);
                 // The rival's hp reaches 0, as the local attacks' hurt effects would bring it
                 // (attacks need the cube's pieces, which the blank prefab lacks); the level's trigger wins.
                 Fight.RubikCube.role_list.Single(r => r.user_id == 1).hp = 0;
@@ -201,6 +180,45 @@ namespace ELMEREX.Tests
                 boot.RunUntil(() => GameBoot.ViewMade("finish", "finish"), "the result screen");
                 Assert.Equal(1, GameBoot.P<MainPresent>("main").pveLevel);
             }
+        }
+
+        [Fact]
+        public void CampaignSurrenderTakesTheLocalPlayerOut()
+        {
+            using (GameBoot boot = new GameBoot().LogIn())
+            {
+                PveBattle battle = LoadCampaignLevel(boot);
+                Assert.True(FightCmdMgr.Instance.ExecuteCommand(FightCmdDefine.Surrender));
+                Assert.Equal(0, battle.LocalPlayer.RoleData.hp);
+            }
+        }
+
+        /// <summary>Logs in and loads campaign level 1 as its button does, up to the level's players.</summary>
+        private static PveBattle LoadCampaignLevel(GameBoot boot)
+        {
+            // The result's analytics read the season info, which the lobby requests as it opens;
+            // the practice window asks for the first-clear list as it opens.
+            SeasonModel season = GameBoot.P<SeasonPresent>("season").GetModel();
+            season.C2S_FightSeasonInit();
+            PracticeModel practice = GameBoot.P<PracticePresent>("practice").GetModel();
+            practice.C2S_PveFirstAwardInfo();
+            boot.RunUntil(() => season.FightSeasonInfo != null && practice.allAwardLevel != null, "the season info and the first-clear list (2220)");
+            GiveTheCubePrefabItsAnimator(1);
+            // Level 1's button, as PracticeView.ClickStartPve does.
+            GameBoot.P<PvePresent>("pve").LoadPveBattle(1);
+            BattleManager.battleType = BattleType.Pve;
+            PresenterMgr.Instance.OpenView("battleloading");
+            // The loading view's blank prefab stops it before it makes the battle; made as it does.
+            PveBattle battle = BattleManager.Instance.CreateBattle<PveBattle>();
+            battle.Init();
+            // The preload builds the level locally: cube, players and the level's triggers
+            // (the theme scene's camera is missing, so it stops there, before the rubik and views).
+            boot.RunUntil(() => battle.GetAllPlayers().Count == 2, "the level's players");
+            Assert.NotNull(battle.Cube);
+            Assert.Equal(99, Fight.RubikCube.battle_type);
+            Assert.Equal(new int?[] { 30, 10 }, Fight.RubikCube.role_list.Select(r => r.hp));
+            Assert.Equal("Preload", battle.GetState());
+            return battle;
         }
 
         [Fact]
