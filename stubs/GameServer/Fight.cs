@@ -46,6 +46,8 @@ namespace GameServer
         private const int PropAttack = 100001, PropShield = 100002, PropHeal = 100003, PropRotate = 100004;
         private const int ConsumeDice = 500001, ConsumeTime = 500002;
         private const int CubeRepairRounds = 3;
+        /// <summary>Seats of a fight at most.</summary>
+        public const int MaxSeats = 3;
 
         /// <summary>Pauses (ms) of the stage machine and the bots; tests may shorten them.</summary>
         public static int StepDelay = 1000, TransitionDelay = 3000, LoadingTimeout = 30000, PrefinishTimeout = 5000;
@@ -95,7 +97,7 @@ namespace GameServer
 
         /// <summary>
         /// Starts a fight between the users (in turn order), filled with bots up to
-        /// users + bots seats (3 at most), and sends each user 2101 with the fight address on its
+        /// users + bots seats (MaxSeats at most), and sends each user 2101 with the fight address on its
         /// game link. battleType is the pbRubikCube.battle_type (1 room, 2 normal, 3 ranking,
         /// 4 practice, 5 dungeon); the rule's unset fields come from the game's config.
         /// Call it under Server.Sync.
@@ -109,8 +111,7 @@ namespace GameServer
             foreach (User user in users)
             {
                 arena.FightOf[user] = fight;
-                if (user.Session != null)
-                    user.Session.Push(2101, fight.Address());
+                user.Push(2101, fight.Address());
             }
             server.Log("fight " + fight.Id + " (type " + battleType + ") for " + string.Join(", ", fight.Roles.Select(r => r.Role.nickname)));
             fight.Later(LoadingTimeout, fight.BeginTransition);
@@ -119,7 +120,7 @@ namespace GameServer
 
         private void Setup(IList<User> users, int battleType, int subType, pbFightRule rule, int bots)
         {
-            int seats = Math.Min(3, users.Count + bots);
+            int seats = Math.Min(MaxSeats, users.Count + bots);
             Cube.battle_type = battleType;
             Cube.sub_battle_type = subType;
             Cube.rule = rule;
@@ -143,7 +144,7 @@ namespace GameServer
                 role.hp = rule.hp_limit;
                 role.shield = 0;
                 foreach (int prop in new[] { PropAttack, PropShield, PropHeal, PropRotate })
-                    role.goods_list.Add(Kv(prop, 1));
+                    role.goods_list.Add(Lobby.Kv(prop, 1));
                 if (user != null)
                 {
                     foreach (pbBagConsumeProp prop in user.Props)
@@ -692,10 +693,8 @@ namespace GameServer
                 if (dungeon != null)
                 {
                     dungeon.status = 1;
-                    pbDungeonData change = new pbDungeonData();
-                    change.list.AddRange(role.User.Dungeons);
                     if (role.User.Session != null)
-                        role.User.Session.Push(7002, change);
+                        FightHandlers.PushDungeons(role.User.Session, role.User);
                 }
             }
             Server.Log("fight " + Id + " over: " + string.Join(", ", ranked.Select(r => r.Role.nickname)));
@@ -763,14 +762,6 @@ namespace GameServer
             return update;
         }
 
-        private static pbKv Kv(int key, int value)
-        {
-            pbKv kv = new pbKv();
-            kv.key = key;
-            kv.value = value;
-            return kv;
-        }
-
         private static int Goods(FightRole role, int prop)
         {
             pbKv kv = role.Role.goods_list.Find(g => g.key == prop);
@@ -781,7 +772,7 @@ namespace GameServer
         {
             pbKv kv = role.Role.goods_list.Find(g => g.key == prop);
             if (kv == null)
-                role.Role.goods_list.Add(Kv(prop, count));
+                role.Role.goods_list.Add(Lobby.Kv(prop, count));
             else
                 kv.value += count;
         }

@@ -35,9 +35,6 @@ namespace GameServer
     /// </summary>
     public static class FightHandlers
     {
-        /// <summary>pbError codes: 1 a failed request (tip), 2001 dropped silently by the client, 2002 a room error, 2004 the fight is gone.</summary>
-        public const int ErrFail = 1, ErrQuiet = 2001, ErrRoom = 2002, ErrNoFight = 2004;
-
         public static void Register(Server server)
         {
             server.Handlers[2102] = LoginFight;
@@ -52,12 +49,6 @@ namespace GameServer
             server.Handlers[7003] = DungeonStart;
             MatchHandlers.Register(server);
             RoomHandlers.Register(server);
-        }
-
-        /// <summary>Sends a reply block at once, before the pushes the handler makes next.</summary>
-        public static void ReplyNow(Request r, short id, object message = null)
-        {
-            r.Session.Send(r.Serial, new List<KeyValuePair<short, byte[]>> { new KeyValuePair<short, byte[]>(id, Session.Encode(message)) });
         }
 
         /// <summary>
@@ -103,15 +94,21 @@ namespace GameServer
         {
             FightRole role = r.Session.Tag as FightRole;
             if (role == null || !role.Fight.Act(role, r.Read<pbFightCmd>()))
-                Lobby.Fail(r, ErrQuiet);
+                Lobby.Fail(r, Lobby.ErrQuiet);
+        }
+
+        /// <summary>The fight the link plays in or watches, or null.</summary>
+        private static Fight FightOf(Session link)
+        {
+            FightRole role = link.Tag as FightRole;
+            return role != null ? role.Fight : link.Tag as Fight;
         }
 
         private static void FullData(Request r)
         {
-            FightRole role = r.Session.Tag as FightRole;
-            Fight fight = role != null ? role.Fight : r.Session.Tag as Fight;
+            Fight fight = FightOf(r.Session);
             if (fight == null)
-                Lobby.Fail(r, ErrNoFight);
+                Lobby.Fail(r, Lobby.ErrNoFight);
             else
                 r.Reply(2114, fight.Full());
         }
@@ -119,8 +116,7 @@ namespace GameServer
         /// <summary>Observer chat goes to everyone on the fight, the sender included.</summary>
         private static void ObserverChat(Request r)
         {
-            FightRole role = r.Session.Tag as FightRole;
-            Fight fight = role != null ? role.Fight : r.Session.Tag as Fight;
+            Fight fight = FightOf(r.Session);
             if (fight != null)
                 fight.PushAll(2130, r.Read<pbObChat>());
         }
@@ -153,7 +149,7 @@ namespace GameServer
             Fight fight;
             if (!Arena.Of(r.Server).Fights.TryGetValue(r.Read<pbObFight>().fight_id.GetValueOrDefault(), out fight))
             {
-                Lobby.Fail(r, ErrNoFight);
+                Lobby.Fail(r, Lobby.ErrNoFight);
                 return;
             }
             r.Reply(2101, fight.Address());
@@ -184,16 +180,24 @@ namespace GameServer
             r.Reply(2210, board);
         }
 
+        /// <summary>Sends the user's dungeons (7002) to the link.</summary>
+        public static void PushDungeons(Session link, User user)
+        {
+            pbDungeonData change = new pbDungeonData();
+            change.list.AddRange(user.Dungeons);
+            link.Push(7002, change);
+        }
+
         /// <summary>Starts dungeon 7003 pbId32{id}: the dungeon is marked in progress (7002) and a fight against a bot begins.</summary>
         private static void DungeonStart(Request r)
         {
             int id = r.Read<pbId32>().id.GetValueOrDefault();
-            if (Fight.Of(r.User) != null || MatchHandlers.Busy(r.User))
+            if (MatchHandlers.Busy(r.User))
             {
-                Lobby.Fail(r, ErrFail);
+                Lobby.Fail(r);
                 return;
             }
-            ReplyNow(r, 7003);
+            r.ReplyNow(7003);
             pbDungeon dungeon = r.User.Dungeons.Find(d => d.id == id);
             if (dungeon == null)
             {
@@ -202,9 +206,7 @@ namespace GameServer
                 r.User.Dungeons.Add(dungeon);
             }
             dungeon.status = 0;
-            pbDungeonData change = new pbDungeonData();
-            change.list.AddRange(r.User.Dungeons);
-            r.Session.Push(7002, change);
+            PushDungeons(r.Session, r.User);
             Fight.Start(r.Server, new[] { r.User }, 5, null, 1);
         }
     }

@@ -13,11 +13,11 @@ namespace GameServer
     public static class Lobby
     {
         public const int Diamond = 1, Gold = 2, Ticket = 5;
-        public const int ErrFail = 1;
+        /// <summary>pbError codes: 1 a failed request (tip), 2001 dropped silently by the client, 2002 a room error, 2004 the fight is gone.</summary>
+        public const int ErrFail = 1, ErrQuiet = 2001, ErrRoom = 2002, ErrNoFight = 2004;
 
         public static void Register(Server server)
         {
-            GameConfig.Load(server.AssetsDir);
             SeasonHandlers.Register(server);
             MailHandlers.Register(server);
             TaskHandlers.Register(server);
@@ -51,10 +51,21 @@ namespace GameServer
             r.Server.Log("refused " + r.Id + " (error " + code + ")");
         }
 
-        public static User Find(Request r, int? id)
+        /// <summary>Answers with the message, or a 9001 error when the link has no user.</summary>
+        public static void Answer(Request r, short id, object message)
         {
-            User user;
-            return r.Server.UsersById.TryGetValue(id.GetValueOrDefault(), out user) ? user : null;
+            if (r.User == null)
+                Fail(r);
+            else
+                r.Reply(id, message);
+        }
+
+        public static pbKv Kv(int key, int value)
+        {
+            pbKv kv = new pbKv();
+            kv.key = key;
+            kv.value = value;
+            return kv;
         }
 
         public static int NextDay()
@@ -184,7 +195,6 @@ namespace GameServer
             {
                 User = user;
                 Delta.id = user.Id;
-                Delta.nickname = user.Info.nickname;
             }
 
             public void Currency()

@@ -59,7 +59,6 @@ namespace GameServer
                 other.User = null;
             }
             ack.ret = 0;
-            user.Token = login.token;
             user.Session = r.Session;
             r.Session.User = user;
             // A user whose fight still runs is asked to rejoin it (1), with its address after the login batch.
@@ -97,8 +96,8 @@ namespace GameServer
         {
             pbSessionCheck check = r.Read<pbSessionCheck>();
             pbSessionCheckAck ack = new pbSessionCheckAck();
-            User user;
-            if (r.Server.UsersById.TryGetValue(check.user_id.GetValueOrDefault(), out user))
+            User user = r.Server.FindUser(check.user_id);
+            if (user != null)
             {
                 user.Session = r.Session;
                 r.Session.User = user;

@@ -14,7 +14,7 @@ namespace GameServer
     public static class MatchHandlers
     {
         /// <summary>Seats of a matched fight, and how long (ms) a player waits for others before bots fill the seats.</summary>
-        public static int Seats = 3, MatchWait = 3000;
+        public static int Seats = Fight.MaxSeats, MatchWait = 3000;
 
         public static void Register(Server server)
         {
@@ -57,10 +57,10 @@ namespace GameServer
             pbMatchType type = r.Read<pbMatchType>();
             if (Busy(r.User))
             {
-                Lobby.Fail(r, FightHandlers.ErrFail);
+                Lobby.Fail(r);
                 return;
             }
-            FightHandlers.ReplyNow(r, 2501, type);
+            r.ReplyNow(2501, type);
             Arena arena = Arena.Of(r.Server);
             arena.Matching[r.User] = type;
             if (!TryMatch(r.Server, type, false))
@@ -95,8 +95,8 @@ namespace GameServer
                 role.name = user.Info.nickname;
                 success.role_list.Add(role);
             }
-            foreach (User user in users.Where(u => u.Session != null))
-                user.Session.Push(2503, success);
+            foreach (User user in users)
+                user.Push(2503, success);
             Fight.Start(server, users, type.type.GetValueOrDefault(2), null, Seats - users.Count, type.sub_type.GetValueOrDefault());
             return true;
         }
@@ -117,10 +117,10 @@ namespace GameServer
             int kind = r.Read<int>();
             if (Busy(r.User))
             {
-                Lobby.Fail(r, FightHandlers.ErrFail);
+                Lobby.Fail(r);
                 return;
             }
-            FightHandlers.ReplyNow(r, 2530);
+            r.ReplyNow(2530);
             Fight.Start(r.Server, new[] { r.User }, 4, null, kind == 1 ? 1 : 2);
         }
 

@@ -80,7 +80,7 @@ namespace GameServer
 
         private static void Card(Request r)
         {
-            User other = Lobby.Find(r, r.Read<pbSearchUser>().user_id);
+            User other = r.Server.FindUser(r.Read<pbSearchUser>().user_id);
             if (other == null)
             {
                 Lobby.Fail(r);

@@ -46,8 +46,8 @@ namespace GameServer
         /// <summary>Pushes a message to the members' game links, but the excepted one.</summary>
         public void Push(short id, object message, User except = null)
         {
-            foreach (User member in Members.Where(m => m != except && m.Session != null))
-                member.Session.Push(id, message);
+            foreach (User member in Members.Where(m => m != except))
+                member.Push(id, message);
         }
     }
 
@@ -58,7 +58,7 @@ namespace GameServer
     /// </summary>
     public static class RoomHandlers
     {
-        public static int MaxMembers = 3;
+        public static int MaxMembers = Fight.MaxSeats;
 
         public static void Register(Server server)
         {
@@ -93,8 +93,9 @@ namespace GameServer
         private static void Create(Request r)
         {
             pbFightRule rule = r.Read<pbFightRule>();
-            if (RoomOf(r) != null)
-                Remove(r.Server, RoomOf(r), r.User);
+            Room old = RoomOf(r);
+            if (old != null)
+                Remove(r.Server, old, r.User);
             Room room = new Room();
             room.Rule = Fight.FillRule(rule, 1, 1);
             room.Members.Add(r.User);
@@ -113,11 +114,12 @@ namespace GameServer
             if (!arena.Rooms.TryGetValue(r.Read<pbRoom>().id.GetValueOrDefault(), out room) || room.Members.Count >= MaxMembers
                 || room.Members.Any(m => Fight.Of(m) != null) || MatchHandlers.Busy(r.User))
             {
-                Lobby.Fail(r, FightHandlers.ErrRoom);
+                Lobby.Fail(r, Lobby.ErrRoom);
                 return;
             }
-            if (RoomOf(r) != null && RoomOf(r) != room)
-                Remove(r.Server, RoomOf(r), r.User);
+            Room old = RoomOf(r);
+            if (old != null && old != room)
+                Remove(r.Server, old, r.User);
             if (!room.Members.Contains(r.User))
                 room.Members.Add(r.User);
             arena.RoomOf[r.User] = room;
@@ -161,10 +163,10 @@ namespace GameServer
             if (room == null || room.Members[0] != r.User || room.Members.Skip(1).Any(m => !room.Ready.Contains(m))
                 || (room.Members.Count < MaxMembers && room.Rule.robot.GetValueOrDefault() != 1) || room.Members.Any(m => Fight.Of(m) != null))
             {
-                Lobby.Fail(r, FightHandlers.ErrRoom);
+                Lobby.Fail(r, Lobby.ErrRoom);
                 return;
             }
-            FightHandlers.ReplyNow(r, 2006);
+            r.ReplyNow(2006);
             room.Ready.Clear();
             Fight.Start(r.Server, room.Members, 1, room.Rule, MaxMembers - room.Members.Count);
         }
@@ -174,22 +176,19 @@ namespace GameServer
         {
             pbId32 friend = r.Read<pbId32>();
             Room room = RoomOf(r);
-            User invited;
-            if (room == null || !r.Server.UsersById.TryGetValue(friend.id.GetValueOrDefault(), out invited))
+            User invited = r.Server.FindUser(friend.id);
+            if (room == null || invited == null)
             {
-                Lobby.Fail(r, FightHandlers.ErrRoom);
+                Lobby.Fail(r, Lobby.ErrRoom);
                 return;
             }
             room.Invites[invited.Id] = r.User;
             r.Reply(2011, friend);
-            if (invited.Session != null)
-            {
-                pbRoomInvite invite = new pbRoomInvite();
-                invite.room_id = room.Id;
-                invite.user_id = r.User.Id;
-                invite.nickname = r.User.Info.nickname;
-                invited.Session.Push(2016, invite);
-            }
+            pbRoomInvite invite = new pbRoomInvite();
+            invite.room_id = room.Id;
+            invite.user_id = r.User.Id;
+            invite.nickname = r.User.Info.nickname;
+            invited.Push(2016, invite);
         }
 
         /// <summary>The inviter (or the host) gets 2013 with the refusing user's id.</summary>
@@ -203,11 +202,11 @@ namespace GameServer
             r.Reply(2012);
             if (room != null)
                 room.Invites.Remove(r.User.Id);
-            if (inviter != null && inviter.Session != null)
+            if (inviter != null)
             {
                 pbId32 refused = new pbId32();
                 refused.id = r.User.Id;
-                inviter.Session.Push(2013, refused);
+                inviter.Push(2013, refused);
             }
         }
 
@@ -219,11 +218,11 @@ namespace GameServer
             User kicked = room != null ? room.Members.Find(m => m.Id == target.id) : null;
             if (kicked == null || room.Members[0] != r.User || kicked == r.User)
             {
-                Lobby.Fail(r, FightHandlers.ErrRoom);
+                Lobby.Fail(r, Lobby.ErrRoom);
                 return;
             }
             room.Push(2014, target, r.User);
-            FightHandlers.ReplyNow(r, 2014, target);
+            r.ReplyNow(2014, target);
             Remove(r.Server, room, kicked);
         }
 
@@ -234,7 +233,7 @@ namespace GameServer
             Room room = RoomOf(r);
             if (room == null)
             {
-                Lobby.Fail(r, FightHandlers.ErrQuiet);
+                Lobby.Fail(r, Lobby.ErrQuiet);
                 return;
             }
             if (chat.user_id != -1)
@@ -247,14 +246,14 @@ namespace GameServer
             Room room = RoomOf(r);
             if (room == null)
             {
-                Lobby.Fail(r, FightHandlers.ErrRoom);
+                Lobby.Fail(r, Lobby.ErrRoom);
                 return;
             }
             if (ready)
                 room.Ready.Add(r.User);
             else
                 room.Ready.Remove(r.User);
-            FightHandlers.ReplyNow(r, ready ? (short)2017 : (short)2018);
+            r.ReplyNow(ready ? (short)2017 : (short)2018);
             pbRoom delta = Delta();
             pbRoomRole role = new pbRoomRole();
             role.id = r.User.Id;
@@ -270,7 +269,7 @@ namespace GameServer
             Room room = RoomOf(r);
             if (room == null || room.Members[0] != r.User)
             {
-                Lobby.Fail(r, FightHandlers.ErrRoom);
+                Lobby.Fail(r, Lobby.ErrRoom);
                 return;
             }
             ProtoBuf.Serializer.Merge(new System.IO.MemoryStream(r.Body), room.Rule);

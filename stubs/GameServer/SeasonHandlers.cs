@@ -17,21 +17,13 @@ namespace GameServer
 
         public static void Register(Server server)
         {
-            server.Handlers[2520] = r => Answer(r, 2520, Info(r.Server, r.User));
+            server.Handlers[2520] = r => Lobby.Answer(r, 2520, Info(r.Server, r.User));
             server.Handlers[2521] = Ranking;
             server.Handlers[2522] = Reward;
-            server.Handlers[2524] = r => Answer(r, 2524, Daily(r.User));
+            server.Handlers[2524] = r => Lobby.Answer(r, 2524, Daily(r.User));
             server.Handlers[2525] = GetDaily;
-            server.Handlers[5001] = r => Answer(r, 5001, Shop(r.Server, r.User));
+            server.Handlers[5001] = r => Lobby.Answer(r, 5001, Shop(r.Server, r.User));
             server.Handlers[5002] = Buy;
-        }
-
-        private static void Answer(Request r, short id, object message)
-        {
-            if (r.User == null)
-                Lobby.Fail(r);
-            else
-                r.Reply(id, message);
         }
 
         /// <summary>The Fight_levels row whose [min, max] condition holds the score (else the last row).</summary>
@@ -146,25 +138,21 @@ namespace GameServer
             if (!string.IsNullOrEmpty(rewards))
             {
                 foreach (JsonElement pair in JsonDocument.Parse(rewards).RootElement.EnumerateArray())
-                {
-                    pbKv kv = new pbKv();
-                    kv.key = pair[0].GetInt32();
-                    kv.value = pair[1].GetInt32();
-                    daily.rewards.Add(kv);
-                }
+                    daily.rewards.Add(Lobby.Kv(pair[0].GetInt32(), pair[1].GetInt32()));
             }
             return daily;
         }
 
         private static void GetDaily(Request r)
         {
-            if (r.User == null || Daily(r.User).is_reward != 1)
+            pbSeasonDailyReward daily = r.User == null ? null : Daily(r.User);
+            if (daily == null || daily.is_reward != 1)
             {
                 Lobby.Fail(r);
                 return;
             }
             Lobby.Changes changes = new Lobby.Changes(r.User);
-            foreach (pbKv kv in Daily(r.User).rewards)
+            foreach (pbKv kv in daily.rewards)
                 Lobby.Give(r.User, kv.key.GetValueOrDefault(), kv.value.GetValueOrDefault(), changes);
             r.User.DailyRewardTime = Server.Now();
             changes.Season = true;

@@ -37,8 +37,6 @@ namespace GameServer
         public int FightPort { get; private set; }
         public string ResVersion { get; private set; }
         public string ClientVersion { get; private set; }
-        /// <summary>The game's StreamingAssets folder in use, or null.</summary>
-        public string AssetsDir { get; private set; }
 
         /// <summary>Request handlers by message id; one for every link. Handlers run one at a time, under Sync.</summary>
         public readonly Dictionary<short, Handler> Handlers = new Dictionary<short, Handler>();
@@ -98,6 +96,13 @@ namespace GameServer
             return user;
         }
 
+        /// <summary>The user of an id, or null.</summary>
+        public User FindUser(int? id)
+        {
+            User user;
+            return UsersById.TryGetValue(id.GetValueOrDefault(), out user) ? user : null;
+        }
+
         public static int Now()
         {
             return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
@@ -105,7 +110,7 @@ namespace GameServer
 
         private void Open()
         {
-            string assets = AssetsDir = mOptions.AssetsDir ?? FindAssetsDir();
+            string assets = mOptions.AssetsDir ?? FindAssetsDir();
             mCdnDir = mOptions.CdnDir ?? assets;
             string[] lines = assets != null && File.Exists(Path.Combine(assets, "version.txt")) ? File.ReadAllLines(Path.Combine(assets, "version.txt")) : new string[0];
             if (lines.Length < 2)
@@ -113,6 +118,7 @@ namespace GameServer
             ResVersion = lines.Length > 0 ? lines[0].Trim() : "1.0.0";
             ClientVersion = lines.Length > 1 ? lines[1].Trim() : "0.7.0";
 
+            GameConfig.Load(assets);
             LoginHandlers.Register(this);
             FightHandlers.Register(this);
             Lobby.Register(this);

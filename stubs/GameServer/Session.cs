@@ -22,7 +22,6 @@ namespace GameServer
     public sealed class Session
     {
         public const byte RequestDH = 1;
-        public const byte NonEncryptStream = 0;
         public const byte EncryptStream = 1;
         public const int MaxBody = short.MaxValue - 2;
 
@@ -50,10 +49,16 @@ namespace GameServer
 
         public bool IsOpen { get { return mOpen; } }
 
-        /// <summary>Sends the messages as one packet with header id 0 (a push).</summary>
+        /// <summary>Sends the message as one packet with header id 0 (a push).</summary>
         public void Push(short id, object message = null)
         {
-            Send(0, new List<KeyValuePair<short, byte[]>> { new KeyValuePair<short, byte[]>(id, Encode(message)) });
+            Send(0, id, message);
+        }
+
+        /// <summary>Sends one message as one packet under the given header id.</summary>
+        public void Send(short header, short id, object message)
+        {
+            Send(header, new List<KeyValuePair<short, byte[]>> { new KeyValuePair<short, byte[]>(id, Encode(message)) });
         }
 
         /// <summary>Sends the blocks (message id, body) as one packet under the given header id.</summary>
@@ -125,8 +130,7 @@ namespace GameServer
             catch (ObjectDisposedException) { }
             finally
             {
-                mOpen = false;
-                mClient.Close();
+                Close();
                 Server.Closed(this);
             }
         }
@@ -201,6 +205,12 @@ namespace GameServer
         public void Reply(short id, object message = null)
         {
             Replies.Add(new KeyValuePair<short, byte[]>(id, Session.Encode(message)));
+        }
+
+        /// <summary>Sends a reply block at once, before the pushes the handler makes next.</summary>
+        public void ReplyNow(short id, object message = null)
+        {
+            Session.Send(Serial, id, message);
         }
     }
 }

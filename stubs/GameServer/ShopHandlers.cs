@@ -20,24 +20,16 @@ namespace GameServer
 
         public static void Register(Server server)
         {
-            server.Handlers[3001] = r => Answer(r, 3001, r.User == null ? null : r.User.Setting);
+            server.Handlers[3001] = r => Lobby.Answer(r, 3001, r.User == null ? null : r.User.Setting);
             server.Handlers[3002] = Change;
             server.Handlers[3003] = Buy;
             server.Handlers[3004] = ChangeItem;
             server.Handlers[3005] = Reset;
             server.Handlers[3006] = ChangeSkin;
             server.Handlers[3007] = Unlock;
-            server.Handlers[3030] = r => Answer(r, 3030, r.User == null ? null : LotteryInfo(r.User));
+            server.Handlers[3030] = r => Lobby.Answer(r, 3030, r.User == null ? null : LotteryInfo(r.User));
             server.Handlers[3031] = Lottery;
             server.Handlers[13007] = Gacha;
-        }
-
-        private static void Answer(Request r, short id, object message)
-        {
-            if (message == null)
-                Lobby.Fail(r);
-            else
-                r.Reply(id, message);
         }
 
         /// <summary>The lottery goods ids (Lottery_goodss), which are also the lineup's items.</summary>
@@ -219,9 +211,7 @@ namespace GameServer
             SetGoods(user, lottery.show_reward);
             user.Setting.lottery_times = (user.Setting.lottery_times.GetValueOrDefault() + 1) % Math.Max(GameConfig.Const("lottery_special_count", 10), 1);
             List<JsonElement> rewards = GameConfig.Table("Lottery");
-            pbKv gold = new pbKv();
-            gold.key = Lobby.Gold;
-            gold.value = rewards.Count == 0 ? 100 : GameConfig.Int(rewards[sRandom.Next(rewards.Count)], "reward", 100);
+            pbKv gold = Lobby.Kv(Lobby.Gold, rewards.Count == 0 ? 100 : GameConfig.Int(rewards[sRandom.Next(rewards.Count)], "reward", 100));
             lottery.reward = new pbKvs();
             lottery.reward.list.Add(gold);
             Lobby.Give(user, Lobby.Gold, gold.value.Value, changes);

@@ -13,26 +13,18 @@ namespace GameServer
     {
         public static void Register(Server server)
         {
-            server.Handlers[13041] = r => Reply(r, 13041, Follows(r.Server, r.User));
-            server.Handlers[13042] = r => Reply(r, 13042, Followers(r.Server, r.User));
+            server.Handlers[13041] = r => Lobby.Answer(r, 13041, Follows(r.Server, r.User));
+            server.Handlers[13042] = r => Lobby.Answer(r, 13042, Followers(r.Server, r.User));
             server.Handlers[13043] = Follow;
             server.Handlers[13044] = Unfollow;
-            server.Handlers[13045] = r => Reply(r, 13045, Follows(r.Server, r.User));
+            server.Handlers[13045] = r => Lobby.Answer(r, 13045, Follows(r.Server, r.User));
             server.Handlers[13046] = Relations;
             server.Handlers[6001] = NewMessages;
             server.Handlers[6003] = Send;
             server.Handlers[6004] = Ban;
             server.Handlers[6005] = Query;
-            server.Handlers[6006] = r => Reply(r, 6006, Conf(r.User));
+            server.Handlers[6006] = r => Lobby.Answer(r, 6006, Conf(r.User));
             server.Handlers[6007] = SetConf;
-        }
-
-        private static void Reply(Request r, short id, object message)
-        {
-            if (r.User == null)
-                Lobby.Fail(r);
-            else
-                r.Reply(id, message);
         }
 
         public static int Relation(User viewer, User other)
@@ -109,7 +101,7 @@ namespace GameServer
 
         private static void Follow(Request r)
         {
-            User user = r.User, other = Lobby.Find(r, r.Read<pbId32>().id);
+            User user = r.User, other = r.Server.FindUser(r.Read<pbId32>().id);
             if (user == null || other == null || other == user || user.Follows.ContainsKey(other.Id)
                 || user.Follows.Count >= GameConfig.Const("follow_max", 50))
             {
@@ -124,7 +116,7 @@ namespace GameServer
         private static void Unfollow(Request r)
         {
             pbId32 id = r.Read<pbId32>();
-            User user = r.User, other = Lobby.Find(r, id.id);
+            User user = r.User, other = r.Server.FindUser(id.id);
             if (user == null || other == null || !user.Follows.Remove(other.Id))
             {
                 Lobby.Fail(r);
@@ -139,11 +131,8 @@ namespace GameServer
             pbKvs kvs = new pbKvs();
             foreach (int id in r.Read<pbId32R>().id)
             {
-                User other = Lobby.Find(r, id);
-                pbKv kv = new pbKv();
-                kv.key = id;
-                kv.value = other == null || r.User == null ? 0 : Relation(r.User, other);
-                kvs.list.Add(kv);
+                User other = r.Server.FindUser(id);
+                kvs.list.Add(Lobby.Kv(id, other == null || r.User == null ? 0 : Relation(r.User, other)));
             }
             r.Reply(13046, kvs);
         }
@@ -164,7 +153,7 @@ namespace GameServer
         private static void Send(Request r)
         {
             pbChatSend send = r.Read<pbChatSend>();
-            User user = r.User, other = Lobby.Find(r, send.user_id);
+            User user = r.User, other = r.Server.FindUser(send.user_id);
             if (user == null || other == null || other == user || string.IsNullOrEmpty(send.content) || other.ChatBans.Contains(user.Id))
             {
                 Lobby.Fail(r);
@@ -190,7 +179,7 @@ namespace GameServer
         private static void Ban(Request r)
         {
             pbChatBan ban = r.Read<pbChatBan>();
-            if (r.User == null || Lobby.Find(r, ban.user_id) == null)
+            if (r.User == null || r.Server.FindUser(ban.user_id) == null)
             {
                 Lobby.Fail(r);
                 return;
@@ -207,7 +196,7 @@ namespace GameServer
             pbChatUserQuery query = r.Read<pbChatUserQuery>();
             foreach (int id in query.ids)
             {
-                User other = Lobby.Find(r, id);
+                User other = r.Server.FindUser(id);
                 pbChatUser user = new pbChatUser();
                 user.user_id = id;
                 user.nickname = other == null ? string.Empty : other.Info.nickname;

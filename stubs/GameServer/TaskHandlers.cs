@@ -77,10 +77,7 @@ namespace GameServer
                 if (award.Length < 2)
                     continue;
                 Lobby.Give(r.User, award[0], award[1], changes);
-                pbKv kv = new pbKv();
-                kv.key = award[0];
-                kv.value = award[1];
-                reward.rewards.Add(kv);
+                reward.rewards.Add(Lobby.Kv(award[0], award[1]));
             }
             pbTaskUpdate update = new pbTaskUpdate();
             update.update_list.Add(task);

@@ -8,7 +8,6 @@ namespace GameServer
     {
         public readonly int Id;
         public readonly string PlatformUid;
-        public string Token;
         /// <summary>The game link the user is logged in on, or null.</summary>
         public Session Session;
         /// <summary>True until the first login has been answered.</summary>
@@ -47,6 +46,13 @@ namespace GameServer
             Setting.tower_list.Add(400001);
             Setting.dice_list.Add(200001);
             Lobby.NewUser(this);
+        }
+
+        /// <summary>Pushes a message to the user's game link, if it has one.</summary>
+        public void Push(short id, object message)
+        {
+            if (Session != null)
+                Session.Push(id, message);
         }
     }
 }
