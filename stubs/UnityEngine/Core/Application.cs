@@ -16,7 +16,7 @@ namespace UnityEngine
         // UNITY_DATA_PATH, else 001_ELMEREX/Assets under the current folder.
         public static string dataPath
         {
-            get { return s_DataPath ?? (s_DataPath = Path.GetFullPath(Environment.GetEnvironmentVariable("UNITY_DATA_PATH") ?? Path.Combine("001_ELMEREX", "Assets")).Replace('\\', '/').TrimEnd('/')); }
+            get { return s_DataPath ?? (s_DataPath = FullPath(Environment.GetEnvironmentVariable("UNITY_DATA_PATH") ?? Path.Combine("001_ELMEREX", "Assets"))); }
         }
         public static string streamingAssetsPath { get { return dataPath + "/StreamingAssets"; } }
         // UNITY_PERSISTENT_DATA_PATH, else a folder under the user's home.
@@ -26,14 +26,15 @@ namespace UnityEngine
             {
                 if (s_PersistentPath == null)
                 {
-                    s_PersistentPath = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH")
-                        ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "ELMEREX");
-                    s_PersistentPath = Path.GetFullPath(s_PersistentPath).Replace('\\', '/').TrimEnd('/');
+                    s_PersistentPath = FullPath(Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH")
+                        ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "ELMEREX"));
                     Directory.CreateDirectory(s_PersistentPath);
                 }
                 return s_PersistentPath;
             }
         }
+
+        static string FullPath(string path) { return Path.GetFullPath(path).Replace('\\', '/').TrimEnd('/'); }
 
         // Read the settings again (EngineLoop.Reset), so that a test can point them elsewhere.
         internal static void ResetPaths() { s_DataPath = s_PersistentPath = null; }

@@ -22,7 +22,9 @@ namespace UnityEngine
         public TextAsset() : this("") { }
         public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
-        public string text { get { return new StreamReader(new MemoryStream(m_Bytes), Encoding.UTF8).ReadToEnd(); } }
+        public string text { get { return Decode(m_Bytes); } }
+        // UTF-8 text, its byte-order mark (if any) dropped.
+        internal static string Decode(byte[] bytes) { return new StreamReader(new MemoryStream(bytes), Encoding.UTF8).ReadToEnd(); }
         public override string ToString() { return text; }
     }
 
@@ -50,7 +52,10 @@ namespace UnityEngine
         {
             if (m_Root == null || !Directory.Exists(m_Root)) return null;
             foreach (var ext in new[] { "", ".json", ".txt", ".bytes" })
-                if (File.Exists(Path.Combine(m_Root, name + ext))) return Path.Combine(m_Root, name + ext);
+            {
+                string path = Path.Combine(m_Root, name + ext);
+                if (File.Exists(path)) return path;
+            }
             string stem = Path.GetFileNameWithoutExtension(name);
             foreach (var f in Directory.GetFiles(m_Root, "*", SearchOption.AllDirectories))
                 if (string.Equals(Path.GetFileNameWithoutExtension(f), stem, StringComparison.OrdinalIgnoreCase)) return f;

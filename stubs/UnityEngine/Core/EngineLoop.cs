@@ -23,7 +23,9 @@ namespace UnityEngine
         public static void Frame()
         {
             Time.Advance();
-            foreach (var mb in s_Behaviours.ToArray())
+            // One snapshot serves the frame: Start runs only over it, so a behaviour added later this frame gets no update before the next.
+            var live = s_Behaviours.ToArray();
+            foreach (var mb in live)
             {
                 if (mb.m_Started || mb.m_Destroyed || !mb.isActiveAndEnabled) continue;
                 mb.m_Started = true;
@@ -33,10 +35,10 @@ namespace UnityEngine
             for (int steps = 0; Time.time - s_FixedTime >= Time.fixedDeltaTime && steps < 5; steps++)
             {
                 s_FixedTime += Time.fixedDeltaTime;
-                Broadcast("FixedUpdate");
+                Broadcast(live, "FixedUpdate");
             }
             if (Time.time - s_FixedTime >= Time.fixedDeltaTime) s_FixedTime = Time.time;
-            Broadcast("Update");
+            Broadcast(live, "Update");
             foreach (var inv in s_Invokes.ToArray())
             {
                 if (inv.owner.m_Destroyed) { s_Invokes.Remove(inv); continue; }
@@ -47,7 +49,7 @@ namespace UnityEngine
                 else Invoke(inv.owner, m, null);
             }
             ResumeCoroutines(false);
-            Broadcast("LateUpdate");
+            Broadcast(live, "LateUpdate");
             SceneManagement.SceneManager.Process();
             ResumeCoroutines(true);
             for (int i = s_DelayedDestroy.Count - 1; i >= 0; i--)
@@ -87,9 +89,9 @@ namespace UnityEngine
             }
         }
 
-        static void Broadcast(string method)
+        static void Broadcast(MonoBehaviour[] live, string method)
         {
-            foreach (var mb in s_Behaviours.ToArray())
+            foreach (var mb in live)
                 if (mb.m_Started && !mb.m_Destroyed && mb.isActiveAndEnabled) Call(mb, method);
         }
 
@@ -107,9 +109,10 @@ namespace UnityEngine
             return m == null ? null : Invoke(mb, m, args.Length == 0 ? null : args);
         }
 
+        // args: one per parameter of m (null when it takes none), as FindMethod matched them.
         static object Invoke(MonoBehaviour mb, MethodInfo m, object[] args)
         {
-            try { return m.Invoke(mb, m.GetParameters().Length == 0 ? null : args ?? new object[m.GetParameters().Length]); }
+            try { return m.Invoke(mb, args); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
             catch (Exception e) { Debug.LogException(e); }
             return null;

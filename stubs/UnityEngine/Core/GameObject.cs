@@ -48,6 +48,12 @@ namespace UnityEngine
             if (m_ActiveSelf == value || m_Destroyed) return;
             bool was = activeInHierarchy;
             m_ActiveSelf = value;
+            ActiveChanged(was);
+        }
+
+        // After a change (SetActive, SetParent) that may have turned activeInHierarchy from 'was': the callbacks of the turn.
+        internal void ActiveChanged(bool was)
+        {
             bool now = activeInHierarchy;
             if (was != now) { if (now) ActivateTree(); else DeactivateTree(); }
         }
@@ -94,8 +100,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var rt in new[] { req.m_Type0 })
-                    if (rt != null && GetComponent(rt) == null) AddComponent(rt);
+                if (req.m_Type != null && GetComponent(req.m_Type) == null) AddComponent(req.m_Type);
             if (type == typeof(RectTransform) || type == typeof(Transform))
             {
                 if (type == typeof(RectTransform) && !(m_Transform is RectTransform)) m_Transform.BecomeRect();
@@ -153,7 +158,7 @@ namespace UnityEngine
             string path = name.TrimStart('/');
             int slash = path.IndexOf('/');
             string first = slash < 0 ? path : path.Substring(0, slash);
-            foreach (var go in EngineLoop.s_Objects.ToArray())
+            foreach (var go in EngineLoop.s_Objects)
             {
                 if (go.m_Destroyed || go.name != first || !go.activeInHierarchy) continue;
                 if (rootOnly && go.m_Transform.m_Parent != null) continue;

@@ -83,7 +83,7 @@ namespace UnityEngine
                 foreach (var item in e.EnumerateArray()) a.SetValue(ReadValue(item, et, null), i++);
                 return a;
             }
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+            if (Object.IsList(t))
             {
                 Type et = t.GetGenericArguments()[0];
                 var l = (IList)Activator.CreateInstance(t);
@@ -122,7 +122,7 @@ namespace UnityEngine
             if (t == typeof(double)) { sb.Append(((double)v).ToString("R", CultureInfo.InvariantCulture)); return; }
             if (t == typeof(char)) { sb.Append(((int)(char)v).ToString(CultureInfo.InvariantCulture)); return; }
             if (t.IsPrimitive) { sb.Append(Convert.ToString(v, CultureInfo.InvariantCulture)); return; }
-            if (t.IsArray || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)))
+            if (t.IsArray || Object.IsList(t))
             {
                 Type et = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
                 sb.Append('[');

@@ -9,7 +9,7 @@ namespace UnityEngine
     public class Object
     {
         static int s_NextId;
-        readonly int m_InstanceID = ++s_NextId;
+        int m_InstanceID = ++s_NextId;
         internal bool m_Destroyed;
         string m_Name = "";
 
@@ -41,7 +41,8 @@ namespace UnityEngine
             GameObject srcGo = original as GameObject ?? (original as Component)?.gameObject;
             if (srcGo == null)
             {
-                Object copy = (Object)original.MemberwiseCloneObject();
+                var copy = (Object)original.MemberwiseClone();
+                copy.m_InstanceID = ++s_NextId;
                 copy.m_Name = original.name + "(Clone)";
                 return copy;
             }
@@ -52,14 +53,8 @@ namespace UnityEngine
                 if (pair.Key is Component c && !(c is Transform)) CopyFields(c, (Component)pair.Value, map);
             Transform t = clone.transform, st = srcGo.transform;
             if (parent != null) t.SetParent(parent, false);
-            if (parent == null ? st.parent != null : worldStays)
-            {
-                // The copy keeps the original's place in the world.
-                t.position = st.position;
-                t.rotation = st.rotation;
-                Vector3 s = st.lossyScale, ps = parent == null ? Vector3.one : parent.lossyScale;
-                t.localScale = new Vector3(ps.x == 0 ? 0 : s.x / ps.x, ps.y == 0 ? 0 : s.y / ps.y, ps.z == 0 ? 0 : s.z / ps.z);
-            }
+            // The copy keeps the original's place in the world.
+            if (parent == null ? st.parent != null : worldStays) t.SetWorld(st.position, st.rotation, st.lossyScale);
             if (pos.HasValue) { t.position = pos.Value; t.rotation = rot.Value; }
             clone.ActivateTree();
             return map.TryGetValue(original, out var result) ? result : clone;
@@ -129,7 +124,7 @@ namespace UnityEngine
             return (t.Attributes & TypeAttributes.Serializable) != 0 && !typeof(Delegate).IsAssignableFrom(t) && !t.IsGenericType;
         }
 
-        static bool IsList(Type t) { return t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>); }
+        internal static bool IsList(Type t) { return t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>); }
 
         static object CloneValue(object v, Dictionary<Object, Object> map, bool shallow, int depth)
         {
@@ -143,7 +138,7 @@ namespace UnityEngine
                 for (int i = 0; i < a.Length; i++) na.SetValue(CloneValue(a.GetValue(i), map, shallow, depth + 1), i);
                 return na;
             }
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+            if (IsList(t))
             {
                 var nl = (IList)Activator.CreateInstance(t);
                 foreach (var e in (IList)v) nl.Add(CloneValue(e, map, shallow, depth + 1));
@@ -154,14 +149,6 @@ namespace UnityEngine
             foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                 if (IsSerialized(f)) f.SetValue(n, CloneValue(f.GetValue(v), map, false, depth + 1));
             return n;
-        }
-
-        internal object MemberwiseCloneObject()
-        {
-            var o = (Object)MemberwiseClone();
-            var id = typeof(Object).GetField("m_InstanceID", BindingFlags.Instance | BindingFlags.NonPublic);
-            id.SetValue(o, ++s_NextId);
-            return o;
         }
 
         // ---- Destroy ----

@@ -34,15 +34,17 @@ namespace UnityEngine
             Vector3 pos = position, scale = lossyScale;
             Quaternion rot = rotation;
             SetParentRaw(p);
-            if (worldPositionStays)
-            {
-                position = pos;
-                rotation = rot;
-                Vector3 ps = p == null ? Vector3.one : p.lossyScale;
-                m_LocalScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
-            }
-            bool now = go.activeInHierarchy;
-            if (was != now) { if (now) go.ActivateTree(); else go.DeactivateTree(); }
+            if (worldPositionStays) SetWorld(pos, rot, scale);
+            go.ActiveChanged(was);
+        }
+
+        // Puts this transform at a world position, rotation and scale, under the parent it has.
+        internal void SetWorld(Vector3 pos, Quaternion rot, Vector3 scale)
+        {
+            position = pos;
+            rotation = rot;
+            Vector3 ps = m_Parent == null ? Vector3.one : m_Parent.lossyScale;
+            m_LocalScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
         }
 
         internal void SetParentRaw(Transform p)
@@ -118,17 +120,12 @@ namespace UnityEngine
         public void Translate(Vector3 t, Space relativeTo) { position += relativeTo == Space.World ? t : TransformDirection(t); }
 
         public void Rotate(Vector3 euler) { Rotate(euler, Space.Self); }
-        public void Rotate(Vector3 euler, Space relativeTo)
-        {
-            Quaternion q = Quaternion.Euler(euler);
-            if (relativeTo == Space.Self) m_LocalRotation = m_LocalRotation * q;
-            else rotation = q * rotation;
-        }
+        public void Rotate(Vector3 euler, Space relativeTo) { RotateBy(Quaternion.Euler(euler), relativeTo); }
         public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
         public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
-        public void Rotate(Vector3 axis, float angle, Space relativeTo)
+        public void Rotate(Vector3 axis, float angle, Space relativeTo) { RotateBy(Quaternion.AngleAxis(angle, axis), relativeTo); }
+        void RotateBy(Quaternion q, Space relativeTo)
         {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
             if (relativeTo == Space.Self) m_LocalRotation = m_LocalRotation * q;
             else rotation = q * rotation;
         }

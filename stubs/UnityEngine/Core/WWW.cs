@@ -2,7 +2,6 @@
 using System;
 using System.IO;
 using System.Net.Http;
-using System.Text;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -60,7 +59,7 @@ namespace UnityEngine
         public string url { get; private set; }
         public string error { get { return m_Done ? m_Error : null; } }
         public byte[] bytes { get { return m_Done ? m_Bytes : new byte[0]; } }
-        public string text { get { return m_Done ? new StreamReader(new MemoryStream(m_Bytes), Encoding.UTF8).ReadToEnd() : ""; } }
+        public string text { get { return m_Done ? TextAsset.Decode(m_Bytes) : ""; } }
         public override bool keepWaiting { get { return !m_Done; } }
         public void Dispose() { }
     }

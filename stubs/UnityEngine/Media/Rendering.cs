@@ -33,8 +33,12 @@ namespace UnityEngine
         public void Render() { }
 
         // Half extents of the view at depth z (perspective) or at any depth (orthographic).
-        Vector2 Half(float z) => orthographic ? new Vector2(orthographicSize * aspect, orthographicSize)
-            : new Vector2(Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * aspect * z, Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * z);
+        Vector2 Half(float z)
+        {
+            if (orthographic) return new Vector2(orthographicSize * aspect, orthographicSize);
+            float tan = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            return new Vector2(tan * aspect * z, tan * z);
+        }
         public Vector3 WorldToViewportPoint(Vector3 p)
         {
             Vector3 l = Quaternion.Inverse(transform.rotation) * (p - transform.position);

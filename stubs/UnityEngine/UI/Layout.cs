@@ -93,7 +93,7 @@ namespace UnityEngine.UI
     public abstract class LayoutGroup : UIBehaviour, ILayoutElement
     {
         private readonly List<RectTransform> m_RectChildren = new List<RectTransform>();
-        private Vector2 m_TotalMinSize, m_TotalPreferredSize, m_TotalFlexibleSize;
+        private Vector2 m_TotalMinSize, m_TotalPreferredSize;
 
         protected List<RectTransform> rectChildren { get { return m_RectChildren; } }
         protected RectTransform rectTransform { get { return transform as RectTransform; } }
@@ -120,11 +120,10 @@ namespace UnityEngine.UI
         public virtual float preferredHeight { get { return m_TotalPreferredSize.y; } }
         public virtual int layoutPriority { get { return 0; } }
 
-        protected void SetLayoutInputForAxis(float totalMin, float totalPreferred, float totalFlexible, int axis)
+        protected void SetLayoutInputForAxis(float totalMin, float totalPreferred, int axis)
         {
             m_TotalMinSize[axis] = totalMin;
             m_TotalPreferredSize[axis] = totalPreferred;
-            m_TotalFlexibleSize[axis] = totalFlexible;
         }
     }
 
@@ -146,7 +145,7 @@ namespace UnityEngine.UI
                 if (alongOtherAxis) total = Mathf.Max(size, total);
                 else total += size + (i > 0 ? m_Spacing : 0);
             }
-            SetLayoutInputForAxis(total, total, 0, axis);
+            SetLayoutInputForAxis(total, total, axis);
         }
     }
 
@@ -187,7 +186,7 @@ namespace UnityEngine.UI
             base.CalculateLayoutInputHorizontal();
             int cols = Columns();
             float w = cols * m_CellSize.x + (cols - 1) * m_Spacing.x;
-            SetLayoutInputForAxis(w, w, 0, 0);
+            SetLayoutInputForAxis(w, w, 0);
         }
 
         public override void CalculateLayoutInputVertical()
@@ -195,7 +194,7 @@ namespace UnityEngine.UI
             base.CalculateLayoutInputHorizontal();
             int rows = Mathf.CeilToInt(rectChildren.Count / (float)Columns());
             float h = rows * m_CellSize.y + Mathf.Max(0, rows - 1) * m_Spacing.y;
-            SetLayoutInputForAxis(h, h, 0, 1);
+            SetLayoutInputForAxis(h, h, 1);
         }
     }
 }
