@@ -42,7 +42,7 @@ namespace DG.Tweening
         {
             if (t.killed) return;
             if (complete) t.Complete();
-            if (t is Sequence s) s.KillAll(); else t.killed = true;
+            t.KillNow();
         }
         public static void Complete(this Tween t)
         {

@@ -36,6 +36,8 @@ namespace DG.Tweening
         internal abstract void Apply(int loop, float f, bool callbacks);
         internal virtual void NewLoop() { }
         internal virtual void Rewind() { position = 0; complete = false; }
+        // A sequence kills the tweens it holds too.
+        internal virtual void KillNow() { killed = true; }
 
         internal void Advance(float dt)
         {
@@ -184,10 +186,10 @@ namespace DG.Tweening
             base.Rewind();
         }
 
-        internal void KillAll()
+        internal override void KillNow()
         {
-            killed = true;
-            foreach (Item it in items) if (it.tween is Sequence s) s.KillAll(); else if (it.tween != null) it.tween.killed = true;
+            base.KillNow();
+            foreach (Item it in items) it.tween?.KillNow();
         }
     }
 
