@@ -54,9 +54,17 @@ public sealed class CsvReader
         return tables;
     }
 
+    /// <summary>
+    /// Whether a field of this type is kept as plain text (else as JSON).
+    /// </summary>
+    internal static bool IsText(Type type)
+    {
+        return type.IsPrimitive || type == typeof(string) || type.IsEnum;
+    }
+
     private static object FromText(string text, Type type)
     {
-        if (type.IsPrimitive || type == typeof(string) || type.IsEnum)
+        if (IsText(type))
         {
             return TypeDescriptor.GetConverter(type).ConvertFromString(null, CultureInfo.InvariantCulture, text);
         }
@@ -164,7 +172,7 @@ public sealed class CsvWriter
                 {
                     cells.Add(string.Empty);
                 }
-                else if (field.FieldType.IsPrimitive || field.FieldType == typeof(string) || field.FieldType.IsEnum)
+                else if (CsvReader.IsText(field.FieldType))
                 {
                     cells.Add(Convert.ToString(value, CultureInfo.InvariantCulture));
                 }

@@ -14,30 +14,16 @@ public class GoUtils
     }
 
     /// <summary>
-    /// The first child named name at any depth below parent, or null.
+    /// A child named name at any depth below parent (TransformHelper.FindChild), or null.
     /// </summary>
     public static GameObject FindChild(Transform parent, string name)
     {
-        Transform t = FindTheChildNode(parent.gameObject, name);
-        return t != null ? t.gameObject : null;
+        return TransformHelper.FindChild(parent, name);
     }
 
     public static Transform FindTheChildNode(GameObject parent, string name)
     {
-        Transform t = parent.transform;
-        for (int i = 0; i < t.childCount; i++)
-        {
-            Transform child = t.GetChild(i);
-            if (child.name == name)
-            {
-                return child;
-            }
-            Transform found = FindTheChildNode(child.gameObject, name);
-            if (found != null)
-            {
-                return found;
-            }
-        }
-        return null;
+        GameObject found = TransformHelper.FindChild(parent.transform, name);
+        return found != null ? found.transform : null;
     }
 }

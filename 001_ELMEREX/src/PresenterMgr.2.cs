@@ -28,8 +28,6 @@ public class PresenterMgr
     // view name -> name of the presenter that owns it
     private readonly Dictionary<string, string> _viewOwners = new Dictionary<string, string>();
     private readonly List<BaseView> _openViews = new List<BaseView>();
-    // presenters with an open view, the most recently used last
-    private readonly List<string> _openPresenters = new List<string>();
     private readonly List<ViewOritentation> _orientations = new List<ViewOritentation>();
     private ScreenOrientation _orientation;
 
@@ -168,7 +166,6 @@ public class PresenterMgr
             presenters[i].DestroyViews();
         }
         _openViews.Clear();
-        _openPresenters.Clear();
     }
 
     public void AddViewOrientation(ViewOritentation vo)
@@ -236,10 +233,11 @@ public class PresenterMgr
         _instance._openViews.Remove(view);
     }
 
+    /// <summary>
+    /// Which presenters have a view open is not kept: nothing asks for it.
+    /// </summary>
     public static void UpdateOpenPresenter(string presenterName)
     {
-        _instance._openPresenters.Remove(presenterName);
-        _instance._openPresenters.Add(presenterName);
     }
 
     /// <summary>
@@ -260,7 +258,6 @@ public class PresenterMgr
 
     public static void NoViewOpened(string presenterName)
     {
-        _instance._openPresenters.Remove(presenterName);
     }
 
     #endregion

@@ -6,10 +6,6 @@ namespace Fsm
     /// </summary>
     public abstract class FsmState<T> where T : class
     {
-        public FsmState()
-        {
-        }
-
         public virtual string name
         {
             get { return GetType().Name; }

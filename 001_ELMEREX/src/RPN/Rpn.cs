@@ -12,12 +12,6 @@ namespace RPN
     /// </summary>
     public class Rpn
     {
-        private class Operand
-        {
-            public OperandType Type;
-            public object Value;
-        }
-
         // binding strength of each operator; "!" is the only unary one
         private static readonly Dictionary<string, int> _precedence = new Dictionary<string, int>
         {
@@ -25,7 +19,7 @@ namespace RPN
             { "<", 4 }, { "<=", 4 }, { ">", 4 }, { ">=", 4 }, { "!", 5 },
         };
 
-        // operands (Operand) and operators (string) in postfix order
+        // operands (a boxed double or bool) and operators (string) in postfix order
         private readonly List<object> _postfix = new List<object>();
 
         /// <summary>
@@ -131,7 +125,7 @@ namespace RPN
                 string op = item as string;
                 if (op == null)
                 {
-                    values.Push(((Operand)item).Value);
+                    values.Push(item);
                     continue;
                 }
                 if (op == "!")
@@ -167,8 +161,8 @@ namespace RPN
         }
 
         /// <summary>
-        /// Operands become Operand, operators and parentheses strings; null on an unknown character
-        /// or name.
+        /// Operands become a boxed double or bool, operators and parentheses strings; null on an
+        /// unknown character or name.
         /// </summary>
         private static List<object> Tokenize(string text)
         {
@@ -193,7 +187,7 @@ namespace RPN
                     {
                         return null;
                     }
-                    tokens.Add(new Operand { Type = OperandType.Number, Value = number });
+                    tokens.Add(number);
                 }
                 else if (char.IsLetter(c) || c == '_')
                 {
@@ -207,7 +201,7 @@ namespace RPN
                     {
                         return null;
                     }
-                    tokens.Add(new Operand { Type = OperandType.Boolean, Value = word == "true" });
+                    tokens.Add(word == "true");
                 }
                 else
                 {

@@ -85,7 +85,7 @@ public class SDKInterface
 
     public void Login() { LoginAs(Setting("SDK_USER_ID", "dev_" + Device.getUniqueId())); }
 
-    public void LoginCustom(SDKLoginParams data) { LoginAs(string.IsNullOrEmpty(data.accountName) ? Setting("SDK_USER_ID", "dev_" + Device.getUniqueId()) : data.accountName); }
+    public void LoginCustom(SDKLoginParams data) { if (string.IsNullOrEmpty(data.accountName)) Login(); else LoginAs(data.accountName); }
 
     public void SwitchAccout() { Login(); }
 
