@@ -28,8 +28,8 @@ namespace UnityEngine
         public override string ToString() { return text; }
     }
 
-    // Reads assets out of a folder: a ScriptableObject from name.json (JsonUtility), a TextAsset from name.txt,
-    // name.bytes, name.json or the bare name, anything else (or anything missing) as a blank placeholder.
+    // Reads assets out of a folder: a ScriptableObject from name.json (JsonUtility), a prefab from name.prefab, a TextAsset
+    // from name.txt, name.bytes, name.json or the bare name, anything else (or anything missing) as a blank placeholder.
     internal sealed class AssetFolder
     {
         readonly string m_Root;
@@ -82,6 +82,11 @@ namespace UnityEngine
                 var so = ScriptableObject.CreateInstance(type);
                 if (file != null) JsonUtility.FromJsonOverwrite(File.ReadAllText(file), so);
                 o = so;
+            }
+            else if ((type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) && m_Root != null && File.Exists(Path.Combine(m_Root, name + ".prefab")))
+            {
+                var go = Prefab.Load(Path.Combine(m_Root, name + ".prefab"), shortName);
+                o = type == typeof(Object) || type == typeof(GameObject) ? (Object)go : go.GetComponent(type);
             }
             else if (type == typeof(TextAsset) || (type == typeof(Object) && file != null)) o = file == null ? null : new TextAsset(File.ReadAllBytes(file));
             else if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))

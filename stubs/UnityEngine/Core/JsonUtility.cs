@@ -44,13 +44,21 @@ namespace UnityEngine
             using (var doc = JsonDocument.Parse(json, s_Options)) ReadObject(doc.RootElement, objectToOverwrite);
         }
 
+        // Reads a prefab's inspector values: fields of an object type too, each from the path that the resolver looks up.
+        [ThreadStatic] static Func<string, Type, Object> s_References;
+        internal static void ReadWithReferences(JsonElement e, object obj, Func<string, Type, Object> references)
+        {
+            s_References = references;
+            try { ReadObject(e, obj); } finally { s_References = null; }
+        }
+
         static IEnumerable<FieldInfo> Fields(Type t)
         {
             var chain = new List<Type>();
             for (; t != null && t != typeof(object) && t != typeof(Object) && t != typeof(ScriptableObject) && t != typeof(MonoBehaviour); t = t.BaseType) chain.Insert(0, t);
             foreach (var ct in chain)
                 foreach (var f in ct.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (Object.IsSerialized(f) && !typeof(Object).IsAssignableFrom(f.FieldType)) yield return f;
+                    if (Object.IsSerialized(f) && (s_References != null || !typeof(Object).IsAssignableFrom(f.FieldType))) yield return f;
         }
 
         // ---- reading ----
@@ -65,6 +73,7 @@ namespace UnityEngine
 
         static object ReadValue(JsonElement e, Type t, object current)
         {
+            if (typeof(Object).IsAssignableFrom(t)) return s_References != null && e.ValueKind == JsonValueKind.String ? s_References(e.GetString(), t) : null;
             if (t == typeof(string)) return e.ValueKind == JsonValueKind.String ? e.GetString() : e.ValueKind == JsonValueKind.Null ? null : e.GetRawText();
             if (t == typeof(bool)) return e.ValueKind == JsonValueKind.True || (e.ValueKind == JsonValueKind.Number && e.GetDouble() != 0);
             if (t.IsEnum) return Enum.ToObject(t, e.ValueKind == JsonValueKind.Number ? e.GetInt64() : 0);
