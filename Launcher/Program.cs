@@ -1,7 +1,8 @@
 // The start: does the host's part of Unity's boot scene (the objects the code finds by name, with
 // their components) and then runs the player loop frame by frame, until Ctrl-C, the end of input
-// or the optional --seconds N.
+// or the optional --seconds N. Lines typed on its input tap, type and show the screen (TouchScreen).
 using System;
+using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.Threading;
 using ELMEREX;
@@ -25,19 +26,24 @@ public static class Program
             Environment.SetEnvironmentVariable("UNITY_URL_MAP", "https://dev.game.example:5555=http://127.0.0.1:5555");
         }
 
-        bool stop = false;
+        bool stop = false, inputEnded = false;
         Console.CancelKeyPress += (sender, e) => { e.Cancel = true; stop = true; };
-        // Without --seconds, the end of the input stops it too.
-        if (double.IsPositiveInfinity(seconds))
-        {
-            new Thread(() => { while (Console.In.Read() >= 0) { } stop = true; }) { IsBackground = true }.Start();
-        }
+        // Typed lines stand in for the touch screen and the display (TouchScreen); they run between frames.
+        ConcurrentQueue<string> typed = new ConcurrentQueue<string>();
+        new Thread(() => { string line; while ((line = Console.In.ReadLine()) != null) typed.Enqueue(line); inputEnded = true; }) { IsBackground = true }.Start();
 
         CreateBootScene();
         Stopwatch clock = Stopwatch.StartNew();
-        while (!stop && clock.Elapsed.TotalSeconds < seconds)
+        // Without --seconds, the end of the input stops it too, once its lines have run.
+        while (!stop && clock.Elapsed.TotalSeconds < seconds && !(inputEnded && typed.IsEmpty && double.IsPositiveInfinity(seconds)))
         {
             EngineLoop.Frame();
+            string line;
+            while (typed.TryDequeue(out line))
+            {
+                string shown = TouchScreen.Run(line);
+                if (shown != null) Console.Out.Write(shown.EndsWith("\n") ? shown : shown + "\n");
+            }
             Thread.Sleep(1000 / GameConst.TargetFrameRate);
         }
         return 0;
@@ -60,6 +66,7 @@ public static class Program
         uiRoot.AddComponent<UIManager>();
         GameObject uiTop = new GameObject("UITop");
         uiTop.layer = 24;
+        uiTop.AddComponent<Canvas>();
         UnityEngine.Object.DontDestroyOnLoad(uiTop);
         new GameObject("EventSystem").AddComponent<EventSystem>();
 
