@@ -9,6 +9,7 @@ using System.Threading;
 using GameServer;
 using TinyNet;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -172,14 +173,15 @@ namespace ELMEREX.Tests
         }
 
         /// <summary>
-        /// Logs in where the login button would, once the game link is up, and waits for the user's
+        /// Logs in as a player would: the sign-in stand-in answers with this user when the login
+        /// screen opens, and a tap on the login button sends the login; then waits for the user's
         /// data. By default the user has done the tutorial, so login goes on to the lobby.
         /// </summary>
         public GameBoot LogIn(string platformUid = "tester", Action<User> setup = null, bool tutorialDone = true)
         {
             try
             {
-                RunUntil(() => GameLinkUp, "the game link");
+                Environment.SetEnvironmentVariable("SDK_USER_ID", platformUid);
                 User = ServerUser(platformUid, u =>
                 {
                     if (tutorialDone && !u.Guides.Contains(10001))
@@ -187,7 +189,8 @@ namespace ELMEREX.Tests
                     if (setup != null)
                         setup(u);
                 });
-                P<LoginPresent>("login").Login(platformUid, "token");
+                RunUntil(() => GameLinkUp && P<LoginPresent>("login").SDKUserid == platformUid, "the game link and the sign-in");
+                Click("Bt_denglu01");
                 RunUntil(() => P<UserPresent>("user").GetUserId() == User.Id && P<LoginPresent>("login").GetModel().LoginFlag, "the login answer");
                 RunFor(0.2);
                 return this;
@@ -200,6 +203,29 @@ namespace ELMEREX.Tests
             }
         }
 
+        /// <summary>A tap, as the Launcher's typed "click NAME", once the object is on the screen.</summary>
+        public void Click(string name)
+        {
+            RunUntil(() => TouchScreen.Find(name) != null, name + " on the screen");
+            TouchScreen.Click(name);
+        }
+
+        /// <summary>Typing, as the Launcher's typed "type NAME TEXT", once the field is on the screen.</summary>
+        public void TypeText(string name, string text)
+        {
+            RunUntil(() => TouchScreen.Find(name) != null, name + " on the screen");
+            TouchScreen.Type(name, text);
+        }
+
+        /// <summary>The text that an object shows (its Text or TextMeshPro), once it is on the screen.</summary>
+        public string TextOn(string name)
+        {
+            RunUntil(() => TouchScreen.Find(name) != null, name + " on the screen");
+            GameObject shown = TouchScreen.Find(name);
+            UnityEngine.UI.Text text = shown.GetComponent<UnityEngine.UI.Text>();
+            return text != null ? text.text : shown.GetComponent<TMPro.TMP_Text>().text;
+        }
+
         /// <summary>Collects what is sent to the views under a message name.</summary>
         public static List<KeyValuesUpdate> Listen(string message)
         {
@@ -210,6 +236,7 @@ namespace ELMEREX.Tests
 
         public void Dispose()
         {
+            Environment.SetEnvironmentVariable("SDK_USER_ID", null);
             Server.Stop();
             EngineLoop.Reset();
             if (mOwnsPersistentPath)

@@ -48,6 +48,21 @@ namespace ELMEREX.Tests
         }
 
         [Fact]
+        public void WithoutTheVersionServerTheDialogTriesAgain()
+        {
+            using (GameBoot boot = new GameBoot())
+            {
+                string reachable = System.Environment.GetEnvironmentVariable("UNITY_URL_MAP");
+                System.Environment.SetEnvironmentVariable("UNITY_URL_MAP", "https://dev.game.example:5555=http://127.0.0.1:1");
+                Assert.Equal("Could not check the version", boot.TextOn("DialogText"));
+                System.Environment.SetEnvironmentVariable("UNITY_URL_MAP", reachable);
+                boot.Click("DialogConfirmBt1");
+                boot.RunUntil(() => GameBoot.ViewMade("login", "login"), "the login screen after trying again");
+                Assert.Null(UnityEngine.EventSystems.TouchScreen.Find("DialogText"));
+            }
+        }
+
+        [Fact]
         public void LoginReceivesTheProfileAndEntersTheGame()
         {
             using (GameBoot boot = new GameBoot())

@@ -22,11 +22,10 @@ namespace ELMEREX.Tests
                 ulong gold = GameBoot.P<UserPresent>("user").GetModel().userInfo.gold.Value;
                 mail.SendEmailRead(gift.id.Value);
                 mail.SendEmailReward(gift.id.Value);
-                NoticePresent notice = GameBoot.P<NoticePresent>("notice");
-                boot.RunUntil(() => gift.recv_status == 2 && notice.keyValue != null, "the claimed mail");
+                Assert.Equal(won.ToString(), boot.TextOn("Reward/List/2/Num"));
+                boot.RunUntil(() => gift.recv_status == 2, "the claimed mail");
                 Assert.Equal(2, gift.read_status);
                 Assert.Equal(gold + (ulong)won, GameBoot.P<UserPresent>("user").GetModel().userInfo.gold.Value);
-                Assert.Contains((List<pbRewardItem>)notice.keyValue.Values, i => i.base_id == 2 && i.num == won);
                 mail.SendEmailDelete(gift.id.Value);
                 boot.RunUntil(() => mail.mails.Count == count - 1, "the deleted mail");
             }

@@ -24,11 +24,8 @@ namespace ELMEREX.Tests
                 PresenterMgr.Instance.OpenView("seasonreward");
                 season.C2S_SeasonReward(1);
                 season.C2S_GetDailyReward();
-                NoticePresent notice = GameBoot.P<NoticePresent>("notice");
-                boot.RunUntil(() => season.FightSeasonInfo.recv_list.Contains(1) && notice.keyValue != null, "the season rewards");
-                List<pbRewardItem> shown = (List<pbRewardItem>)notice.keyValue.Values;
-                Assert.Equal(season.DayReward.rewards[0].key, shown[0].base_id);
-                Assert.Equal(season.DayReward.rewards[0].value, shown[0].num);
+                boot.RunUntil(() => season.FightSeasonInfo.recv_list.Contains(1), "the season rewards");
+                Assert.Equal(season.DayReward.rewards[0].value.ToString(), boot.TextOn("Reward/List/" + season.DayReward.rewards[0].key + "/Num"));
             }
         }
 
@@ -44,9 +41,7 @@ namespace ELMEREX.Tests
                 int tickets = boot.User.Season.ticket.Value;
                 int goods = shop.ShopData.goods_list[0].id.Value;
                 shop.C2S_FightShopBuy(new pbFightShopBuy { id = goods });
-                NoticePresent notice = GameBoot.P<NoticePresent>("notice");
-                boot.RunUntil(() => notice.keyValue != null, "the bought goods");
-                Assert.Equal(Data.Fight_shops[goods].item[0], ((List<pbRewardItem>)notice.keyValue.Values)[0].base_id);
+                Assert.Equal(Data.Fight_shops[goods].item[1].ToString(), boot.TextOn("Reward/List/" + Data.Fight_shops[goods].item[0] + "/Num"));
                 Assert.Equal(tickets - Data.Fight_shops[goods].price[1], boot.User.Season.ticket);
             }
         }
