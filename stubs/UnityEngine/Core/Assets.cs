@@ -107,6 +107,12 @@ namespace UnityEngine
         public static Object Load(string path) { return Folder.Load(path, typeof(Object)); }
         public static T Load<T>(string path) where T : Object { return Folder.Load(path, typeof(T)) as T; }
         public static Object Load(string path, Type systemTypeInstance) { return Folder.Load(path, systemTypeInstance); }
+        // Every asset of the type in the folder at path (MoonSharp, taking this for Unity, asks it for its scripts).
+        public static Object[] LoadAll(string path, Type systemTypeInstance)
+        {
+            var folder = new AssetFolder(Path.Combine(Application.dataPath, "Resources", path));
+            return Array.FindAll(Array.ConvertAll(folder.Names(), n => folder.Load(n, systemTypeInstance)), o => o != null);
+        }
         public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
         internal static void ClearCache() { s_Folder = null; }
     }
