@@ -1,9 +1,11 @@
-// Stand-in for XLua: a Lua environment handed on to MoonSharp, with the CS global that reaches C# types by full name.
+// Stand-in for XLua: a Lua environment handed on to MoonSharp, with the CS global that reaches C# types by full name
+// (calling a type constructs it).
 using System;
 using System.Collections.Generic;
 using System.Text;
 using MoonSharp.Interpreter;
 using MoonSharp.Interpreter.Interop;
+using MoonSharp.Interpreter.Interop.RegistrationPolicies;
 using MoonSharp.Interpreter.Loaders;
 
 namespace XLua
@@ -30,7 +32,7 @@ namespace XLua
         readonly Script script;
         readonly List<CustomLoader> loaders = new List<CustomLoader>();
 
-        static LuaEnv() { UserData.RegistrationPolicy = InteropRegistrationPolicy.Automatic; }
+        static LuaEnv() { UserData.RegistrationPolicy = new XLuaTypes(); }
 
         public LuaEnv()
         {
@@ -67,13 +69,35 @@ namespace XLua
                 Type type = null;
                 foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
                     if ((type = asm.GetType(full, false)) != null) break;
-                if (type != null && !UserData.IsTypeRegistered(type)) UserData.RegisterType(type);
                 DynValue v = type != null ? UserData.CreateStatic(type) : Namespace(full + ".");
                 table.Set(key, v);
                 return v;
             }));
             table.MetaTable = meta;
             return DynValue.NewTable(table);
+        }
+
+        // Every type is registered as Lua first meets it, as an XLuaType.
+        class XLuaTypes : AutomaticRegistrationPolicy, IRegistrationPolicy
+        {
+            IUserDataDescriptor IRegistrationPolicy.HandleRegistration(IUserDataDescriptor newDescriptor, IUserDataDescriptor oldDescriptor)
+            {
+                if (newDescriptor != null && newDescriptor.GetType() == typeof(StandardUserDataDescriptor)) newDescriptor = new XLuaType(newDescriptor.Type);
+                return base.HandleRegistration(newDescriptor, oldDescriptor);
+            }
+        }
+
+        // How Lua sees a C# type, as in xLua: calling the type constructs it (CS.a.b.C(args)).
+        class XLuaType : StandardUserDataDescriptor
+        {
+            public XLuaType(Type type) : base(type, InteropAccessMode.Default) { }
+
+            public override DynValue MetaIndex(Script script, object obj, string metaname)
+            {
+                if (metaname != "__call") return base.MetaIndex(script, obj, metaname);
+                DynValue ctor = Index(script, null, DynValue.NewString("__new"), true);
+                return DynValue.NewCallback((ctx, args) => DynValue.NewTailCallReq(ctor, args.GetArray(1)));
+            }
         }
 
         // 'require' asks the added loaders, in order, for the module's bytes.
