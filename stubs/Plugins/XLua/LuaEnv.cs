@@ -1,7 +1,8 @@
 // Stand-in for XLua: a Lua environment handed on to MoonSharp, with the CS global that reaches C# types by full name
-// (calling a type constructs it).
+// (calling a type constructs it), and the extension methods of [LuaCallCSharp] classes on what they extend.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using MoonSharp.Interpreter;
 using MoonSharp.Interpreter.Interop;
@@ -32,7 +33,16 @@ namespace XLua
         readonly Script script;
         readonly List<CustomLoader> loaders = new List<CustomLoader>();
 
-        static LuaEnv() { UserData.RegistrationPolicy = new XLuaTypes(); }
+        static LuaEnv()
+        {
+            UserData.RegistrationPolicy = new XLuaTypes();
+            // As in xLua, the extension methods of a [LuaCallCSharp] static class are methods of what they extend.
+            string xlua = typeof(LuaEnv).Assembly.GetName().Name;
+            foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+                if (asm.GetReferencedAssemblies().Any(n => n.Name == xlua))
+                    foreach (Type t in asm.GetTypes())
+                        if (t.IsAbstract && t.IsSealed && t.IsDefined(typeof(LuaCallCSharpAttribute), false)) UserData.RegisterExtensionType(t);
+        }
 
         public LuaEnv()
         {
@@ -87,10 +97,20 @@ namespace XLua
             }
         }
 
-        // How Lua sees a C# type, as in xLua: calling the type constructs it (CS.a.b.C(args)).
+        // How Lua sees a C# type, as in xLua: calling the type constructs it (CS.a.b.C(args)), and the extension
+        // methods of [LuaCallCSharp] classes are methods of what they extend (MoonSharp alone finds only the first
+        // one looked up on each type).
         class XLuaType : StandardUserDataDescriptor
         {
             public XLuaType(Type type) : base(type, InteropAccessMode.Default) { }
+
+            public override DynValue Index(Script script, object obj, DynValue index, bool isDirectIndexing)
+            {
+                DynValue v = base.Index(script, obj, index, isDirectIndexing);
+                if (v != null || obj == null || index.Type != DataType.String) return v;
+                var methods = UserData.GetExtensionMethodsByNameAndType(index.String, Type);
+                return methods.Count == 0 ? null : new OverloadedMethodMemberDescriptor(index.String, Type, methods).GetValue(script, obj);
+            }
 
             public override DynValue MetaIndex(Script script, object obj, string metaname)
             {
