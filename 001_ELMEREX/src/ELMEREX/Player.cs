@@ -432,7 +432,7 @@ namespace ELMEREX
 
         public void LoadThemeMaterial()
         {
-            SkinnedMeshRenderer componentInChildren = this._model.GetComponentInChildren<SkinnedMeshRenderer>();
+            SkinnedMeshRenderer componentInChildren = this._model.GetComponentInChildren<SkinnedMeshRenderer>(true);
             // Reading .materials gives a per-renderer copy of the array. The changed array must be
             // assigned back, or nothing changes.
             Material[] materials = componentInChildren.materials;

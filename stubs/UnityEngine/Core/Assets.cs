@@ -29,7 +29,8 @@ namespace UnityEngine
     }
 
     // Reads assets out of a folder: a ScriptableObject from name.json (JsonUtility), a prefab from name.prefab, a TextAsset
-    // from name.txt, name.bytes, name.json or the bare name, anything else (or anything missing) as a blank placeholder.
+    // from name.txt, name.bytes, name.json or the bare name, anything else (or anything missing) as a blank placeholder
+// or its stand-in.
     internal sealed class AssetFolder
     {
         readonly string m_Root;
@@ -89,6 +90,11 @@ namespace UnityEngine
                 o = type == typeof(Object) || type == typeof(GameObject) ? (Object)go : go.GetComponent(type);
             }
             else if (type == typeof(TextAsset) || (type == typeof(Object) && file != null)) o = file == null ? null : new TextAsset(File.ReadAllBytes(file));
+            else if ((type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) && File.Exists(StandIn(shortName)))
+            {
+                var go = Prefab.Load(StandIn(shortName), shortName);
+                o = type == typeof(Object) || type == typeof(GameObject) ? (Object)go : go.GetComponent(type);
+            }
             else if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
                 var go = new GameObject(shortName, true);
@@ -99,6 +105,14 @@ namespace UnityEngine
             else return null;
             if (o != null && !(o is Component)) o.name = shortName;
             return o;
+        }
+
+        // A stand-in for an asset that the game's data leaves blank (a model, an effect): name.prefab in the folder
+        // UNITY_STAND_IN_ASSETS, holding just the components the code looks up on it.
+        static string StandIn(string name)
+        {
+            string folder = Environment.GetEnvironmentVariable("UNITY_STAND_IN_ASSETS");
+            return folder == null ? "" : Path.Combine(folder, name + ".prefab");
         }
 
         internal void Clear() { m_Cache.Clear(); }

@@ -1,6 +1,7 @@
 // Part of the stand-in for the Unity engine: a prefab read from a plain JSON file (name.prefab) in its bundle's folder.
 // An object is {"name", "active", "layer", "components": {"TypeName": {field: value}}, "children": [objects]};
-// a value for a field of an object type is the path of an object in the same prefab ("" its root, "A/B").
+// a value for a field of an object type is the path of an object in the same prefab ("" its root, "A/B"), or for
+// an asset type (a Material) the name of a blank one.
 // A child of an object with a RectTransform gets one too, as under a canvas.
 using System;
 using System.Collections.Generic;
@@ -46,6 +47,8 @@ namespace UnityEngine
 
         static Object Resolve(GameObject root, string path, Type type, string file)
         {
+            // A material or other asset (not an object of the prefab) is a blank one of that name.
+            if (!typeof(GameObject).IsAssignableFrom(type) && !typeof(Component).IsAssignableFrom(type)) { var asset = (Object)Activator.CreateInstance(type); asset.name = path; return asset; }
             Transform t = path.Length == 0 ? root.m_Transform : root.m_Transform.Find(path);
             Object o = t == null ? null : type == typeof(GameObject) ? t.m_GameObject : type == typeof(Transform) ? t : (Object)t.m_GameObject.GetComponent(type);
             if (o == null) throw new InvalidDataException(file + ": no " + type.Name + " at \"" + path + "\"");

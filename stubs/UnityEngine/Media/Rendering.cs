@@ -129,7 +129,7 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        Material[] mats = new Material[0];
+        [SerializeField] Material[] mats = new Material[0];
         bool instanced;
         public bool enabled = true;
         public int sortingOrder;
