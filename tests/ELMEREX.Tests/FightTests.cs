@@ -40,21 +40,17 @@ namespace ELMEREX.Tests
                 Assert.Equal(BattleType.Dungeon, BattleManager.battleType);
                 Assert.Equal(5, Fight.RubikCube.battle_type);
                 Assert.Contains(Fight.RubikCube.role_list, r => r.user_id == boot.User.Id);
-                MakeBattleAsTheLoadingViewDoes();
+                BattleOfTheLoadingView(boot);
                 Assert.True(FightCmdMgr.Instance.ExecuteCommand(FightCmdDefine.Surrender));
                 boot.RunUntil(() => Fight.IsDungeonFinished(), "the finished dungeon");
             }
         }
 
-        /// <summary>
-        /// The loading view's prefab is blank here, so its Init throws before it makes the battle;
-        /// this makes it as the view does (its preload makes the players but no cube, as the theme prefabs are blank).
-        /// </summary>
-        private static RubikBattle MakeBattleAsTheLoadingViewDoes()
+        /// <summary>The battle that the loading view made as it opened.</summary>
+        private static RubikBattle BattleOfTheLoadingView(GameBoot boot)
         {
-            RubikBattle battle = BattleManager.Instance.CreateBattle<RubikBattle>();
-            battle.Init();
-            return battle;
+            boot.RunUntil(() => BattleManager.Instance.CurrentBattle is RubikBattle, "the battle of the loading view");
+            return (RubikBattle)BattleManager.Instance.CurrentBattle;
         }
 
         /// <summary>Starts a practice fight as the practice window does, and waits for its loading view.</summary>
@@ -62,7 +58,7 @@ namespace ELMEREX.Tests
         {
             BattleManager.battleType = BattleType.Default;
             GameBoot.P<MatchPresent>("match").StartPractice(2);
-            boot.RunUntil(() => Fight.RubikCube != null && GameBoot.ViewMade("battleloading", "battleloading"), "the practice fight");
+            boot.RunUntil(() => Fight.RubikCube != null && BattleManager.Instance.CurrentBattle != null, "the practice fight");
         }
 
         [Fact]
@@ -71,7 +67,7 @@ namespace ELMEREX.Tests
             using (GameBoot boot = new GameBoot().LogIn())
             {
                 StartPractice(boot);
-                RubikBattle battle = MakeBattleAsTheLoadingViewDoes();
+                RubikBattle battle = BattleOfTheLoadingView(boot);
                 boot.RunUntil(() => battle.GetState() != "Preload", "the loaded fight");
                 pbRubikCube before = Fight.FinalRubkCube;
                 lock (boot.Server.Sync)
@@ -122,7 +118,7 @@ namespace ELMEREX.Tests
             using (GameBoot boot = new GameBoot().LogIn())
             {
                 StartPractice(boot);
-                MakeBattleAsTheLoadingViewDoes();
+                BattleOfTheLoadingView(boot);
                 int me = boot.User.Id;
                 boot.RunUntil(() => Fight.FinalRubkCube.game_stage == 6 && Fight.FinalRubkCube.current_act_user_id == me, "my turn", 20);
                 Assert.True(FightCmdMgr.Instance.ExecuteCommand(FightCmdDefine.UseDice, me));
@@ -142,7 +138,7 @@ namespace ELMEREX.Tests
                 season.C2S_FightSeasonInit();
                 boot.RunUntil(() => season.FightSeasonInfo != null, "the season info");
                 StartPractice(boot);
-                RubikBattle battle = MakeBattleAsTheLoadingViewDoes();
+                RubikBattle battle = BattleOfTheLoadingView(boot);
                 boot.RunUntil(() => battle.GetState() != "Preload", "the loaded fight");
                 Assert.True(FightCmdMgr.Instance.ExecuteCommand(FightCmdDefine.Surrender));
                 boot.RunUntil(() => Fight.ResultList != null, "the fight results");
@@ -150,17 +146,6 @@ namespace ELMEREX.Tests
                 Assert.Equal(Fight.ResultList.list.Count, mine.rank);
                 boot.RunUntil(() => GameBoot.ViewMade("finish", "finish"), "the result screen");
             }
-        }
-
-        /// <summary>
-        /// Stands in for the theme's missing cube prefab: the blank placeholder that the preload
-        /// instantiates as the cube (the theme's last scene element, through the game's bundle
-        /// loader) gets the Animator the real prefab carries, which PvePreload.LoadScene turns off.
-        /// </summary>
-        private static void GiveTheCubePrefabItsAnimator(int level)
-        {
-            string cube = Data.Themes[Data.LevelInit[level].theme_id].scene_elements.Last();
-            ResourceManager.Instance.Load<UnityEngine.GameObject>("theme/" + cube.ToLower(), cube).AddComponent<UnityEngine.Animator>();
         }
 
         [Fact]
@@ -203,14 +188,12 @@ namespace ELMEREX.Tests
             PracticeModel practice = GameBoot.P<PracticePresent>("practice").GetModel();
             practice.C2S_PveFirstAwardInfo();
             boot.RunUntil(() => season.FightSeasonInfo != null && practice.allAwardLevel != null, "the season info and the first-clear list (2220)");
-            GiveTheCubePrefabItsAnimator(1);
             // Level 1's button, as PracticeView.ClickStartPve does.
             GameBoot.P<PvePresent>("pve").LoadPveBattle(1);
             BattleManager.battleType = BattleType.Pve;
             PresenterMgr.Instance.OpenView("battleloading");
-            // The loading view's blank prefab stops it before it makes the battle; made as it does.
-            PveBattle battle = BattleManager.Instance.CreateBattle<PveBattle>();
-            battle.Init();
+            boot.RunUntil(() => BattleManager.Instance.CurrentBattle is PveBattle, "the battle of the loading view");
+            PveBattle battle = (PveBattle)BattleManager.Instance.CurrentBattle;
             // The preload builds the level locally: cube, players and the level's triggers
             // (the theme scene's camera is missing, so it stops there, before the rubik and views).
             boot.RunUntil(() => battle.GetAllPlayers().Count == 2, "the level's players");
