@@ -10,6 +10,7 @@ using GameServer;
 using TinyNet;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -56,7 +57,26 @@ namespace ELMEREX.Tests
             Environment.SetEnvironmentVariable("UNITY_URL_MAP", "https://dev.game.example:5555=http://127.0.0.1:" + Server.HttpPort);
             EngineLoop.Reset();
             ResetGameStatics();
+            SceneManager.sceneLoaded += StandInForTheLobbyScene;
             Program.CreateBootScene();
+        }
+
+        /// <summary>
+        /// The lobby's scene is not written: when the code loads it, the objects of it that the code
+        /// looks up (Scenes/scene_main02.prefab) stand in for it, so its MainScene starts as it would.
+        /// </summary>
+        private static void StandInForTheLobbyScene(Scene scene, LoadSceneMode mode)
+        {
+            if (scene.name != "scene_main02")
+                return;
+            AssetBundle scenes = AssetBundle.LoadFromFile(Path.Combine(RepoDir, "tests", "ELMEREX.Tests", "Scenes"));
+            GameObject objects = UnityEngine.Object.Instantiate(scenes.LoadAsset<GameObject>("scene_main02"));
+            foreach (Transform root in objects.transform)
+                root.SetParent(null);
+            UnityEngine.Object.DestroyImmediate(objects);
+            // The dice models are blank placeholders too: each gets the Animator that the lobby turns on.
+            foreach (config_fight_dice dice in Data.Fight_dices.Values)
+                ResourceManager.Instance.Load<GameObject>(dice.model).AddComponent<Animator>();
         }
 
         /// <summary>
@@ -179,7 +199,7 @@ namespace ELMEREX.Tests
         /// </summary>
         public GameBoot LogIn(string platformUid = "tester", Action<User> setup = null, bool tutorialDone = true)
         {
-            try
+            return Guarded(() =>
             {
                 Environment.SetEnvironmentVariable("SDK_USER_ID", platformUid);
                 User = ServerUser(platformUid, u =>
@@ -193,6 +213,20 @@ namespace ELMEREX.Tests
                 Click("Bt_denglu01");
                 RunUntil(() => P<UserPresent>("user").GetUserId() == User.Id && P<LoginPresent>("login").GetModel().LoginFlag, "the login answer");
                 RunFor(0.2);
+            });
+        }
+
+        /// <summary>Waits until the lobby (main, with popmenu on top) is on the screen.</summary>
+        public GameBoot InLobby()
+        {
+            return Guarded(() => RunUntil(() => PresenterMgr.Instance.IsViewOpened("main") && PresenterMgr.Instance.IsViewOpened("popmenu"), "the lobby"));
+        }
+
+        private GameBoot Guarded(Action steps)
+        {
+            try
+            {
+                steps();
                 return this;
             }
             catch
@@ -237,6 +271,7 @@ namespace ELMEREX.Tests
         public void Dispose()
         {
             Environment.SetEnvironmentVariable("SDK_USER_ID", null);
+            SceneManager.sceneLoaded -= StandInForTheLobbyScene;
             Server.Stop();
             EngineLoop.Reset();
             if (mOwnsPersistentPath)

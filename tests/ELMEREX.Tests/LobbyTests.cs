@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using GameServer;
 using protobuf;
+using UnityEngine.EventSystems;
 using Xunit;
 
 namespace ELMEREX.Tests
@@ -10,22 +11,24 @@ namespace ELMEREX.Tests
     public class LobbyTests
     {
         [Fact]
-        public void LobbyGetsTheLineupAndThePlayerCounts()
+        public void LobbyShowsTheLineupThePlayersInFightsAndTheLotteryTimer()
         {
-            using (GameBoot boot = new GameBoot().LogIn())
+            using (GameBoot boot = new GameBoot())
             {
-                Assert.Equal(300001, GameBoot.M<PrefabModel>("prefab").GetFightSetting().hero);
-                Assert.Equal(400001, GameBoot.M<PrefabModel>("prefab").GetFightSetting().tower);
                 User other = boot.ServerUser("other");
                 lock (boot.Server.Sync)
                     Fight.Start(boot.Server, new[] { other }, 2, null, 2, 1);
-                List<KeyValuesUpdate> counts = GameBoot.Listen("FightPlayerCount");
-                GameBoot.M<MainModel>("main").C2S_FightPlayCount();
-                boot.RunUntil(() => counts.Count > 0, "the player counts");
-                pbFightPlayCount normal = ((pbFightPlayCountList)counts[0].Values).list.Single();
-                Assert.Equal(2, normal.id);
-                Assert.Equal(1, normal.sub_id);
-                Assert.Equal(1, normal.num);
+                boot.LogIn("lobby", u => u.LotteryTime = Server.Now() + 2 * 3600 + 30).InLobby();
+                Assert.Equal("1", boot.TextOn("MatchPlayer"));
+                Assert.StartsWith("02:00:", boot.TextOn("ChouJiangTime"));
+                Assert.Equal(boot.User.Info.nickname, boot.TextOn("RoleBtn/Name"));
+                // The lobby's scene shows the lineup: the hero's skin and the tower.
+                Assert.Equal("300001", MainScene.Instance.main_role.GetChild(0).name);
+                Assert.Equal("400001", MainScene.Instance.main_tower.GetChild(0).name);
+                boot.Click("CollapseBt");
+                Assert.Null(TouchScreen.Find("CollapseGo"));
+                boot.Click("CollapseBt_1");
+                Assert.NotNull(TouchScreen.Find("CollapseGo"));
             }
         }
 

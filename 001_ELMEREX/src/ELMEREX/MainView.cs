@@ -53,7 +53,7 @@ namespace ELMEREX
             MessageCenter.AddMsgListener("MissionChange", OnTipsChange);
             MessageCenter.AddMsgListener("SeasonInfoChange", OnTipsChange);
             MessageCenter.AddMsgListener("LotteryInfo", OnLotteryInfo);
-            PresenterMgr.Instance.OpenView("popmenu");
+            OpenPopMenu();
             InitScene();
             _present.CheckFightPlayerCount();
             PresenterMgr.Instance.GetPresenter<PrefabPresent>("prefab").GetLotteryInfo();
@@ -338,8 +338,20 @@ namespace ELMEREX
             _root.ChouJiangTime.text = string.Format("{0:D2}:{1:D2}:{2:D2}", left / 3600, left / 60 % 60, left % 60);
         }
 
+        /// <summary>
+        /// The menu bar shows the season tickets, so it opens once the season info has come.
+        /// </summary>
+        void OpenPopMenu()
+        {
+            if (PresenterMgr.Instance.GetPresenter<SeasonPresent>("season").GetModel().FightSeasonInfo != null)
+            {
+                PresenterMgr.Instance.OpenView("popmenu");
+            }
+        }
+
         void OnTipsChange(KeyValuesUpdate kvu)
         {
+            OpenPopMenu();
             UpdateTips();
             CheckSeasonTip();
         }
