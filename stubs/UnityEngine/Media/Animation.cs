@@ -43,7 +43,9 @@ namespace UnityEngine
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             var l = Get(layerIndex);
-            return new AnimatorStateInfo { stateName = l.state, normalizedTime = l.offset + (Time.time - l.start) * speed };
+            // The game's controllers scale a state's speed by the float parameter "speed" (-1 plays it backwards).
+            float scale = parameters.TryGetValue("speed", out var s) && s is float f ? f : 1f;
+            return new AnimatorStateInfo { stateName = l.state, normalizedTime = l.offset + (Time.time - l.start) * speed * scale };
         }
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) => new AnimatorClipInfo[0];
         public void SetFloat(string name, float value) { parameters[name] = value; }
