@@ -84,18 +84,58 @@ namespace ELMEREX.Tests
         }
 
         [Fact]
-        public void RenameAndDescriptionReachTheProfile()
+        public void ProfileIsRenamedAndDescribedOnItsScreens()
         {
-            using (GameBoot boot = new GameBoot().LogIn())
+            using (GameBoot boot = new GameBoot().LogIn().InLobby())
             {
-                List<KeyValuesUpdate> name = GameBoot.Listen("UserNameChange"), desc = GameBoot.Listen("UserDesChange");
-                UserModel user = GameBoot.P<UserPresent>("user").GetModel();
-                user.C2S_UserChangeName("Renamed");
-                user.C2S_UserChangeDes("about me");
-                boot.RunUntil(() => name.Count > 0 && desc.Count > 0, "the rename answers");
-                Assert.Equal("Renamed", name[0].Values);
-                Assert.Equal("about me", desc[0].Values);
+                boot.Click("RoleBtn");
+                Assert.Equal(boot.User.Id.ToString(), boot.TextOn("Card/Id"));
+                boot.Click("Rename");
+                boot.Click("SureBtn");
+                Assert.Equal(Data.GetLanguageValue("rename_5"), boot.TextOn("Window1(Clone)/Text"));
+                boot.TypeText("NameInput", "Renamed");
+                boot.Click("SureBtn");
+                boot.RunUntil(() => TouchScreen.Find("NameInput") == null, "the rename window closed");
+                Assert.Equal("Renamed", boot.TextOn("Card/Name"));
+                Assert.Equal("Renamed", boot.TextOn("RoleBtn/Name"));
                 Assert.Equal("Renamed", boot.User.Info.nickname);
+                boot.Click("DesBtn");
+                boot.TypeText("DesInput", "about me");
+                boot.Click("SureBtn");
+                boot.RunUntil(() => TouchScreen.Find("DesInput") == null, "the description window closed");
+                Assert.Equal("about me", boot.TextOn("Card/Desc"));
+                Assert.Equal("about me", boot.User.Info.desc);
+            }
+        }
+
+        [Fact]
+        public void LevelUpWindowOpensAndItsButtonClosesIt()
+        {
+            using (GameBoot boot = new GameBoot().LogIn().InLobby())
+            {
+                lock (boot.Server.Sync)
+                {
+                    boot.User.Info.lv = 2;
+                    boot.User.Push(13002, new pbUser { id = boot.User.Id, lv = 2 });
+                }
+                Assert.Equal(Data.GetLanguageValue(Data.Unlocks[20].des), boot.TextOn("CurUnlockContent/20"));
+                boot.Click("SureBtn");
+                boot.RunUntil(() => TouchScreen.Find("CurUnlockContent") == null, "the level-up window closed");
+                Assert.Equal("Lv.2", boot.TextOn("RoleBtn/Lv"));
+            }
+        }
+
+        [Fact]
+        public void BlockLayoutOpensFromTheSceneAndBackCloses()
+        {
+            using (GameBoot boot = new GameBoot().LogIn().InLobby())
+            {
+                // A tap on the scene's cube reaches its SceneObjectClick through physics, a stand-in here.
+                UnityEngine.GameObject cube = MainScene.Instance.transform.Find("dynamic/main02_Modular/main02_mofang").gameObject;
+                cube.GetComponent<SceneObjectClick>().OnClick(cube);
+                boot.Click("Back");
+                boot.RunUntil(() => PresenterMgr.Instance.IsViewOpened("main"), "the lobby again");
+                Assert.False(PresenterMgr.Instance.IsViewOpened("blocklayout"));
             }
         }
 

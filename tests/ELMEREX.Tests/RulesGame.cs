@@ -8,7 +8,7 @@ namespace ELMEREX.Tests
 {
     public sealed class RulesGame : IDisposable
     {
-        public readonly GameBoot Boot = new GameBoot().LogIn("rules");
+        public readonly GameBoot Boot = new GameBoot().LogIn("rules").InLobby();
 
         public static UserModel User
         {

@@ -1,6 +1,8 @@
-// Job: settings saved and loaded.
+// Job: settings changed on their screen, saved and loaded.
 using System;
 using System.IO;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 namespace ELMEREX.Tests
@@ -13,16 +15,25 @@ namespace ELMEREX.Tests
             string folder = Path.Combine(Path.GetTempPath(), "elmerex-settings-" + Guid.NewGuid().ToString("N"));
             try
             {
-                using (GameBoot boot = new GameBoot(null, null, folder).LogIn())
+                using (GameBoot boot = new GameBoot(null, null, folder).LogIn().InLobby())
                 {
                     Assert.True(Data.Setting._bgmEnabled);
-                    // What the setting window's toggles change, then its close button saves.
-                    SoundMgr.Instance.EnableBGM = false;
-                    Data.Setting._soundFxEnabled = false;
-                    Data.Setting.EnableVibrate = true;
-                    Data.Setting.DefaultRSolution = false;
-                    Data.Setting.RSolution1 = true;
-                    Data.SaveGameSetting();
+                    // Nothing in the lobby opens it; the fight's SettingBt does so.
+                    GameBoot.P<SettingPresent>("setting").OpenView("setting");
+                    Assert.Null(TouchScreen.Find("SurrenderBt"));
+                    boot.Click("Music");
+                    Assert.NotNull(TouchScreen.Find("Music/off"));
+                    boot.Click("Sound");
+                    boot.Click("Vibrate");
+                    boot.Click("Solution1");
+                    Assert.False(TouchScreen.Find("Solution0").GetComponent<Toggle>().isOn);
+                    boot.Click("Help/2");
+                    Assert.NotNull(TouchScreen.Find("HelpPages/Page2"));
+                    Assert.Null(TouchScreen.Find("HelpPages/Page1"));
+                    boot.Click("HelpPages/Close");
+                    Assert.Null(TouchScreen.Find("HelpPages"));
+                    boot.Click("CloseBt");
+                    Assert.False(PresenterMgr.Instance.IsViewOpened("setting"));
                 }
                 using (GameBoot boot = new GameBoot(null, null, folder))
                 {
