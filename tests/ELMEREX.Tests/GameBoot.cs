@@ -198,7 +198,7 @@ namespace ELMEREX.Tests
         /// </summary>
         public GameBoot LogIn(string platformUid = "tester", Action<User> setup = null, bool tutorialDone = true)
         {
-            try
+            return Guarded(() =>
             {
                 Environment.SetEnvironmentVariable("SDK_USER_ID", platformUid);
                 User = ServerUser(platformUid, u =>
@@ -212,6 +212,20 @@ namespace ELMEREX.Tests
                 Click("Bt_denglu01");
                 RunUntil(() => P<UserPresent>("user").GetUserId() == User.Id && P<LoginPresent>("login").GetModel().LoginFlag, "the login answer");
                 RunFor(0.2);
+            });
+        }
+
+        /// <summary>Waits until the lobby (main, with popmenu on top) is on the screen.</summary>
+        public GameBoot InLobby()
+        {
+            return Guarded(() => RunUntil(() => PresenterMgr.Instance.IsViewOpened("main") && PresenterMgr.Instance.IsViewOpened("popmenu"), "the lobby"));
+        }
+
+        private GameBoot Guarded(Action steps)
+        {
+            try
+            {
+                steps();
                 return this;
             }
             catch
