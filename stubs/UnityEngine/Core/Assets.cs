@@ -30,7 +30,7 @@ namespace UnityEngine
 
     // Reads assets out of a folder: a ScriptableObject from name.json (JsonUtility), a prefab from name.prefab, a TextAsset
     // from name.txt, name.bytes, name.json or the bare name, anything else (or anything missing) as a blank placeholder
-// or its stand-in.
+    // or its stand-in.
     internal sealed class AssetFolder
     {
         readonly string m_Root;
