@@ -90,6 +90,7 @@ namespace UnityEngine
                 o = type == typeof(Object) || type == typeof(GameObject) ? (Object)go : go.GetComponent(type);
             }
             else if (type == typeof(TextAsset) || (type == typeof(Object) && file != null)) o = file == null ? null : new TextAsset(File.ReadAllBytes(file));
+            else if ((type == typeof(Object) || type == typeof(Material)) && File.Exists(StandIn(shortName, ".mat"))) o = new Material();
             else if ((type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) && File.Exists(StandIn(shortName)))
             {
                 var go = Prefab.Load(StandIn(shortName), shortName);
@@ -107,12 +108,12 @@ namespace UnityEngine
             return o;
         }
 
-        // A stand-in for an asset that the game's data leaves blank (a model, an effect): name.prefab in the folder
-        // UNITY_STAND_IN_ASSETS, holding just the components the code looks up on it.
-        static string StandIn(string name)
+        // A stand-in for an asset that the game's data leaves blank in the folder UNITY_STAND_IN_ASSETS: a model or an
+        // effect is name.prefab, holding just the components the code looks up on it; a material is name.mat, a blank one.
+        static string StandIn(string name, string extension = ".prefab")
         {
             string folder = Environment.GetEnvironmentVariable("UNITY_STAND_IN_ASSETS");
-            return folder == null ? "" : Path.Combine(folder, name + ".prefab");
+            return folder == null ? "" : Path.Combine(folder, name + extension);
         }
 
         internal void Clear() { m_Cache.Clear(); }
