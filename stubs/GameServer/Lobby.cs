@@ -107,7 +107,7 @@ namespace GameServer
             return false;
         }
 
-        /// <summary>Adds num of item id to the user; ids the stand-in doesn't keep are ignored.</summary>
+        /// <summary>Adds num of item id to the user (a hero comes with its own skin); ids the stand-in doesn't keep are ignored.</summary>
         public static void Give(User user, int id, int num, Changes changes)
         {
             pbFightSetting setting = user.Setting;
@@ -138,6 +138,7 @@ namespace GameServer
                     pbHero hero = new pbHero();
                     hero.hero_id = id;
                     hero.skin = 0;
+                    hero.skin_list.Add(GameConfig.Int(GameConfig.Row("Players", id), "skin"));
                     setting.hero_list.Add(hero);
                     changes.Setting = true;
                 }

@@ -124,6 +124,7 @@ namespace GameServer
                 user.Setting.goods_list.Add(goods);
             else
                 user.Setting.goods_list[cell] = goods;
+            r.Reply(3002, user.Setting);
             r.Reply(3004);
         }
 
