@@ -99,7 +99,7 @@ namespace UnityEngine.EventSystems
 
         static Transform Child(Transform t, int index) { return index < t.childCount ? t.GetChild(index) : null; }
 
-        /// <summary>Each active object under the open UI, indented, with the text it shows.</summary>
+        /// <summary>Each active object under the open UI, indented, with the text it shows (and an Image's sprite).</summary>
         public static string Screen()
         {
             var sb = new StringBuilder();
@@ -115,10 +115,12 @@ namespace UnityEngine.EventSystems
             var tmp = t.GetComponent<TMPro.TMP_Text>();
             var input = t.GetComponent<InputField>();
             var toggle = t.GetComponent<Toggle>();
+            var image = t.GetComponent<Image>();
             if (text != null) sb.Append(": ").Append(text.text.Replace("\n", "\\n"));
             if (tmp != null) sb.Append(": ").Append(tmp.text.Replace("\n", "\\n"));
             if (input != null) sb.Append(" [").Append(input.text).Append(']');
             if (toggle != null) sb.Append(toggle.isOn ? " (on)" : " (off)");
+            if (image != null && image.sprite != null) sb.Append(" <").Append(image.sprite.name).Append('>');
             sb.Append('\n');
             foreach (Transform child in t) Print(sb, child, depth + 1);
         }
