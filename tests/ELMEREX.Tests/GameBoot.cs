@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using GameServer;
@@ -74,9 +75,10 @@ namespace ELMEREX.Tests
             foreach (Transform root in objects.transform)
                 root.SetParent(null);
             UnityEngine.Object.DestroyImmediate(objects);
-            // The dice models are blank placeholders too: each gets the Animator that the lobby turns on.
-            foreach (config_fight_dice dice in Data.Fight_dices.Values)
-                ResourceManager.Instance.Load<GameObject>(dice.model).AddComponent<Animator>();
+            // The models are blank placeholders too: each die, tower and hero gets the Animator that the lobby and its screens play.
+            IEnumerable<string> models = Data.Fight_dices.Values.Select(d => d.model).Concat(Data.Towers.Values.Select(t => t.tower));
+            foreach (string model in models.Concat(Data.Player_skins.Values.Select(s => s.model)).Distinct())
+                ResourceManager.Instance.Load<GameObject>(model).AddComponent<Animator>();
         }
 
         /// <summary>

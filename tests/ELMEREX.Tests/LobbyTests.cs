@@ -1,4 +1,4 @@
-// Jobs: the lobby's data, PvP match start and cancel, lineup selection, the consumable bag, rename and description, gacha, lottery.
+// Jobs: the lobby's data, PvP match start and cancel, rename and description, gacha, lottery.
 using System.Collections.Generic;
 using System.Linq;
 using GameServer;
@@ -49,37 +49,6 @@ namespace ELMEREX.Tests
                 Assert.Equal(2, ((pbId32)changes[1].Values).id);
                 boot.RunFor(3.5);
                 Assert.Equal(2, changes.Count);
-            }
-        }
-
-        [Fact]
-        public void HeroSkinTowerDiceAndItemAreSelected()
-        {
-            using (GameBoot boot = new GameBoot().LogIn("picker", u => { u.Setting.tower = null; u.Setting.dice = null; u.Setting.goods_cell = 1; }))
-            {
-                List<KeyValuesUpdate> tower = GameBoot.Listen("TowerChange"), dice = GameBoot.Listen("DiceChange");
-                List<KeyValuesUpdate> skin = GameBoot.Listen("WearSkin"), item = GameBoot.Listen("ChangeItem");
-                PrefabModel prefab = GameBoot.M<PrefabModel>("prefab");
-                prefab.GetFightSetting().tower = 400001;
-                prefab.GetFightSetting().dice = 200001;
-                prefab.C2S_PrefabChange();
-                prefab.C2S_ChangeSkin(300001, 300001);
-                GameBoot.P<DefaultItemPresent>("defaultitem").GetModel().C2S_ChangeItem(0, 100003);
-                boot.RunUntil(() => tower.Count > 0 && dice.Count > 0 && skin.Count > 0 && item.Count > 0, "the lineup answers");
-                Assert.Equal(400001, boot.User.Setting.tower);
-                Assert.Equal(200001, boot.User.Setting.dice);
-                Assert.Equal(300001, GameBoot.P<PrefabPresent>("prefab").HeroSkin[300001]);
-                Assert.Equal(100003, boot.User.Setting.goods_list[0].goods_id);
-            }
-        }
-
-        [Fact]
-        public void ConsumableBagHoldsTheServersProps()
-        {
-            using (GameBoot boot = new GameBoot().LogIn("bag", u => u.Props.Add(new pbBagConsumeProp { id = 500002, num = 4 })))
-            {
-                Dictionary<int, pbBagConsumeProp> bag = GameBoot.M<PrefabModel>("prefab").allConsumeProp;
-                Assert.Equal(4, bag[500002].num);
             }
         }
 

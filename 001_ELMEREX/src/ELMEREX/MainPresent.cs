@@ -402,7 +402,8 @@ namespace ELMEREX
                 }
                 else
                 {
-                    child.GetComponentInChildren<Animator>().Play("idle_main", 0, 0);
+                    // The hero and tower screens come back here while the scene is still hidden.
+                    child.GetComponentInChildren<Animator>(true).Play("idle_main", 0, 0);
                     child.localRotation = UnityEngine.Quaternion.identity;
                     return;
                 }
