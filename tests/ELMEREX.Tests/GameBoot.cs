@@ -56,29 +56,26 @@ namespace ELMEREX.Tests
             Environment.SetEnvironmentVariable("UNITY_DATA_PATH", dataPath ?? Path.Combine(RepoDir, "001_ELMEREX", "Assets"));
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", PersistentPath);
             Environment.SetEnvironmentVariable("UNITY_URL_MAP", "https://dev.game.example:5555=http://127.0.0.1:" + Server.HttpPort);
+            Environment.SetEnvironmentVariable("UNITY_STAND_IN_ASSETS", Path.Combine(RepoDir, "tests", "ELMEREX.Tests", "StandIns"));
             EngineLoop.Reset();
             ResetGameStatics();
-            SceneManager.sceneLoaded += StandInForTheLobbyScene;
+            SceneManager.sceneLoaded += StandInForTheScene;
             Program.CreateBootScene();
         }
 
         /// <summary>
-        /// The lobby's scene is not written: when the code loads it, the objects of it that the code
-        /// looks up (Scenes/scene_main02.prefab) stand in for it, so its MainScene starts as it would.
+        /// The 3D scenes are not written: when the code loads one that has a stand-in (Scenes/name.prefab,
+        /// the scene's objects that the code looks up), its objects stand in for it.
         /// </summary>
-        private static void StandInForTheLobbyScene(Scene scene, LoadSceneMode mode)
+        private static void StandInForTheScene(Scene scene, LoadSceneMode mode)
         {
-            if (scene.name != "scene_main02")
+            string scenes = Path.Combine(RepoDir, "tests", "ELMEREX.Tests", "Scenes");
+            if (!File.Exists(Path.Combine(scenes, scene.name + ".prefab")))
                 return;
-            AssetBundle scenes = AssetBundle.LoadFromFile(Path.Combine(RepoDir, "tests", "ELMEREX.Tests", "Scenes"));
-            GameObject objects = UnityEngine.Object.Instantiate(scenes.LoadAsset<GameObject>("scene_main02"));
-            foreach (Transform root in objects.transform)
+            GameObject objects = UnityEngine.Object.Instantiate(AssetBundle.LoadFromFile(scenes).LoadAsset<GameObject>(scene.name));
+            foreach (Transform root in new List<Transform>(objects.transform.Cast<Transform>()))
                 root.SetParent(null);
             UnityEngine.Object.DestroyImmediate(objects);
-            // The models are blank placeholders too: each die, tower and hero gets the Animator that the lobby and its screens play.
-            IEnumerable<string> models = Data.Fight_dices.Values.Select(d => d.model).Concat(Data.Towers.Values.Select(t => t.tower));
-            foreach (string model in models.Concat(Data.Player_skins.Values.Select(s => s.model)).Distinct())
-                ResourceManager.Instance.Load<GameObject>(model).AddComponent<Animator>();
         }
 
         /// <summary>
@@ -273,7 +270,7 @@ namespace ELMEREX.Tests
         public void Dispose()
         {
             Environment.SetEnvironmentVariable("SDK_USER_ID", null);
-            SceneManager.sceneLoaded -= StandInForTheLobbyScene;
+            SceneManager.sceneLoaded -= StandInForTheScene;
             Server.Stop();
             EngineLoop.Reset();
             if (mOwnsPersistentPath)
