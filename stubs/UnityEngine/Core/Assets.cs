@@ -90,7 +90,7 @@ namespace UnityEngine
                 o = type == typeof(Object) || type == typeof(GameObject) ? (Object)go : go.GetComponent(type);
             }
             else if (type == typeof(TextAsset) || (type == typeof(Object) && file != null)) o = file == null ? null : new TextAsset(File.ReadAllBytes(file));
-            else if ((type == typeof(Object) || type == typeof(Material)) && File.Exists(StandIn(shortName, ".mat"))) o = new Material();
+            else if (type == typeof(Object) && BlankStandIn(shortName) != null) o = (Object)Activator.CreateInstance(BlankStandIn(shortName));
             else if ((type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) && File.Exists(StandIn(shortName)))
             {
                 var go = Prefab.Load(StandIn(shortName), shortName);
@@ -109,11 +109,17 @@ namespace UnityEngine
         }
 
         // A stand-in for an asset that the game's data leaves blank in the folder UNITY_STAND_IN_ASSETS: a model or an
-        // effect is name.prefab, holding just the components the code looks up on it; a material is name.mat, a blank one.
+        // effect is name.prefab, holding just the components the code looks up on it; a material (name.mat) or a sound
+        // (name.clip) is a blank one of its type, for the loads that don't name the type.
         static string StandIn(string name, string extension = ".prefab")
         {
             string folder = Environment.GetEnvironmentVariable("UNITY_STAND_IN_ASSETS");
             return folder == null ? "" : Path.Combine(folder, name + extension);
+        }
+
+        static Type BlankStandIn(string name)
+        {
+            return File.Exists(StandIn(name, ".mat")) ? typeof(Material) : File.Exists(StandIn(name, ".clip")) ? typeof(AudioClip) : null;
         }
 
         internal void Clear() { m_Cache.Clear(); }
