@@ -38,9 +38,10 @@ namespace DG.Tweening
 
     public static class TweenExtensions
     {
+        // As in DOTween, killing a null tween only does nothing.
         public static void Kill(this Tween t, bool complete = false)
         {
-            if (t.killed) return;
+            if (t == null || t.killed) return;
             if (complete) t.Complete();
             t.KillNow();
         }
@@ -52,7 +53,7 @@ namespace DG.Tweening
         }
         public static void Restart(this Tween t, bool includeDelay = true)
         {
-            if (t.killed) return;
+            if (t == null || t.killed) return;
             t.Rewind();
             if (includeDelay) t.delayed = 0;
             t.playing = true;
