@@ -34,6 +34,7 @@ namespace ELMEREX
             if (CurrentBattle != null)
             {
                 CurrentBattle.Update(delta);
+                RubikMgr.Instance.UpdateLogic(delta);
                 SkillManager.Instance.Update(delta);
                 SkillEffectMgr.Instance.Update(delta);
 
