@@ -44,8 +44,8 @@ namespace GameServer
         private const int EffWalk = 1, EffAddProp = 2, EffHurt = 5, EffDeShield = 6, EffDeProp = 7, EffAttackCube = 8,
             EffHeal = 9, EffAddShield = 10, EffRefreshProp = 12, EffAttack = 22;
         private const int PropAttack = 100001, PropShield = 100002, PropHeal = 100003, PropRotate = 100004;
-        private const int ConsumeDice = 500001, ConsumeTime = 500002;
-        private const int CubeRepairRounds = 3;
+        private const int ConsumeDice = 500002, ConsumeTime = 500001;
+        private const int CubeRepairRounds = 3, RewardGold = 10, RewardExp = 20;
         /// <summary>Seats of a fight at most.</summary>
         public const int MaxSeats = 3;
 
@@ -677,6 +677,8 @@ namespace GameServer
                 result.fight_level = 1;
                 results.list.Add(result);
             }
+            foreach (FightRole role in ranked.Where(r => !r.IsBot))
+                Reward(role.User, results.list.Find(r => r.user_id == role.Id));
             foreach (FightRole role in Roles.Where(r => r.Link != null && r.Link.IsOpen))
             {
                 role.Link.Push(2121, results);
@@ -699,6 +701,33 @@ namespace GameServer
             }
             Server.Log("fight " + Id + " over: " + string.Join(", ", ranked.Select(r => r.Role.nickname)));
             return true;
+        }
+
+        /// <summary>
+        /// The stand-in's plain reward of a fight, the same for every user: RewardGold gold and RewardExp exp (items 2
+        /// and 3) in the result and on the user (13002; the User_lvs table's cur_need_exp makes a level), and a step
+        /// on each task that isn't full (4002).
+        /// </summary>
+        private static void Reward(User user, pbFightResult result)
+        {
+            result.goods_list.Add(Lobby.Kv(Lobby.Gold, RewardGold));
+            result.goods_list.Add(Lobby.Kv(Lobby.Exp, RewardExp));
+            user.Info.gold += (ulong)RewardGold;
+            user.Info.exp += RewardExp;
+            JsonElement level = GameConfig.Table("User_lvs").Find(row => GameConfig.Int(row, "lv") == user.Info.lv);
+            if (user.Info.exp >= GameConfig.Int(level, "cur_need_exp", int.MaxValue)
+                && GameConfig.Table("User_lvs").Exists(row => GameConfig.Int(row, "lv") == user.Info.lv + 1))
+            {
+                user.Info.exp -= GameConfig.Int(level, "cur_need_exp");
+                user.Info.lv++;
+            }
+            pbUser delta = new pbUser();
+            delta.id = user.Id;
+            delta.gold = user.Info.gold;
+            delta.exp = user.Info.exp;
+            delta.lv = user.Info.lv;
+            user.Push(13002, delta);
+            TaskHandlers.Step(user);
         }
 
         // ---- helpers -----------------------------------------------------------------------

@@ -12,7 +12,7 @@ namespace GameServer
     /// </summary>
     public static class Lobby
     {
-        public const int Diamond = 1, Gold = 2, Ticket = 5;
+        public const int Diamond = 1, Gold = 2, Exp = 3, Ticket = 5;
         /// <summary>pbError codes: 1 a failed request (tip), 2001 dropped silently by the client, 2002 a room error, 2004 the fight is gone.</summary>
         public const int ErrFail = 1, ErrQuiet = 2001, ErrRoom = 2002, ErrNoFight = 2004;
 

@@ -1,4 +1,5 @@
 // Stand-in for the game server's mission answers.
+using System.Linq;
 using System.Text.Json;
 using protobuf;
 
@@ -30,6 +31,19 @@ namespace GameServer
                 task.state = 0;
                 user.Tasks.Add(task);
             }
+        }
+
+        /// <summary>One more step on each of the user's tasks that isn't full, pushed as a task update (4002).</summary>
+        public static void Step(User user)
+        {
+            pbTaskUpdate update = new pbTaskUpdate();
+            foreach (pbTask task in user.Tasks.Where(t => t.value < Target(t)))
+            {
+                task.value++;
+                update.update_list.Add(task);
+            }
+            if (update.update_list.Count > 0)
+                user.Push(4002, update);
         }
 
         private static int Target(pbTask task)

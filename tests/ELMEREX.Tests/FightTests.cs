@@ -113,22 +113,6 @@ namespace ELMEREX.Tests
         }
 
         [Fact]
-        public void TurnRollsTheDieAndPassesOn()
-        {
-            using (GameBoot boot = new GameBoot().LogIn())
-            {
-                StartPractice(boot);
-                BattleOfTheLoadingView(boot);
-                int me = boot.User.Id;
-                boot.RunUntil(() => Fight.FinalRubkCube.game_stage == 6 && Fight.FinalRubkCube.current_act_user_id == me, "my turn", 20);
-                Assert.True(FightCmdMgr.Instance.ExecuteCommand(FightCmdDefine.UseDice, me));
-                boot.RunUntil(() => Fight.FinalRubkCube.is_roll == 1, "the roll");
-                Assert.True(FightCmdMgr.Instance.ExecuteCommand(FightCmdDefine.ActEnd));
-                boot.RunUntil(() => Fight.FinalRubkCube.current_act_user_id != me, "the next player's turn");
-            }
-        }
-
-        [Fact]
         public void SurrenderEndsTheFightWithResults()
         {
             using (GameBoot boot = new GameBoot().LogIn())

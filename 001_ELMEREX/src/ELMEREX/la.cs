@@ -470,8 +470,8 @@ namespace ELMEREX
 
 	public class ConsumePropDefine
 	{
-		public static int Dice = 500001;
-		public static int Time = 500002;
+		public static int Dice = 500002;
+		public static int Time = 500001;
 		public static int Player = 500003;
 		public static int Tower = 500004;
 	}
