@@ -35,20 +35,18 @@ namespace ELMEREX.Tests
         [Fact]
         public void MatchStartsAndCancels()
         {
-            using (GameBoot boot = new GameBoot().LogIn())
+            using (GameBoot boot = new GameBoot().LogIn().InLobby())
             {
-                List<KeyValuesUpdate> changes = GameBoot.Listen("MatchStatChange");
-                MatchPresent match = GameBoot.P<MatchPresent>("match");
-                match.MatchType = new pbMatchType { type = 2, sub_type = 1 };
-                match.StartMatch(match.MatchType);
-                boot.RunUntil(() => changes.Count > 0, "the match start");
-                Assert.Equal("Start", changes[0].Key);
-                match.CancelMatch();
-                boot.RunUntil(() => changes.Count > 1, "the match cancel");
-                Assert.Equal("Cancel", changes[1].Key);
-                Assert.Equal(2, ((pbId32)changes[1].Values).id);
-                boot.RunFor(3.5);
-                Assert.Equal(2, changes.Count);
+                boot.Click("Match");
+                Assert.Equal(Data.GetLanguageValue("match_6"), boot.TextOn("match/Title"));
+                Assert.True(MatchHandlers.Busy(boot.User));
+                boot.Click("CancelBt");
+                boot.RunUntil(() => !PresenterMgr.Instance.IsViewOpened("match") && !MatchHandlers.Busy(boot.User), "the cancelled match");
+                // Matched again, the empty seats go to bots; the loading view makes the battle, and the fight opens.
+                boot.Click("Match");
+                boot.RunUntil(() => PresenterMgr.Instance.IsViewOpened("fight") && TouchScreen.Find("Players/#2/Name") != null, "the fight's players", 30);
+                Assert.IsType<RubikBattle>(BattleManager.Instance.CurrentBattle);
+                Assert.Equal(boot.User.Info.nickname, boot.TextOn("Players/#0/Name"));
             }
         }
 
