@@ -113,26 +113,6 @@ namespace ELMEREX.Tests
         }
 
         [Fact]
-        public void SurrenderEndsTheFightWithResults()
-        {
-            using (GameBoot boot = new GameBoot().LogIn())
-            {
-                // The result's analytics read the season info, which the lobby requests as it opens.
-                SeasonModel season = GameBoot.P<SeasonPresent>("season").GetModel();
-                season.C2S_FightSeasonInit();
-                boot.RunUntil(() => season.FightSeasonInfo != null, "the season info");
-                StartPractice(boot);
-                RubikBattle battle = BattleOfTheLoadingView(boot);
-                boot.RunUntil(() => battle.GetState() != "Preload", "the loaded fight");
-                Assert.True(FightCmdMgr.Instance.ExecuteCommand(FightCmdDefine.Surrender));
-                boot.RunUntil(() => Fight.ResultList != null, "the fight results");
-                pbFightResult mine = Fight.ResultList.list.Single(r => r.user_id == boot.User.Id);
-                Assert.Equal(Fight.ResultList.list.Count, mine.rank);
-                boot.RunUntil(() => GameBoot.ViewMade("finish", "finish"), "the result screen");
-            }
-        }
-
-        [Fact]
         public void CampaignLevelIsWonWhenTheRivalFalls()
         {
             using (GameBoot boot = new GameBoot().LogIn())

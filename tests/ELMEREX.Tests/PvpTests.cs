@@ -1,6 +1,7 @@
 // Jobs: a fight turn, the fight's results, the dungeon series, resuming an unfinished fight: each through its screens
 // (the PvP match itself: LobbyTests.MatchStartsAndCancels).
 using System.Linq;
+using GameServer;
 using protobuf;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -68,6 +69,49 @@ namespace ELMEREX.Tests
                     || TouchScreen.Find("Players/#2/Alarm") != null, "the next player's turn");
                 // The others play their turns (the server's bots), and the screen comes back to this player.
                 MyTurn(boot);
+            }
+        }
+
+        [Fact]
+        public void SurrenderShowsTheResultsAndFightsAgain()
+        {
+            using (GameBoot boot = new GameBoot())
+            {
+                // A rival waits for a match; offline, it is loaded as soon as its fight starts.
+                User rival = boot.ServerUser("rival");
+                lock (boot.Server.Sync)
+                    Arena.Of(boot.Server).Matching[rival] = new pbMatchType { type = 2, sub_type = 1 };
+                boot.LogIn("loser", u => { u.Info.exp = 90; u.Tasks.ForEach(t => t.value = 0); }).InLobby();
+                boot.Click("Match");
+                boot.RunUntil(() => { lock (boot.Server.Sync) return Arena.Of(boot.Server).FightOf.ContainsKey(rival); }, "the rival's fight");
+                lock (boot.Server.Sync)
+                    Arena.Of(boot.Server).FightOf[rival].Roles.Single(r => r.User == rival).Percent = 100;
+                boot.RunUntil(() => PresenterMgr.Instance.IsViewOpened("fight") && BattleManager.Instance.battleReady, "the matched fight", 30);
+                boot.Click("SettingBt");
+                boot.Click("SurrenderBt");
+                // The rival leaves too, which ends the fight.
+                boot.RunUntil(() => BattleManager.Instance.CurrentBattle.LocalPlayer.RoleData.hp == 0, "the surrender");
+                lock (boot.Server.Sync)
+                {
+                    GameServer.Fight fight = Arena.Of(boot.Server).FightOf[rival];
+                    fight.Drop(fight.Roles.Single(r => r.User == rival));
+                }
+                // Ranks: the bot, the rival, then the player who gave up first; the rewards, and the exp on its row.
+                boot.RunUntil(() => TouchScreen.Find("FihgtBt") != null, "the results", 30);
+                Assert.Equal(new[] { "Robot3", rival.Info.nickname, boot.User.Info.nickname },
+                    Enumerable.Range(0, 3).Select(i => boot.TextOn("finish/Players/#" + i + "/Name")));
+                Assert.Equal("+20", boot.TextOn(boot.User.Id + "/Exp"));
+                Assert.Equal(new[] { "+10", "+20" }, new[] { boot.TextOn("Rewards/Grid/#0/Num"), boot.TextOn("Rewards/Grid/#1/Num") });
+                // The level the exp made, and the mission that the fight moved on.
+                Assert.Equal("1/1", boot.TextOn("missionupdate/All/#0/Num"));
+                boot.Click("lvup/SureBtn");
+                boot.Click(rival.Id + "/FollowBt");
+                boot.RunUntil(() => boot.User.Follows.ContainsKey(rival.Id), "the follow");
+                // Fight again: back in the lobby, which matches again at once.
+                boot.Click("FihgtBt");
+                boot.RunUntil(() => PresenterMgr.Instance.IsViewOpened("main") && TouchScreen.Find("CancelBt") != null, "the lobby matching again");
+                boot.Click("CancelBt");
+                Assert.Equal("Lv.2", boot.TextOn("RoleBtn/Lv"));
             }
         }
     }
