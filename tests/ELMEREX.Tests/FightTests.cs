@@ -26,26 +26,6 @@ namespace ELMEREX.Tests
             }
         }
 
-        [Fact]
-        public void UnfinishedDungeonLeadsToTheDungeonFight()
-        {
-            using (GameBoot boot = new GameBoot().LogIn("diver", u => u.Dungeons.Add(new pbDungeon { id = 10000, status = 0 })))
-            {
-                boot.RunUntil(() => SceneManager.GetActiveScene().name == "Transition", "the transition scene");
-                Assert.Equal(GameMode.Dungeon, SceneTransition.Mode);
-                Assert.False(Fight.IsDungeonFinished());
-                // The transition scene starts the dungeon.
-                Fight.C2S_StartDungeon(10000);
-                boot.RunUntil(() => Fight.RubikCube != null, "the dungeon fight");
-                Assert.Equal(BattleType.Dungeon, BattleManager.battleType);
-                Assert.Equal(5, Fight.RubikCube.battle_type);
-                Assert.Contains(Fight.RubikCube.role_list, r => r.user_id == boot.User.Id);
-                BattleOfTheLoadingView(boot);
-                Assert.True(FightCmdMgr.Instance.ExecuteCommand(FightCmdDefine.Surrender));
-                boot.RunUntil(() => Fight.IsDungeonFinished(), "the finished dungeon");
-            }
-        }
-
         /// <summary>The battle that the loading view made as it opened.</summary>
         private static RubikBattle BattleOfTheLoadingView(GameBoot boot)
         {

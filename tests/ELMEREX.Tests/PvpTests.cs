@@ -4,6 +4,7 @@ using System.Linq;
 using GameServer;
 using protobuf;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace ELMEREX.Tests
@@ -94,7 +95,7 @@ namespace ELMEREX.Tests
                 lock (boot.Server.Sync)
                 {
                     GameServer.Fight fight = Arena.Of(boot.Server).FightOf[rival];
-                    fight.Drop(fight.Roles.Single(r => r.User == rival));
+                    fight.Act(fight.Roles.Single(r => r.User == rival), new pbFightCmd { act = GameServer.Fight.ActSurrender });
                 }
                 // Ranks: the bot, the rival, then the player who gave up first; the rewards, and the exp on its row.
                 boot.RunUntil(() => TouchScreen.Find("FihgtBt") != null, "the results", 30);
@@ -112,6 +113,32 @@ namespace ELMEREX.Tests
                 boot.RunUntil(() => PresenterMgr.Instance.IsViewOpened("main") && TouchScreen.Find("CancelBt") != null, "the lobby matching again");
                 boot.Click("CancelBt");
                 Assert.Equal("Lv.2", boot.TextOn("RoleBtn/Lv"));
+            }
+        }
+
+        [Fact]
+        public void UnfinishedDungeonIsFoughtAndQuitToTheLobby()
+        {
+            using (GameBoot boot = new GameBoot().LogIn("diver", u => u.Dungeons.Add(new pbDungeon { id = 10000, status = 0 })))
+            {
+                boot.RunUntil(() => SceneManager.GetActiveScene().name == "Transition", "the transition scene");
+                Assert.Equal(GameMode.Dungeon, SceneTransition.Mode);
+                // The script of the Transition scene, which starts what SceneTransition.Mode names, is not in the
+                // source: its request stands in for it.
+                Fight.C2S_StartDungeon(10000);
+                boot.RunUntil(() => PresenterMgr.Instance.IsViewOpened("fight") && BattleManager.Instance.battleReady, "the dungeon fight", 30);
+                Assert.Equal(BattleType.Dungeon, BattleManager.battleType);
+                Assert.Equal(boot.User.Info.nickname, boot.TextOn("Players/#0/Name"));
+                // The dungeon's bot gives up, which ends the fight; with no dungeon left the results offer the way out.
+                MyTurn(boot);
+                lock (boot.Server.Sync)
+                {
+                    GameServer.Fight fight = Arena.Of(boot.Server).FightOf[boot.User];
+                    fight.Act(fight.Roles.Single(r => r.IsBot), new pbFightCmd { act = GameServer.Fight.ActSurrender });
+                }
+                Assert.Equal(boot.User.Info.nickname, boot.TextOn("finish/Players/#0/Name"));
+                boot.Click("QuitBt");
+                boot.InLobby();
             }
         }
     }
