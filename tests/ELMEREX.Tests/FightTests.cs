@@ -1,4 +1,4 @@
-// Jobs: the tutorial battle; the dungeon series; resume an unfinished fight; practice; a fight turn; the fight result; a campaign level; watching a fight.
+// Jobs: the tutorial battle; a fight resumed after the link drops; practice; a campaign level; watching a fight (PvP jobs: PvpTests).
 using System.Linq;
 using GameServer;
 using protobuf;
@@ -56,27 +56,6 @@ namespace ELMEREX.Tests
                 Assert.Equal(1, GameBoot.P<LoginPresent>("login").GetModel().InFightStatus);
                 Assert.Same(battle, BattleManager.Instance.CurrentBattle);
                 Assert.True(BattleManager.Instance.battleReady);
-            }
-        }
-
-        [Fact]
-        public void UnfinishedFightIsRejoinedAfterLogin()
-        {
-            using (GameBoot boot = new GameBoot())
-            {
-                User user = boot.ServerUser("returner", u => u.Guides.Add(10001));
-                lock (boot.Server.Sync)
-                    GameServer.Fight.Start(boot.Server, new[] { user }, 2, null, 2);
-                boot.LogIn("returner");
-                Assert.Equal(1, GameBoot.P<LoginPresent>("login").GetModel().InFightStatus);
-                // The lobby reports that it has loaded; the queued dialog asks to rejoin.
-                GameBoot.P<MainPresent>("main").MainInitFinishCallBack();
-                TipsParam dialog = GameBoot.P<TipsPresent>("tips").Param;
-                Assert.Equal("login_tips_1", dialog.Key);
-                dialog.OnClickAction(0);
-                boot.RunUntil(() => Fight.RubikCube != null, "the rejoined fight");
-                Assert.Equal(2, Fight.RubikCube.battle_type);
-                Assert.Equal(3, Fight.RubikCube.role_list.Count);
             }
         }
 

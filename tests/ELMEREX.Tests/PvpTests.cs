@@ -141,5 +141,22 @@ namespace ELMEREX.Tests
                 boot.InLobby();
             }
         }
+
+        [Fact]
+        public void UnfinishedFightIsRejoinedFromTheLoginDialog()
+        {
+            using (GameBoot boot = new GameBoot())
+            {
+                User user = boot.ServerUser("returner", u => u.Guides.Add(10001));
+                lock (boot.Server.Sync)
+                    GameServer.Fight.Start(boot.Server, new[] { user }, 2, null, 2);
+                boot.LogIn("returner").InLobby();
+                Assert.Equal(Data.GetLanguageValue("login_tips_1"), boot.TextOn("DialogText"));
+                boot.Click("DialogConfirmBt2");
+                boot.RunUntil(() => PresenterMgr.Instance.IsViewOpened("fight") && TouchScreen.Find("Players/#2/Name") != null, "the rejoined fight", 30);
+                Assert.Equal(user.Info.nickname, boot.TextOn("Players/#0/Name"));
+                Assert.Equal(3, Fight.RubikCube.role_list.Count);
+            }
+        }
     }
 }
