@@ -39,6 +39,7 @@ namespace ELMEREX.Tests
             {
                 boot.Click("Match");
                 Assert.Equal(Data.GetLanguageValue("match_6"), boot.TextOn("match/Title"));
+                Assert.Matches(@"^Matching\.\.\. \d+s$", boot.TextOn("match/Time"));
                 Assert.True(MatchHandlers.Busy(boot.User));
                 boot.Click("CancelBt");
                 boot.RunUntil(() => !PresenterMgr.Instance.IsViewOpened("match") && !MatchHandlers.Busy(boot.User), "the cancelled match");
