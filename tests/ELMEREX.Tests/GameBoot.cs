@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using GameServer;
@@ -55,28 +56,26 @@ namespace ELMEREX.Tests
             Environment.SetEnvironmentVariable("UNITY_DATA_PATH", dataPath ?? Path.Combine(RepoDir, "001_ELMEREX", "Assets"));
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", PersistentPath);
             Environment.SetEnvironmentVariable("UNITY_URL_MAP", "https://dev.game.example:5555=http://127.0.0.1:" + Server.HttpPort);
+            Environment.SetEnvironmentVariable("UNITY_STAND_IN_ASSETS", Path.Combine(RepoDir, "tests", "ELMEREX.Tests", "StandIns"));
             EngineLoop.Reset();
             ResetGameStatics();
-            SceneManager.sceneLoaded += StandInForTheLobbyScene;
+            SceneManager.sceneLoaded += StandInForTheScene;
             Program.CreateBootScene();
         }
 
         /// <summary>
-        /// The lobby's scene is not written: when the code loads it, the objects of it that the code
-        /// looks up (Scenes/scene_main02.prefab) stand in for it, so its MainScene starts as it would.
+        /// The 3D scenes are not written: when the code loads one that has a stand-in (Scenes/name.prefab,
+        /// the scene's objects that the code looks up), its objects stand in for it.
         /// </summary>
-        private static void StandInForTheLobbyScene(Scene scene, LoadSceneMode mode)
+        private static void StandInForTheScene(Scene scene, LoadSceneMode mode)
         {
-            if (scene.name != "scene_main02")
+            string scenes = Path.Combine(RepoDir, "tests", "ELMEREX.Tests", "Scenes");
+            if (!File.Exists(Path.Combine(scenes, scene.name + ".prefab")))
                 return;
-            AssetBundle scenes = AssetBundle.LoadFromFile(Path.Combine(RepoDir, "tests", "ELMEREX.Tests", "Scenes"));
-            GameObject objects = UnityEngine.Object.Instantiate(scenes.LoadAsset<GameObject>("scene_main02"));
-            foreach (Transform root in objects.transform)
+            GameObject objects = UnityEngine.Object.Instantiate(AssetBundle.LoadFromFile(scenes).LoadAsset<GameObject>(scene.name));
+            foreach (Transform root in new List<Transform>(objects.transform.Cast<Transform>()))
                 root.SetParent(null);
             UnityEngine.Object.DestroyImmediate(objects);
-            // The dice models are blank placeholders too: each gets the Animator that the lobby turns on.
-            foreach (config_fight_dice dice in Data.Fight_dices.Values)
-                ResourceManager.Instance.Load<GameObject>(dice.model).AddComponent<Animator>();
         }
 
         /// <summary>
@@ -271,7 +270,7 @@ namespace ELMEREX.Tests
         public void Dispose()
         {
             Environment.SetEnvironmentVariable("SDK_USER_ID", null);
-            SceneManager.sceneLoaded -= StandInForTheLobbyScene;
+            SceneManager.sceneLoaded -= StandInForTheScene;
             Server.Stop();
             EngineLoop.Reset();
             if (mOwnsPersistentPath)
