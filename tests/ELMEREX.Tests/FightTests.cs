@@ -1,4 +1,4 @@
-// Jobs: the tutorial battle; the dungeon series; resume an unfinished fight; practice; a fight turn; the fight result; a campaign level; watching a fight.
+// Jobs: the dungeon series; resume an unfinished fight; a fight turn; the fight result; a campaign level.
 using System.Linq;
 using GameServer;
 using protobuf;
@@ -12,18 +12,6 @@ namespace ELMEREX.Tests
         private static FightModel Fight
         {
             get { return GameBoot.P<FightPresent>("fight").GetModel(); }
-        }
-
-        [Fact]
-        public void NewPlayerGoesIntoTheTutorialFight()
-        {
-            using (GameBoot boot = new GameBoot().LogIn("newbie", null, false))
-            {
-                boot.RunUntil(() => GameBoot.ViewMade("battleloading", "battleloading"), "the tutorial's battle loading");
-                Assert.Equal(BattleType.Guide, BattleManager.battleType);
-                Assert.Equal(Data.GuideInitData.theme_id, Fight.RubikCube.theme_id);
-                Assert.Equal(3, Fight.RubikCube.role_list.Count);
-            }
         }
 
         [Fact]
@@ -97,18 +85,6 @@ namespace ELMEREX.Tests
                 boot.RunUntil(() => Fight.RubikCube != null, "the rejoined fight");
                 Assert.Equal(2, Fight.RubikCube.battle_type);
                 Assert.Equal(3, Fight.RubikCube.role_list.Count);
-            }
-        }
-
-        [Fact]
-        public void PracticeStartsAFightAgainstBots()
-        {
-            using (GameBoot boot = new GameBoot().LogIn())
-            {
-                StartPractice(boot);
-                Assert.Equal(4, Fight.RubikCube.battle_type);
-                Assert.Equal(3, Fight.RubikCube.role_list.Count);
-                Assert.Single(Fight.RubikCube.role_list, r => r.user_id == boot.User.Id);
             }
         }
 
@@ -202,42 +178,6 @@ namespace ELMEREX.Tests
             Assert.Equal(new int?[] { 30, 10 }, Fight.RubikCube.role_list.Select(r => r.hp));
             Assert.Equal("Preload", battle.GetState());
             return battle;
-        }
-
-        [Fact]
-        public void RunningFightIsWatchedFromTheBoard()
-        {
-            using (GameBoot boot = new GameBoot().LogIn())
-            {
-                User star = boot.ServerUser("star");
-                // The board lists fights past loading; star is offline, so loading ends at its timeout.
-                int timeout = GameServer.Fight.LoadingTimeout;
-                GameServer.Fight.LoadingTimeout = 100;
-                try
-                {
-                    lock (boot.Server.Sync)
-                        GameServer.Fight.Start(boot.Server, new[] { star }, 2, null, 2);
-                    boot.RunFor(0.5);
-                }
-                finally
-                {
-                    GameServer.Fight.LoadingTimeout = timeout;
-                }
-                BulletinBoadrdModel board = GameBoot.M<BulletinBoadrdModel>("bulletinboard");
-                board.C2S_GetBulletinBoardList();
-                boot.RunUntil(() => board.BoardData != null, "the fight board");
-                Assert.True(GameBoot.ViewMade("bulletinboard", "bulletinboard"));
-                pbFightBoard running = board.BoardData.list.Single();
-                Fight.C2S_ObserverFight(running.fight_id.Value, 2);
-                boot.RunUntil(() => Fight.RubikCube != null, "the watched fight");
-                Assert.Equal(BattleType.Observer, BattleManager.battleType);
-                Assert.Contains(Fight.RubikCube.role_list, r => r.user_id == star.Id);
-
-                ObserverFightModel watch = GameBoot.M<ObserverFightModel>("observerfight");
-                watch.C2S_SendChat("nice move");
-                boot.RunUntil(() => watch.ChatDatas.Count > 0, "the observer chat");
-                Assert.Equal("nice move", watch.ChatDatas[0].msg);
-            }
         }
     }
 }

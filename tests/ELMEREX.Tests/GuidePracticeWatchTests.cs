@@ -15,6 +15,38 @@ namespace ELMEREX.Tests
         }
 
         [Fact]
+        public void NewPlayerPlaysTheTutorialFightAndReturnsToLogin()
+        {
+            // The sign-in answers as the login screen opens; the player taps login once the lobby's scene
+            // has loaded behind it (the tutorial opens its door).
+            System.Environment.SetEnvironmentVariable("SDK_USER_ID", "newbie");
+            using (GameBoot boot = new GameBoot())
+            {
+                boot.RunUntil(() => MainScene.Instance != null, "the lobby's scene behind the login");
+                boot.LogIn("newbie", null, false);
+                // Each step of the overlay waits for a tap on its mask (or its time), and plays its part of the fight.
+                boot.RunUntil(() => boot.TextOn("Content") == "Welcome! This cube is your arena.", "the first step");
+                Assert.Equal("You", boot.TextOn("Players/Player0/Name"));
+                Assert.Equal(BattleType.Guide, BattleManager.battleType);
+                boot.Click("Mask0");
+                boot.RunUntil(() => boot.TextOn("Content") == "Roll the dice to start your turn.", "the roll step");
+                boot.Click("Mask0");
+                boot.RunUntil(() => boot.TextOn("Content") == "Turn a layer, then let your tower fire.", "the attack step");
+                // The scripted roll has been played: the turn can be handed over.
+                boot.RunUntil(() => TouchScreen.Find("HandeOverBt") != null, "the rolled turn");
+                boot.Click("Mask0");
+                // The last step's overlay covers the result until it is tapped away.
+                boot.RunUntil(() => boot.TextOn("Content") == "Tutorial done. Have fun!", "the last step");
+                Assert.NotNull(TouchScreen.Find("guidefinish"));
+                boot.Click("Mask0");
+                boot.RunUntil(() => TouchScreen.Find("Mask0") == null, "the overlay's end");
+                boot.Click("QuitBt");
+                boot.RunUntil(() => TouchScreen.Find("Bt_denglu01") != null, "the login screen");
+                Assert.Contains(10001, boot.User.Guides);
+            }
+        }
+
+        [Fact]
         public void PracticeStartsAFightAgainstBots()
         {
             using (GameBoot boot = new GameBoot().LogIn().InLobby())
@@ -61,7 +93,6 @@ namespace ELMEREX.Tests
                 boot.RunUntil(() => Fight.RubikCube != null, "the watched fight");
                 Assert.Equal(BattleType.Observer, BattleManager.battleType);
                 Assert.Contains(Fight.RubikCube.role_list, r => r.user_id == star.Id);
-                System.Console.WriteLine(TouchScreen.Screen());
             }
         }
     }

@@ -43,7 +43,11 @@ namespace ELMEREX
         //房主修改后的时间
         public void UpdateTurnTime(int time)
         {
-            // Throws if the cube or its rule is null, unlike TurnTime.
+            // A cube without a rule (the tutorial's) gets one, as FightModel.UpdateTurnTime does.
+            if (_rubikCube.rule == null)
+            {
+                _rubikCube.rule = new pbFightRule();
+            }
             _rubikCube.rule.time = time;
         }
 
