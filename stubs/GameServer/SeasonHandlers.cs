@@ -73,12 +73,16 @@ namespace GameServer
             return (int)time.ToUnixTimeSeconds();
         }
 
-        /// <summary>Type 1 ranks by season score, type 2 by gold.</summary>
+        /// <summary>Type 1 ranks by season score, type 2 by season tickets; the value ranked by.</summary>
+        private static int Value(User user, int type)
+        {
+            return type == 2 ? user.Season.ticket.GetValueOrDefault() : user.Season.score.GetValueOrDefault();
+        }
+
         private static List<User> Ranked(Server server, int type)
         {
             List<User> users = new List<User>(server.UsersById.Values);
-            users.Sort((a, b) => type == 2 ? b.Info.gold.GetValueOrDefault().CompareTo(a.Info.gold.GetValueOrDefault())
-                : b.Season.score.GetValueOrDefault().CompareTo(a.Season.score.GetValueOrDefault()));
+            users.Sort((a, b) => Value(b, type).CompareTo(Value(a, type)));
             return users;
         }
 
@@ -99,7 +103,7 @@ namespace GameServer
                 entry.id = user.Id;
                 entry.name = user.Info.nickname;
                 entry.region = string.Empty;
-                entry.value = (int)Math.Min(user.Info.gold.GetValueOrDefault(), int.MaxValue);
+                entry.value = Value(user, ask.type.GetValueOrDefault());
                 entry.score = user.Season.score;
                 entry.win_rate = ProfileHandlers.WinRate(user);
                 entry.player_id = user.Setting.hero;
