@@ -210,6 +210,10 @@ namespace ELMEREX
 
                             ic.imgList[0].sprite = ResourceManager.Instance.LoadSprite("ui/common", Data.Player_skins[_id].icon);
                             break;
+                        case ShopType.Consume:
+                            ic = GameUtil.CloneReuseObject(target, _id + "").GetComponent<ItemChildren>();
+                            ic.imgList[0].sprite = ResourceManager.Instance.LoadSprite("ui/common", Data.Consume_props[_id].icon);
+                            break;
 
                     }
 
