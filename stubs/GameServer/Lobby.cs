@@ -138,6 +138,7 @@ namespace GameServer
                     pbHero hero = new pbHero();
                     hero.hero_id = id;
                     hero.skin = 0;
+                    hero.skin_list.Add(GameConfig.Int(GameConfig.Row("Players", id), "skin"));
                     setting.hero_list.Add(hero);
                     changes.Setting = true;
                 }

@@ -21,7 +21,7 @@ namespace GameServer
         /// <summary>Tutorial steps done; without 10001 the client plays the tutorial fight first.</summary>
         public readonly List<int> Guides = new List<int>();
 
-        /// <summary>A new player: level 1, some gold, the first hero (300001), tower (400001) and die (200001).</summary>
+        /// <summary>A new player: level 1, some gold, the first hero (300001, owning its own skin), tower (400001) and die (200001).</summary>
         public User(int id, string platformUid)
         {
             Id = id;
@@ -42,6 +42,7 @@ namespace GameServer
             pbHero hero = new pbHero();
             hero.hero_id = 300001;
             hero.skin = 0;
+            hero.skin_list.Add(300001);
             Setting.hero_list.Add(hero);
             Setting.tower_list.Add(400001);
             Setting.dice_list.Add(200001);
