@@ -74,9 +74,11 @@ namespace ELMEREX.Tests
             foreach (Transform root in objects.transform)
                 root.SetParent(null);
             UnityEngine.Object.DestroyImmediate(objects);
-            // The dice models are blank placeholders too: each gets the Animator that the lobby turns on.
+            // The dice and tower models are blank placeholders too: each gets the Animator that the lobby turns on.
             foreach (config_fight_dice dice in Data.Fight_dices.Values)
                 ResourceManager.Instance.Load<GameObject>(dice.model).AddComponent<Animator>();
+            foreach (config_tower tower in Data.Towers.Values)
+                ResourceManager.Instance.Load<GameObject>(tower.tower).AddComponent<Animator>();
         }
 
         /// <summary>

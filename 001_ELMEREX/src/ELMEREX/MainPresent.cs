@@ -402,7 +402,7 @@ namespace ELMEREX
                 }
                 else
                 {
-                    child.GetComponentInChildren<Animator>().Play("idle_main", 0, 0);
+                    child.GetComponentInChildren<Animator>(true).Play("idle_main", 0, 0);
                     child.localRotation = UnityEngine.Quaternion.identity;
                     return;
                 }
@@ -500,7 +500,7 @@ namespace ELMEREX
             obj.transform.localScale = UnityEngine.Vector3.one;
             obj.transform.localPosition = UnityEngine.Vector3.zero;
             obj.transform.localRotation = Quaternion.identity;
-            obj.GetComponentInChildren<Animator>().enabled = true;
+            obj.GetComponentInChildren<Animator>(true).enabled = true;
             GameUtil.changeGOLayer(obj, 13);
         }
 
