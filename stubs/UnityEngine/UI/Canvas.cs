@@ -1,6 +1,7 @@
 // Part of the stand-in for the Unity engine: Canvas, CanvasRenderer and CanvasScaler (hold their settings; nothing is drawn).
 namespace UnityEngine
 {
+    [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
     {
         public bool overrideSorting { get; set; }
