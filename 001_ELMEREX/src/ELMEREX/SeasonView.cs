@@ -242,11 +242,13 @@ namespace ELMEREX
         }
 
         /// <summary>
-        /// Unlike Init, this assumes FightSeasonInfo and _table are already set and does not send
-        /// the season init request.
+        /// Unlike Init, this does not send the season init request. It does nothing until Init has
+        /// found the season's table: a reply can come while the screen is still loading.
         /// </summary>
         public void Refresh()
         {
+            if (_table == null)
+                return;
             var season = _model.FightSeasonInfo;
             _stage = (SeasonStage) season.stage.GetValueOrDefault();
             if (_stage == SeasonStage.Error)
