@@ -100,33 +100,50 @@ namespace ELMEREX.Tests
         }
 
         [Fact]
-        public void GachaGivesAnUnownedPiece()
+        public void GachaPieceGoesIntoTheLineup()
         {
-            using (GameBoot boot = new GameBoot().LogIn("gacha", u => { u.Setting.tower_list.Clear(); u.Info.first_gacha = 1; }))
+            using (GameBoot boot = new GameBoot().LogIn("gacha", u => u.Info.first_gacha = 1).InLobby())
+            using (ErrorLog log = new ErrorLog())
             {
                 List<KeyValuesUpdate> bought = GameBoot.Listen("BuyNiuDan");
-                GameBoot.M<NiuDanModel>("niudan").C2S_BuyNiuDan();
+                ScreenJobs.TapScene(boot, "dynamic/main02_niudanji");
+                boot.Click("BuyBtn");
                 boot.RunUntil(() => bought.Count > 0, "the gacha answer");
                 int id = (int)bought[0].Values;
-                pbFightSetting lineup = GameBoot.M<PrefabModel>("prefab").GetFightSetting();
-                Assert.True(lineup.tower_list.Contains(id) || lineup.dice_list.Contains(id) || lineup.hero_list.Exists(h => h.hero_id == id));
-                Assert.Equal(0, GameBoot.P<UserPresent>("user").GetModel().userInfo.first_gacha);
+                string name = id > 400000 ? Data.Towers[id].name : id > 300000 ? Data.Players[id].name : Data.Fight_dices[id].name;
+                Assert.Equal(Data.GetLanguageValue(name), boot.TextOn("NiuDanInfo/Info/Name"));
+                boot.Click("UseBtn");
+                pbFightSetting lineup = boot.User.Setting;
+                boot.RunUntil(() => lineup.hero == id || lineup.tower == id || lineup.dice == id, "the new piece in the lineup");
+                // The book lists the pieces still missing: the other two.
+                boot.Click("BookBtn");
+                foreach (int piece in new[] { 300002, 400002, 200002 })
+                    Assert.Equal(piece != id, TouchScreen.Find(piece.ToString()) != null);
+                boot.Click("CloseBookBtn");
+                boot.Click("BackBtn");
+                boot.InLobby();
+                Assert.Contains(id.ToString(), new[] { MainScene.Instance.main_role, MainScene.Instance.main_tower, MainScene.Instance.main_dice }.Select(t => t.GetChild(0).name));
+                Assert.DoesNotContain("Exception", log.Text);
             }
         }
 
         [Fact]
-        public void LotterySpinPaysGold()
+        public void LotteryFreeSpinPaysThenTheNextWaits()
         {
-            using (GameBoot boot = new GameBoot().LogIn("laba", u => u.LotteryFreeTimes = 1))
+            using (GameBoot boot = new GameBoot().LogIn("laba").InLobby())
+            using (ErrorLog log = new ErrorLog())
             {
-                List<KeyValuesUpdate> spins = GameBoot.Listen("Lottery");
-                ulong gold = GameBoot.P<UserPresent>("user").GetModel().userInfo.gold.Value;
-                GameBoot.M<PrefabModel>("prefab").C2S_LotteryBuy();
-                boot.RunUntil(() => spins.Count > 0, "the lottery answer");
-                pbLottery spin = (pbLottery)spins[0].Values;
-                Assert.NotEmpty(spin.show_reward);
-                Assert.Equal(spin.show_reward, GameBoot.M<PrefabModel>("prefab").GetFightSetting().goods_list.Select(g => g.goods_id.Value));
-                Assert.Equal(gold + (ulong)spin.reward.list[0].value, GameBoot.P<UserPresent>("user").GetModel().userInfo.gold.Value);
+                boot.Click("chouJiang");
+                boot.Click("CanGet");
+                string won = boot.TextOn("Reward/List/2/Num");
+                Assert.Equal(won, boot.TextOn("prefab/Reward/Num"));
+                Assert.Equal((1000 + int.Parse(won)).ToString(), boot.TextOn("popmenu/Gold"));
+                boot.Click("notice/Close");
+                boot.Click("CanBuy");
+                Assert.Equal(Data.GetLanguageValue("prefab_4"), boot.TextOn("Window1(Clone)/Text"));
+                boot.Click("BackBtn");
+                boot.InLobby();
+                Assert.DoesNotContain("Exception", log.Text);
             }
         }
     }

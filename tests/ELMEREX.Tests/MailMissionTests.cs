@@ -1,7 +1,7 @@
 // Jobs: mail; missions.
-using System.Collections.Generic;
 using System.Linq;
 using protobuf;
+using UnityEngine.EventSystems;
 using Xunit;
 
 namespace ELMEREX.Tests
@@ -11,41 +11,54 @@ namespace ELMEREX.Tests
         [Fact]
         public void MailIsReadClaimedAndDeleted()
         {
-            using (GameBoot boot = new GameBoot().LogIn())
+            using (GameBoot boot = new GameBoot().LogIn().InLobby())
+            using (ErrorLog log = new ErrorLog())
             {
-                MailModel mail = GameBoot.M<MailModel>("mail");
-                Assert.Equal(boot.User.Mails.Count, mail.mails.Count);
-                int count = mail.mails.Count;
-                PresenterMgr.Instance.OpenView("mail");
-                pbMail gift = mail.mails.First(m => m.item_list.Any(i => i.base_id == 2));
-                int won = gift.item_list.First(i => i.base_id == 2).num.Value;
-                ulong gold = GameBoot.P<UserPresent>("user").GetModel().userInfo.gold.Value;
-                mail.SendEmailRead(gift.id.Value);
-                mail.SendEmailReward(gift.id.Value);
-                Assert.Equal(won.ToString(), boot.TextOn("Reward/List/2/Num"));
-                boot.RunUntil(() => gift.recv_status == 2, "the claimed mail");
-                Assert.Equal(2, gift.read_status);
-                Assert.Equal(gold + (ulong)won, GameBoot.P<UserPresent>("user").GetModel().userInfo.gold.Value);
-                mail.SendEmailDelete(gift.id.Value);
-                boot.RunUntil(() => mail.mails.Count == count - 1, "the deleted mail");
+                ScreenJobs.TapScene(boot, "dynamic/main02_Modular/mail");
+                pbMail gift = boot.User.Mails.First(m => m.item_list.Count > 1);
+                boot.Click("mail_list/" + gift.id);
+                Assert.Equal(gift.content, boot.TextOn("content/Letter/Body/Text"));
+                boot.RunUntil(() => gift.read_status == 2, "the read mail");
+                boot.Click("content/get");
+                foreach (pbRewardItem item in gift.item_list)
+                {
+                    Assert.Equal(item.num.ToString(), boot.TextOn("Reward/List/" + item.base_id + "/Num"));
+                    Assert.Equal(item.num.ToString(), boot.TextOn("reward_list/" + item.base_id + "/Num"));
+                }
+                Assert.Equal((1000 + gift.item_list[0].num).ToString(), boot.TextOn("popmenu/Gold"));
+                boot.Click("notice/Close");
+                boot.Click("content/delete");
+                boot.RunUntil(() => TouchScreen.Find("mail_list/" + gift.id) == null, "the deleted mail");
+
+                // Claim all takes the tickets' mail; delete read then takes it away, and the unread welcome stays.
+                boot.Click("get");
+                Assert.Equal("5", boot.TextOn("Reward/List/5/Num"));
+                boot.Click("notice/Close");
+                boot.Click("delete");
+                boot.RunUntil(() => boot.User.Mails.Count == 1, "the read mails deleted");
+                boot.RunUntil(() => TouchScreen.Find("mail_list/#2") == null, "the deleted rows");
+                Assert.Equal("Welcome", boot.TextOn("mail_list/#0/Title"));
+                Assert.DoesNotContain("Exception", log.Text);
             }
         }
 
         [Fact]
-        public void MissionListAndRewardClaim()
+        public void MissionRewardIsClaimed()
         {
-            using (GameBoot boot = new GameBoot().LogIn())
+            using (GameBoot boot = new GameBoot().LogIn().InLobby())
+            using (ErrorLog log = new ErrorLog())
             {
-                List<KeyValuesUpdate> lists = GameBoot.Listen("TaskInit"), rewards = GameBoot.Listen("MissionReward");
-                MissionModel mission = GameBoot.M<MissionModel>("mission");
-                mission.C2S_TaskList();
-                boot.RunUntil(() => lists.Count > 0, "the mission list");
-                pbTask task = mission.MissionList.task_list[0];
-                Assert.Equal(0, task.state);
-                mission.C2S_TaskReward(task.id.Value);
-                boot.RunUntil(() => rewards.Count > 0, "the mission reward");
-                Assert.Equal(task.id, ((pbTaskReward)rewards[0].Values).task_id);
-                Assert.Equal(1, mission.MissionList.task_list.First(t => t.id == task.id).state);
+                boot.Click("smallChest");
+                string id = boot.User.Tasks[0].id.ToString();
+                Assert.Equal("1/1", boot.TextOn(id + "/Progress/Value"));
+                // The claim button bears the mission's id.
+                boot.Click(id + "/" + id);
+                boot.RunUntil(() => TouchScreen.Find(id + "/Claimed") != null, "the claimed mission");
+                Assert.Equal(1, boot.User.Tasks[0].state);
+                Assert.Equal("100", boot.TextOn("popmenu/Diamond"));
+                boot.Click("mission/CloseBtn");
+                boot.InLobby();
+                Assert.DoesNotContain("Exception", log.Text);
             }
         }
     }
