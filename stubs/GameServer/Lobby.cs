@@ -107,7 +107,7 @@ namespace GameServer
             return false;
         }
 
-        /// <summary>Adds num of item id to the user; ids the stand-in doesn't keep are ignored.</summary>
+        /// <summary>Adds num of item id to the user (a hero comes with its own skin); ids the stand-in doesn't keep are ignored.</summary>
         public static void Give(User user, int id, int num, Changes changes)
         {
             pbFightSetting setting = user.Setting;

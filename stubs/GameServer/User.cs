@@ -21,7 +21,7 @@ namespace GameServer
         /// <summary>Tutorial steps done; without 10001 the client plays the tutorial fight first.</summary>
         public readonly List<int> Guides = new List<int>();
 
-        /// <summary>A new player: level 1, some gold, the first hero (300001, owning its own skin), tower (400001) and die (200001).</summary>
+        /// <summary>A new player: level 1, some gold, the first hero (300001) with its own skin, tower (400001) and die (200001).</summary>
         public User(int id, string platformUid)
         {
             Id = id;

@@ -1,4 +1,4 @@
-// Jobs: the lobby's data, PvP match start and cancel, lineup selection, the consumable bag, rename and description, gacha, lottery.
+// Jobs: the lobby's data, PvP match start and cancel, rename and description, gacha, lottery.
 using System.Collections.Generic;
 using System.Linq;
 using GameServer;
@@ -53,49 +53,58 @@ namespace ELMEREX.Tests
         }
 
         [Fact]
-        public void HeroSkinTowerDiceAndItemAreSelected()
+        public void ProfileIsRenamedAndDescribedOnItsScreens()
         {
-            using (GameBoot boot = new GameBoot().LogIn("picker", u => { u.Setting.tower = null; u.Setting.dice = null; u.Setting.goods_cell = 1; }))
+            using (GameBoot boot = new GameBoot().LogIn().InLobby())
             {
-                List<KeyValuesUpdate> tower = GameBoot.Listen("TowerChange"), dice = GameBoot.Listen("DiceChange");
-                List<KeyValuesUpdate> skin = GameBoot.Listen("WearSkin"), item = GameBoot.Listen("ChangeItem");
-                PrefabModel prefab = GameBoot.M<PrefabModel>("prefab");
-                prefab.GetFightSetting().tower = 400001;
-                prefab.GetFightSetting().dice = 200001;
-                prefab.C2S_PrefabChange();
-                prefab.C2S_ChangeSkin(300001, 300001);
-                GameBoot.P<DefaultItemPresent>("defaultitem").GetModel().C2S_ChangeItem(0, 100003);
-                boot.RunUntil(() => tower.Count > 0 && dice.Count > 0 && skin.Count > 0 && item.Count > 0, "the lineup answers");
-                Assert.Equal(400001, boot.User.Setting.tower);
-                Assert.Equal(200001, boot.User.Setting.dice);
-                Assert.Equal(300001, GameBoot.P<PrefabPresent>("prefab").HeroSkin[300001]);
-                Assert.Equal(100003, boot.User.Setting.goods_list[0].goods_id);
-            }
-        }
-
-        [Fact]
-        public void ConsumableBagHoldsTheServersProps()
-        {
-            using (GameBoot boot = new GameBoot().LogIn("bag", u => u.Props.Add(new pbBagConsumeProp { id = 500002, num = 4 })))
-            {
-                Dictionary<int, pbBagConsumeProp> bag = GameBoot.M<PrefabModel>("prefab").allConsumeProp;
-                Assert.Equal(4, bag[500002].num);
-            }
-        }
-
-        [Fact]
-        public void RenameAndDescriptionReachTheProfile()
-        {
-            using (GameBoot boot = new GameBoot().LogIn())
-            {
-                List<KeyValuesUpdate> name = GameBoot.Listen("UserNameChange"), desc = GameBoot.Listen("UserDesChange");
-                UserModel user = GameBoot.P<UserPresent>("user").GetModel();
-                user.C2S_UserChangeName("Renamed");
-                user.C2S_UserChangeDes("about me");
-                boot.RunUntil(() => name.Count > 0 && desc.Count > 0, "the rename answers");
-                Assert.Equal("Renamed", name[0].Values);
-                Assert.Equal("about me", desc[0].Values);
+                boot.Click("RoleBtn");
+                Assert.Equal(boot.User.Id.ToString(), boot.TextOn("Card/Id"));
+                boot.Click("Rename");
+                boot.Click("SureBtn");
+                Assert.Equal(Data.GetLanguageValue("rename_5"), boot.TextOn("Window1(Clone)/Text"));
+                boot.TypeText("NameInput", "Renamed");
+                boot.Click("SureBtn");
+                boot.RunUntil(() => TouchScreen.Find("NameInput") == null, "the rename window closed");
+                Assert.Equal("Renamed", boot.TextOn("Card/Name"));
+                Assert.Equal("Renamed", boot.TextOn("RoleBtn/Name"));
                 Assert.Equal("Renamed", boot.User.Info.nickname);
+                boot.Click("DesBtn");
+                boot.TypeText("DesInput", "about me");
+                boot.Click("SureBtn");
+                boot.RunUntil(() => TouchScreen.Find("DesInput") == null, "the description window closed");
+                Assert.Equal("about me", boot.TextOn("Card/Desc"));
+                Assert.Equal("about me", boot.User.Info.desc);
+            }
+        }
+
+        [Fact]
+        public void LevelUpWindowOpensAndItsButtonClosesIt()
+        {
+            using (GameBoot boot = new GameBoot().LogIn().InLobby())
+            {
+                lock (boot.Server.Sync)
+                {
+                    boot.User.Info.lv = 2;
+                    boot.User.Push(13002, new pbUser { id = boot.User.Id, lv = 2 });
+                }
+                Assert.Equal(Data.GetLanguageValue(Data.Unlocks[20].des), boot.TextOn("CurUnlockContent/20"));
+                boot.Click("SureBtn");
+                boot.RunUntil(() => TouchScreen.Find("CurUnlockContent") == null, "the level-up window closed");
+                Assert.Equal("Lv.2", boot.TextOn("RoleBtn/Lv"));
+            }
+        }
+
+        [Fact]
+        public void BlockLayoutOpensFromTheSceneAndBackCloses()
+        {
+            using (GameBoot boot = new GameBoot().LogIn().InLobby())
+            {
+                // A tap on the scene's cube reaches its SceneObjectClick through physics, a stand-in here.
+                UnityEngine.GameObject cube = MainScene.Instance.transform.Find("dynamic/main02_Modular/main02_mofang").gameObject;
+                cube.GetComponent<SceneObjectClick>().OnClick(cube);
+                boot.Click("Back");
+                boot.RunUntil(() => PresenterMgr.Instance.IsViewOpened("main"), "the lobby again");
+                Assert.False(PresenterMgr.Instance.IsViewOpened("blocklayout"));
             }
         }
 

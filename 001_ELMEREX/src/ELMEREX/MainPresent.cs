@@ -402,6 +402,7 @@ namespace ELMEREX
                 }
                 else
                 {
+                    // The hero and tower screens come back here while the scene is still hidden.
                     child.GetComponentInChildren<Animator>(true).Play("idle_main", 0, 0);
                     child.localRotation = UnityEngine.Quaternion.identity;
                     return;
