@@ -501,7 +501,7 @@ namespace ELMEREX
             obj.transform.localScale = UnityEngine.Vector3.one;
             obj.transform.localPosition = UnityEngine.Vector3.zero;
             obj.transform.localRotation = Quaternion.identity;
-            obj.GetComponentInChildren<Animator>().enabled = true;
+            obj.GetComponentInChildren<Animator>(true).enabled = true;
             GameUtil.changeGOLayer(obj, 13);
         }
 
