@@ -1,7 +1,6 @@
 // Jobs: the tutorial; practice and the campaign; watching a running fight.
 using System.Linq;
 using GameServer;
-using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 
@@ -21,6 +20,7 @@ namespace ELMEREX.Tests
             // has loaded behind it (the tutorial opens its door).
             System.Environment.SetEnvironmentVariable("SDK_USER_ID", "newbie");
             using (GameBoot boot = new GameBoot())
+            using (ErrorLog log = new ErrorLog())
             {
                 boot.RunUntil(() => MainScene.Instance != null, "the lobby's scene behind the login");
                 boot.LogIn("newbie", null, false);
@@ -43,16 +43,25 @@ namespace ELMEREX.Tests
                 boot.Click("QuitBt");
                 boot.RunUntil(() => TouchScreen.Find("Bt_denglu01") != null, "the login screen");
                 Assert.Contains(10001, boot.User.Guides);
+                Assert.DoesNotContain("Exception", log.Text);
             }
+        }
+
+        /// <summary>The lobby's Pve button, then (once the first-clear list has come) chapter 1's levels.</summary>
+        private static void OpenChapter(GameBoot boot)
+        {
+            boot.Click("Pve");
+            boot.RunUntil(() => GameBoot.P<PracticePresent>("practice").GetModel().allAwardLevel != null, "the first-clear list (2220)");
+            boot.Click("Chapters/1");
         }
 
         [Fact]
         public void PracticeStartsAFightAgainstBots()
         {
             using (GameBoot boot = new GameBoot().LogIn().InLobby())
+            using (ErrorLog log = new ErrorLog())
             {
-                boot.Click("Pve");
-                boot.Click("1");
+                OpenChapter(boot);
                 Assert.Equal("Knock out the rival", boot.TextOn("TargetDes"));
                 boot.Click("BackBtn");
                 boot.Click("PracticeBtn");
@@ -60,6 +69,8 @@ namespace ELMEREX.Tests
                 Assert.Equal(4, Fight.RubikCube.battle_type);
                 Assert.Equal(3, Fight.RubikCube.role_list.Count);
                 Assert.Single(Fight.RubikCube.role_list, r => r.user_id == boot.User.Id);
+                Assert.Equal(boot.User.Info.nickname, boot.TextOn("fight/Players/Player0/Name"));
+                Assert.DoesNotContain("Exception", log.Text);
             }
         }
 
@@ -67,6 +78,7 @@ namespace ELMEREX.Tests
         public void RunningFightIsWatchedFromTheBoard()
         {
             using (GameBoot boot = new GameBoot().LogIn().InLobby())
+            using (ErrorLog log = new ErrorLog())
             {
                 User star = boot.ServerUser("star");
                 // The board lists fights past loading; star is offline, so loading ends at its timeout.
@@ -82,8 +94,7 @@ namespace ELMEREX.Tests
                 {
                     GameServer.Fight.LoadingTimeout = timeout;
                 }
-                // The board in the lobby's scene: a tap on it reaches its handler through physics, a stand-in.
-                MainScene.Instance.kanbanObj.GetComponent<SceneObjectClick>().OnClick(null);
+                ScreenJobs.TapScene(boot, "dynamic/main02_Modular/kanban");
                 Assert.Equal(star.Info.nickname, boot.TextOn("Nickname"));
                 BulletinBoadrdModel board = GameBoot.M<BulletinBoadrdModel>("bulletinboard");
                 protobuf.pbFightBoardList shown = board.BoardData;
@@ -93,6 +104,14 @@ namespace ELMEREX.Tests
                 boot.RunUntil(() => Fight.RubikCube != null, "the watched fight");
                 Assert.Equal(BattleType.Observer, BattleManager.battleType);
                 Assert.Contains(Fight.RubikCube.role_list, r => r.user_id == star.Id);
+                // The watched fight's players, the watcher's chat, and the way out.
+                Assert.Equal(star.Info.nickname, boot.TextOn("Players/Player0/Name"));
+                boot.TypeText("Input", "nice move");
+                boot.Click("SendBt");
+                Assert.Equal("<color=#5896E9FF>" + boot.User.Info.nickname + ":</color>nice move", boot.TextOn("ObMsgItem(Clone)/Text"));
+                boot.Click("ChatWin/ExitBt");
+                boot.RunUntil(() => TouchScreen.Find("Pve") != null && TouchScreen.Find("ChatWin") == null, "the lobby again");
+                Assert.DoesNotContain("Exception", log.Text);
             }
         }
     }
