@@ -1,4 +1,4 @@
-// Jobs: the dungeon series; resume an unfinished fight; a fight turn; the fight result; a campaign level.
+// Jobs: the dungeon series; resume an unfinished fight; a fight turn; the fight result.
 using System.Linq;
 using GameServer;
 using protobuf;
@@ -122,62 +122,6 @@ namespace ELMEREX.Tests
                 Assert.Equal(Fight.ResultList.list.Count, mine.rank);
                 boot.RunUntil(() => GameBoot.ViewMade("finish", "finish"), "the result screen");
             }
-        }
-
-        [Fact]
-        public void CampaignLevelIsWonWhenTheRivalFalls()
-        {
-            using (GameBoot boot = new GameBoot().LogIn())
-            {
-                PveBattle battle = LoadCampaignLevel(boot);
-                // The rival's hp reaches 0, as the local attacks' hurt effects would bring it
-                // (attacks need the cube's pieces, which the blank prefab lacks); the level's trigger wins.
-                Fight.RubikCube.role_list.Single(r => r.user_id == 1).hp = 0;
-                boot.RunUntil(() => battle.GetState() == "Finish", "the won level");
-                pbFightResult result = Fight.ResultList.list.Single();
-                Assert.Equal(1, result.rank);
-                // A first clear carries the level's award and asks the server for it (2221).
-                Assert.Equal(new[] { 1, 100 }, new[] { result.goods_list[0].key.Value, result.goods_list[0].value.Value });
-                boot.RunUntil(() => GameBoot.ViewMade("finish", "finish"), "the result screen");
-                Assert.Equal(1, GameBoot.P<MainPresent>("main").pveLevel);
-            }
-        }
-
-        [Fact]
-        public void CampaignSurrenderTakesTheLocalPlayerOut()
-        {
-            using (GameBoot boot = new GameBoot().LogIn())
-            {
-                PveBattle battle = LoadCampaignLevel(boot);
-                Assert.True(FightCmdMgr.Instance.ExecuteCommand(FightCmdDefine.Surrender));
-                Assert.Equal(0, battle.LocalPlayer.RoleData.hp);
-            }
-        }
-
-        /// <summary>Logs in and loads campaign level 1 as its button does, up to the level's players.</summary>
-        private static PveBattle LoadCampaignLevel(GameBoot boot)
-        {
-            // The result's analytics read the season info, which the lobby requests as it opens;
-            // the practice window asks for the first-clear list as it opens.
-            SeasonModel season = GameBoot.P<SeasonPresent>("season").GetModel();
-            season.C2S_FightSeasonInit();
-            PracticeModel practice = GameBoot.P<PracticePresent>("practice").GetModel();
-            practice.C2S_PveFirstAwardInfo();
-            boot.RunUntil(() => season.FightSeasonInfo != null && practice.allAwardLevel != null, "the season info and the first-clear list (2220)");
-            // Level 1's button, as PracticeView.ClickStartPve does.
-            GameBoot.P<PvePresent>("pve").LoadPveBattle(1);
-            BattleManager.battleType = BattleType.Pve;
-            PresenterMgr.Instance.OpenView("battleloading");
-            boot.RunUntil(() => BattleManager.Instance.CurrentBattle is PveBattle, "the battle of the loading view");
-            PveBattle battle = (PveBattle)BattleManager.Instance.CurrentBattle;
-            // The preload builds the level locally: cube, players and the level's triggers
-            // (the theme scene's camera is missing, so it stops there, before the rubik and views).
-            boot.RunUntil(() => battle.GetAllPlayers().Count == 2, "the level's players");
-            Assert.NotNull(battle.Cube);
-            Assert.Equal(99, Fight.RubikCube.battle_type);
-            Assert.Equal(new int?[] { 30, 10 }, Fight.RubikCube.role_list.Select(r => r.hp));
-            Assert.Equal("Preload", battle.GetState());
-            return battle;
         }
     }
 }

@@ -1,6 +1,7 @@
 // Jobs: the tutorial; practice and the campaign; watching a running fight.
 using System.Linq;
 using GameServer;
+using protobuf;
 using UnityEngine.EventSystems;
 using Xunit;
 
@@ -70,6 +71,72 @@ namespace ELMEREX.Tests
                 Assert.Equal(3, Fight.RubikCube.role_list.Count);
                 Assert.Single(Fight.RubikCube.role_list, r => r.user_id == boot.User.Id);
                 Assert.Equal(boot.User.Info.nickname, boot.TextOn("fight/Players/Player0/Name"));
+                Assert.DoesNotContain("Exception", log.Text);
+            }
+        }
+
+        /// <summary>Campaign level 1 from its button, up to its fight and pve screens; the pve screen's reset only tips.</summary>
+        private static PveBattle StartCampaignLevel(GameBoot boot)
+        {
+            OpenChapter(boot);
+            boot.Click("StartBt");
+            boot.RunUntil(() => TouchScreen.Find("ResetBtn") != null && BattleManager.Instance.battleReady, "the level's fight and pve screens");
+            Assert.Equal(99, Fight.RubikCube.battle_type);
+            Assert.Equal("Knock out the rival", boot.TextOn("pve/Target/TargetDes"));
+            boot.Click("ResetBtn");
+            Assert.Equal("Common 37", boot.TextOn("Window1(Clone)/Text"));
+            return (PveBattle)BattleManager.Instance.CurrentBattle;
+        }
+
+        /// <summary>
+        /// The attack prop, then a tap on the centre of the rival's layer: the tap comes through physics, a
+        /// stand-in here, so the fight's command gets the cube the tap would pick.
+        /// </summary>
+        private static void AttackTheRival(GameBoot boot, PveBattle battle)
+        {
+            boot.Click("Prop2/Collider");
+            Cube centre = RubikMgr.Instance.RubikInstance.GetLayer(battle.LocalPlayer.TowerToward).CenterCube;
+            Assert.True(FightCmdMgr.Instance.ExecuteCommand(FightCommandType.Attack, centre.ShowGO));
+        }
+
+        [Fact]
+        public void CampaignLevelIsWonWhenTheRivalFalls()
+        {
+            using (GameBoot boot = new GameBoot().LogIn().InLobby())
+            using (ErrorLog log = new ErrorLog())
+            {
+                PveBattle battle = StartCampaignLevel(boot);
+                pbRole rival = battle.GetPlayer(1).RoleData;
+                AttackTheRival(boot, battle);
+                boot.RunUntil(() => rival.hp == 9, "the hit on the rival");
+                Assert.Equal("<size=24>1/</size>9", boot.TextOn("Prop2/Num"));
+                // Ten such hits fell the rival, and the player holds two attacks: the rival is down to its last hit point.
+                rival.hp = 1;
+                AttackTheRival(boot, battle);
+                boot.RunUntil(() => TouchScreen.Find("finish/Win") != null, "the won level's result");
+                // A first clear: the level's award, claimed from the server (2221); back to the chapter, the level done.
+                Assert.Equal("+100", boot.TextOn("finish/Rewards/#0/Num"));
+                boot.Click("QuitBt");
+                boot.RunUntil(() => TouchScreen.Find("LevelContent/1/Done") != null, "the chapter's levels, level 1 done");
+                Assert.Equal("100", boot.TextOn("popmenu/Diamond"));
+                Assert.DoesNotContain("Exception", log.Text);
+            }
+        }
+
+        [Fact]
+        public void CampaignLevelIsLostBySurrender()
+        {
+            using (GameBoot boot = new GameBoot().LogIn().InLobby())
+            using (ErrorLog log = new ErrorLog())
+            {
+                StartCampaignLevel(boot);
+                boot.Click("SettingBt");
+                boot.Click("SurrenderBt");
+                Assert.Equal("Finish tips 3", boot.TextOn("finish/Tips"));
+                Assert.NotNull(TouchScreen.Find("finish/Lose"));
+                boot.Click("QuitBt");
+                boot.RunUntil(() => TouchScreen.Find("LevelContent/1/StartBt") != null, "the chapter's levels");
+                Assert.Null(TouchScreen.Find("LevelContent/1/Done"));
                 Assert.DoesNotContain("Exception", log.Text);
             }
         }

@@ -825,7 +825,8 @@ namespace ELMEREX
                 _root.Eff[1].gameObject.SetActive(true);
                 _root.Eff[1].LoadEffect();
                 _root.objs[0].GetComponent<Text>().SetText("finish_tips_3");
-                Text fightAgain = _root.FihgtBt.GetComponentInChildren<Text>();
+                // The button is hidden after the chapter's last level, so its text is looked up among hidden ones.
+                Text fightAgain = _root.FihgtBt.GetComponentInChildren<Text>(true);
                 fightAgain.SetText("finish_tips_11");
             }
             ObjectAlign align = _root.FihgtBt.GetComponentInParent<ObjectAlign>();

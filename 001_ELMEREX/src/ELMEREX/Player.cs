@@ -1028,6 +1028,11 @@ namespace ELMEREX
                         sequence.AppendInterval(1f);
                         sequence.AppendCallback(() =>
                         {
+                            // A fight left within the second (its result's quit) has destroyed the cube.
+                            if (RubikMgr.Instance.RubikInstance == null)
+                            {
+                                return;
+                            }
                             _tower.SetActive(false);
                             GameObject tower = ResourceManager.Instance.LoadGameObject(table.death_tower_model);
                             if (tower != null)
