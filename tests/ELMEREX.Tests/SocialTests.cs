@@ -1,14 +1,76 @@
-// Jobs: a custom room and its invitation; follows and chat.
+// Jobs: a custom room and its invitation; follows; private chat. Each goes through its screens with taps and typing.
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using GameServer;
 using protobuf;
+using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 namespace ELMEREX.Tests
 {
     public class SocialTests
     {
+        /// <summary>What the game logs as errors from now on (the log is stderr); Dispose puts stderr back.</summary>
+        private sealed class ErrorLog : IDisposable
+        {
+            private readonly TextWriter mStderr = Console.Error;
+            private readonly StringWriter mLog = new StringWriter();
+
+            public ErrorLog()
+            {
+                Console.SetError(mLog);
+            }
+
+            public string Text { get { return mLog.ToString(); } }
+
+            public void Dispose()
+            {
+                Console.SetError(mStderr);
+            }
+        }
+
+        /// <summary>The lobby's "information" object opens the friend screen in place of the lobby.</summary>
+        private static void OpenFriends(GameBoot boot)
+        {
+            PresenterMgr.Instance.OpenView("friend");
+        }
+
+        private static bool Follows(GameBoot boot, User user, User other)
+        {
+            lock (boot.Server.Sync)
+                return user.Follows.ContainsKey(other.Id);
+        }
+
+        /// <summary>Another player's message, as the server keeps and announces it.</summary>
+        private static void Says(GameBoot boot, User sender, string text)
+        {
+            lock (boot.Server.Sync)
+            {
+                pbChat chat = boot.User.Inbox.Find(c => c.sender_id == sender.Id);
+                if (chat == null)
+                    boot.User.Inbox.Add(chat = new pbChat { sender_id = sender.Id });
+                chat.msg.Add(new pbChatMessage { content = text, timestamp = Server.Now() });
+                boot.User.Session.Push(6002);
+            }
+        }
+
+        /// <summary>Waits until the object shows the text.</summary>
+        private static void Shows(GameBoot boot, string name, string text)
+        {
+            boot.RunUntil(() => TouchScreen.Find(name) != null && boot.TextOn(name) == text, name + " showing " + text);
+        }
+
+        /// <summary>The lines a chat list shows, each "Mine: text" or "Theirs: text".</summary>
+        private static List<string> Lines(string list)
+        {
+            return TouchScreen.Find(list).transform.Cast<Transform>().Where(cell => cell.gameObject.activeSelf)
+                .Select(cell => cell.Cast<Transform>().First(side => side.gameObject.activeSelf))
+                .Select(side => side.name + ": " + side.GetComponentInChildren<UnityEngine.UI.Text>().text).ToList();
+        }
+
         [Fact]
         public void InvitationLeadsIntoARoomWithChatAndInvites()
         {
@@ -47,28 +109,84 @@ namespace ELMEREX.Tests
         }
 
         [Fact]
-        public void FollowAndChatWithAnotherPlayer()
+        public void FollowsAreListedFollowedBackUnfollowedSearchedAndShownOnACard()
         {
             using (GameBoot boot = new GameBoot().LogIn())
+            using (ErrorLog errors = new ErrorLog())
             {
-                User friend = boot.ServerUser("friend");
-                List<KeyValuesUpdate> followed = GameBoot.Listen("FollowUser"), sent = GameBoot.Listen("ChatMessageSendSuccess");
-                FriendPresent friends = GameBoot.P<FriendPresent>("friend");
-                FriendModel model = friends.GetModel<FriendModel>();
-                model.C2S_FollowUser(friend.Id);
-                boot.RunUntil(() => followed.Count > 0, "the follow");
-                Assert.Contains(model.allFollowUser.update_list, f => f.id == friend.Id);
-                lock (boot.Server.Sync)
-                    Assert.True(boot.User.Follows.ContainsKey(friend.Id));
+                User fan = boot.ServerUser("fan", u => u.Follows[boot.User.Id] = 1), other = boot.ServerUser("other");
+                OpenFriends(boot);
+                Shows(boot, "FollowCount", "0/50");
 
-                // The chat window opens on the saved conversations and the chosen partner.
-                Assert.Empty(FriendChatMessageData.AllLocalChat.allChat);
-                friends._chatingId = friend.Id;
-                model.C2S_ChatSend(friend.Id, "hi there");
-                boot.RunUntil(() => sent.Count > 0, "the chat answer");
-                Assert.Contains(FriendChatMessageData.AllLocalChat.allChat.Single(c => c.id == friend.Id).allMessage, m => m.content == "hi there");
+                boot.Click("BeFollow");
+                Shows(boot, fan.Id + "/Name", fan.Info.nickname);
+                boot.Click(fan.Id + "/Interact");
+                boot.RunUntil(() => TouchScreen.Find(fan.Id + "/Relation/UnFollowBtn") != null, "the follow back");
+                Assert.True(Follows(boot, boot.User, fan));
+                boot.Click("UnFollowBtn");
+                boot.Click("DialogConfirmBt2");
+                boot.RunUntil(() => TouchScreen.Find(fan.Id + "/Interact/FollowIcon") != null, "the unfollow");
+                Assert.False(Follows(boot, boot.User, fan));
+
+                boot.Click("friend/SearchBtn");
+                boot.TypeText("Input", other.Id.ToString());
+                boot.Click("search/SearchBtn");
+                boot.Click(other.Id + "/Interact");
+                boot.RunUntil(() => TouchScreen.Find(other.Id + "/Interact/ChatIcon") != null, "the follow from the search");
+                Assert.True(Follows(boot, boot.User, other));
+
+                boot.Click(other.Id + "/Name");
+                Shows(boot, "Card/Id", other.Id.ToString());
+                Shows(boot, "Card/Name", other.Info.nickname);
+                Assert.NotNull(TouchScreen.Find("Bottom/UnFollow"));
+                boot.Click("otherinformation/BackBtn");
+                boot.RunUntil(() => TouchScreen.Find("search/Search_SV") != null, "the search again");
+                Assert.Null(TouchScreen.Find("otherinformation"));
+                Assert.DoesNotContain("Exception", errors.Text);
+            }
+        }
+
+        [Fact]
+        public void PrivateChatSendsAndReceivesWithinTheLimit()
+        {
+            using (GameBoot boot = new GameBoot().LogIn())
+            using (ErrorLog errors = new ErrorLog())
+            {
+                User friend = boot.ServerUser("friend", u => u.Follows[boot.User.Id] = 1);
                 lock (boot.Server.Sync)
-                    Assert.Contains(friend.Inbox, c => c.sender_id == boot.User.Id && c.msg.Any(m => m.content == "hi there"));
+                    boot.User.Follows[friend.Id] = 1;
+                int limit = Data.Constant.message_max;
+                for (int i = 1; i <= limit; i++)
+                    Says(boot, friend, "line " + i);
+                OpenFriends(boot);
+                boot.RunUntil(() => TouchScreen.Find("ChatBtnRedPoint") != null, "the unread mark");
+
+                boot.Click("ChatBtn");
+                Shows(boot, friend.Id + "/LastMsg", "line " + limit);
+                Shows(boot, friend.Id + "/Unread/Count", limit.ToString());
+                boot.Click("chatlist/ContentScrollView/Content/" + friend.Id);
+                Shows(boot, "chat/Name", friend.Info.nickname);
+                Assert.Equal("Theirs: line 1", Lines("chat/ContentScrollView/Content").First());
+
+                boot.Click("SendBtn");
+                boot.TypeText("ChatInput", "hi there");
+                boot.Click("SendBtn");
+                boot.RunUntil(() => Lines("chat/ContentScrollView/Content").Last() == "Mine: hi there", "the message sent");
+                Says(boot, friend, "back at you");
+                boot.RunUntil(() => Lines("chat/ContentScrollView/Content").Last() == "Theirs: back at you", "the answer");
+                List<string> lines = Lines("chat/ContentScrollView/Content");
+                Assert.Equal(limit, lines.Count);
+                Assert.Equal("Theirs: line 3", lines[0]);
+                lock (boot.Server.Sync)
+                    Assert.Equal(new[] { "hi there" }, friend.Inbox.Single(c => c.sender_id == boot.User.Id).msg.Select(m => m.content));
+
+                boot.Click("chat/BackBtn");
+                boot.Click("SetBtn");
+                boot.Click("Nobody");
+                boot.RunUntil(() => { lock (boot.Server.Sync) return boot.User.ChatConf == 2; }, "the chat setting saved");
+                boot.Click("chatsetting/BackBtn");
+                Shows(boot, friend.Id + "/LastMsg", "back at you");
+                Assert.DoesNotContain("Exception", errors.Text);
             }
         }
     }
