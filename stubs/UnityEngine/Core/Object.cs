@@ -100,7 +100,8 @@ namespace UnityEngine
                 {
                     if (!engineType && !IsSerialized(f)) continue;
                     object v = f.GetValue(src);
-                    if (v is Events.UnityEventBase) continue;
+                    // A copied event keeps the inspector's listeners only.
+                    if (v is Events.UnityEventBase e) { ((Events.UnityEventBase)f.GetValue(dst)).m_PersistentCalls = (Events.PersistentCallGroup)CloneValue(e.m_PersistentCalls, map, false, 0); continue; }
                     f.SetValue(dst, CloneValue(v, map, engineType, 0));
                 }
             }
