@@ -307,7 +307,7 @@ namespace ELMEREX
         {
             //如果当前为聊天页面打开主界面时要刷新一下
             BaseView view = (m_presenter as FriendPresent).GetView("friend");
-            if (view != null && view.IsHide == false)
+            if (view != null && view.IsOpen && view.IsHide == false)
                 C2S_GetNewMessage();
             else
             {
