@@ -115,8 +115,13 @@ namespace ELMEREX.Tests
             using (ErrorLog errors = new ErrorLog())
             {
                 User fan = boot.ServerUser("fan", u => u.Follows[boot.User.Id] = 1), other = boot.ServerUser("other");
+                // The screen asks for the follow list twice as it opens (its own ask and the follow tab's); an answer
+                // coming after the tap on the followers tab would list the follows again.
+                List<KeyValuesUpdate> follows = GameBoot.Listen("AllFollowUser");
                 OpenFriends(boot);
+                boot.RunUntil(() => follows.Count == 2, "the follow lists");
                 Shows(boot, "FollowCount", "0/50");
+                Shows(boot, "FollowerCount", "1");
 
                 boot.Click("BeFollow");
                 Shows(boot, fan.Id + "/Name", fan.Info.nickname);
