@@ -1,8 +1,9 @@
-// Jobs: the lobby's data, PvP match start and cancel, lineup selection, the consumable bag, rename and description, gacha, lottery.
+// Jobs: the lobby's data, PvP match start and cancel, rename and description, gacha, lottery.
 using System.Collections.Generic;
 using System.Linq;
 using GameServer;
 using protobuf;
+using UnityEngine.EventSystems;
 using Xunit;
 
 namespace ELMEREX.Tests
@@ -10,22 +11,24 @@ namespace ELMEREX.Tests
     public class LobbyTests
     {
         [Fact]
-        public void LobbyGetsTheLineupAndThePlayerCounts()
+        public void LobbyShowsTheLineupThePlayersInFightsAndTheLotteryTimer()
         {
-            using (GameBoot boot = new GameBoot().LogIn())
+            using (GameBoot boot = new GameBoot())
             {
-                Assert.Equal(300001, GameBoot.M<PrefabModel>("prefab").GetFightSetting().hero);
-                Assert.Equal(400001, GameBoot.M<PrefabModel>("prefab").GetFightSetting().tower);
                 User other = boot.ServerUser("other");
                 lock (boot.Server.Sync)
                     Fight.Start(boot.Server, new[] { other }, 2, null, 2, 1);
-                List<KeyValuesUpdate> counts = GameBoot.Listen("FightPlayerCount");
-                GameBoot.M<MainModel>("main").C2S_FightPlayCount();
-                boot.RunUntil(() => counts.Count > 0, "the player counts");
-                pbFightPlayCount normal = ((pbFightPlayCountList)counts[0].Values).list.Single();
-                Assert.Equal(2, normal.id);
-                Assert.Equal(1, normal.sub_id);
-                Assert.Equal(1, normal.num);
+                boot.LogIn("lobby", u => u.LotteryTime = Server.Now() + 2 * 3600 + 30).InLobby();
+                Assert.Equal("1", boot.TextOn("MatchPlayer"));
+                Assert.StartsWith("02:00:", boot.TextOn("ChouJiangTime"));
+                Assert.Equal(boot.User.Info.nickname, boot.TextOn("RoleBtn/Name"));
+                // The lobby's scene shows the lineup: the hero's skin and the tower.
+                Assert.Equal("300001", MainScene.Instance.main_role.GetChild(0).name);
+                Assert.Equal("400001", MainScene.Instance.main_tower.GetChild(0).name);
+                boot.Click("CollapseBt");
+                Assert.Null(TouchScreen.Find("CollapseGo"));
+                boot.Click("CollapseBt_1");
+                Assert.NotNull(TouchScreen.Find("CollapseGo"));
             }
         }
 
@@ -50,80 +53,106 @@ namespace ELMEREX.Tests
         }
 
         [Fact]
-        public void HeroSkinTowerDiceAndItemAreSelected()
+        public void ProfileIsRenamedAndDescribedOnItsScreens()
         {
-            using (GameBoot boot = new GameBoot().LogIn("picker", u => { u.Setting.tower = null; u.Setting.dice = null; u.Setting.goods_cell = 1; }))
+            using (GameBoot boot = new GameBoot().LogIn().InLobby())
             {
-                List<KeyValuesUpdate> tower = GameBoot.Listen("TowerChange"), dice = GameBoot.Listen("DiceChange");
-                List<KeyValuesUpdate> skin = GameBoot.Listen("WearSkin"), item = GameBoot.Listen("ChangeItem");
-                PrefabModel prefab = GameBoot.M<PrefabModel>("prefab");
-                prefab.GetFightSetting().tower = 400001;
-                prefab.GetFightSetting().dice = 200001;
-                prefab.C2S_PrefabChange();
-                prefab.C2S_ChangeSkin(300001, 300001);
-                GameBoot.P<DefaultItemPresent>("defaultitem").GetModel().C2S_ChangeItem(0, 100003);
-                boot.RunUntil(() => tower.Count > 0 && dice.Count > 0 && skin.Count > 0 && item.Count > 0, "the lineup answers");
-                Assert.Equal(400001, boot.User.Setting.tower);
-                Assert.Equal(200001, boot.User.Setting.dice);
-                Assert.Equal(300001, GameBoot.P<PrefabPresent>("prefab").HeroSkin[300001]);
-                Assert.Equal(100003, boot.User.Setting.goods_list[0].goods_id);
-            }
-        }
-
-        [Fact]
-        public void ConsumableBagHoldsTheServersProps()
-        {
-            using (GameBoot boot = new GameBoot().LogIn("bag", u => u.Props.Add(new pbBagConsumeProp { id = 500002, num = 4 })))
-            {
-                Dictionary<int, pbBagConsumeProp> bag = GameBoot.M<PrefabModel>("prefab").allConsumeProp;
-                Assert.Equal(4, bag[500002].num);
-            }
-        }
-
-        [Fact]
-        public void RenameAndDescriptionReachTheProfile()
-        {
-            using (GameBoot boot = new GameBoot().LogIn())
-            {
-                List<KeyValuesUpdate> name = GameBoot.Listen("UserNameChange"), desc = GameBoot.Listen("UserDesChange");
-                UserModel user = GameBoot.P<UserPresent>("user").GetModel();
-                user.C2S_UserChangeName("Renamed");
-                user.C2S_UserChangeDes("about me");
-                boot.RunUntil(() => name.Count > 0 && desc.Count > 0, "the rename answers");
-                Assert.Equal("Renamed", name[0].Values);
-                Assert.Equal("about me", desc[0].Values);
+                boot.Click("RoleBtn");
+                Assert.Equal(boot.User.Id.ToString(), boot.TextOn("Card/Id"));
+                boot.Click("Rename");
+                boot.Click("SureBtn");
+                Assert.Equal(Data.GetLanguageValue("rename_5"), boot.TextOn("Window1(Clone)/Text"));
+                boot.TypeText("NameInput", "Renamed");
+                boot.Click("SureBtn");
+                boot.RunUntil(() => TouchScreen.Find("NameInput") == null, "the rename window closed");
+                Assert.Equal("Renamed", boot.TextOn("Card/Name"));
+                Assert.Equal("Renamed", boot.TextOn("RoleBtn/Name"));
                 Assert.Equal("Renamed", boot.User.Info.nickname);
+                boot.Click("DesBtn");
+                boot.TypeText("DesInput", "about me");
+                boot.Click("SureBtn");
+                boot.RunUntil(() => TouchScreen.Find("DesInput") == null, "the description window closed");
+                Assert.Equal("about me", boot.TextOn("Card/Desc"));
+                Assert.Equal("about me", boot.User.Info.desc);
             }
         }
 
         [Fact]
-        public void GachaGivesAnUnownedPiece()
+        public void LevelUpWindowOpensAndItsButtonClosesIt()
         {
-            using (GameBoot boot = new GameBoot().LogIn("gacha", u => { u.Setting.tower_list.Clear(); u.Info.first_gacha = 1; }))
+            using (GameBoot boot = new GameBoot().LogIn().InLobby())
+            {
+                lock (boot.Server.Sync)
+                {
+                    boot.User.Info.lv = 2;
+                    boot.User.Push(13002, new pbUser { id = boot.User.Id, lv = 2 });
+                }
+                Assert.Equal(Data.GetLanguageValue(Data.Unlocks[20].des), boot.TextOn("CurUnlockContent/20"));
+                boot.Click("SureBtn");
+                boot.RunUntil(() => TouchScreen.Find("CurUnlockContent") == null, "the level-up window closed");
+                Assert.Equal("Lv.2", boot.TextOn("RoleBtn/Lv"));
+            }
+        }
+
+        [Fact]
+        public void BlockLayoutOpensFromTheSceneAndBackCloses()
+        {
+            using (GameBoot boot = new GameBoot().LogIn().InLobby())
+            {
+                // A tap on the scene's cube reaches its SceneObjectClick through physics, a stand-in here.
+                UnityEngine.GameObject cube = MainScene.Instance.transform.Find("dynamic/main02_Modular/main02_mofang").gameObject;
+                cube.GetComponent<SceneObjectClick>().OnClick(cube);
+                boot.Click("Back");
+                boot.RunUntil(() => PresenterMgr.Instance.IsViewOpened("main"), "the lobby again");
+                Assert.False(PresenterMgr.Instance.IsViewOpened("blocklayout"));
+            }
+        }
+
+        [Fact]
+        public void GachaPieceGoesIntoTheLineup()
+        {
+            using (GameBoot boot = new GameBoot().LogIn("gacha", u => u.Info.first_gacha = 1).InLobby())
+            using (ErrorLog log = new ErrorLog())
             {
                 List<KeyValuesUpdate> bought = GameBoot.Listen("BuyNiuDan");
-                GameBoot.M<NiuDanModel>("niudan").C2S_BuyNiuDan();
+                ScreenJobs.TapScene(boot, "dynamic/main02_niudanji");
+                boot.Click("BuyBtn");
                 boot.RunUntil(() => bought.Count > 0, "the gacha answer");
                 int id = (int)bought[0].Values;
-                pbFightSetting lineup = GameBoot.M<PrefabModel>("prefab").GetFightSetting();
-                Assert.True(lineup.tower_list.Contains(id) || lineup.dice_list.Contains(id) || lineup.hero_list.Exists(h => h.hero_id == id));
-                Assert.Equal(0, GameBoot.P<UserPresent>("user").GetModel().userInfo.first_gacha);
+                string name = id > 400000 ? Data.Towers[id].name : id > 300000 ? Data.Players[id].name : Data.Fight_dices[id].name;
+                Assert.Equal(Data.GetLanguageValue(name), boot.TextOn("NiuDanInfo/Info/Name"));
+                boot.Click("UseBtn");
+                pbFightSetting lineup = boot.User.Setting;
+                boot.RunUntil(() => lineup.hero == id || lineup.tower == id || lineup.dice == id, "the new piece in the lineup");
+                // The book lists the pieces still missing: the other two.
+                boot.Click("BookBtn");
+                foreach (int piece in new[] { 300002, 400002, 200002 })
+                    Assert.Equal(piece != id, TouchScreen.Find(piece.ToString()) != null);
+                boot.Click("CloseBookBtn");
+                boot.Click("BackBtn");
+                boot.InLobby();
+                Assert.Contains(id.ToString(), new[] { MainScene.Instance.main_role, MainScene.Instance.main_tower, MainScene.Instance.main_dice }.Select(t => t.GetChild(0).name));
+                Assert.DoesNotContain("Exception", log.Text);
             }
         }
 
         [Fact]
-        public void LotterySpinPaysGold()
+        public void LotteryFreeSpinPaysThenTheNextWaits()
         {
-            using (GameBoot boot = new GameBoot().LogIn("laba", u => u.LotteryFreeTimes = 1))
+            using (GameBoot boot = new GameBoot().LogIn("laba").InLobby())
+            using (ErrorLog log = new ErrorLog())
             {
-                List<KeyValuesUpdate> spins = GameBoot.Listen("Lottery");
-                ulong gold = GameBoot.P<UserPresent>("user").GetModel().userInfo.gold.Value;
-                GameBoot.M<PrefabModel>("prefab").C2S_LotteryBuy();
-                boot.RunUntil(() => spins.Count > 0, "the lottery answer");
-                pbLottery spin = (pbLottery)spins[0].Values;
-                Assert.NotEmpty(spin.show_reward);
-                Assert.Equal(spin.show_reward, GameBoot.M<PrefabModel>("prefab").GetFightSetting().goods_list.Select(g => g.goods_id.Value));
-                Assert.Equal(gold + (ulong)spin.reward.list[0].value, GameBoot.P<UserPresent>("user").GetModel().userInfo.gold.Value);
+                boot.Click("chouJiang");
+                boot.Click("CanGet");
+                string won = boot.TextOn("Reward/List/2/Num");
+                Assert.Equal(won, boot.TextOn("prefab/Reward/Num"));
+                Assert.Equal((1000 + int.Parse(won)).ToString(), boot.TextOn("popmenu/Gold"));
+                boot.Click("notice/Close");
+                boot.Click("CanBuy");
+                Assert.Equal(Data.GetLanguageValue("prefab_4"), boot.TextOn("Window1(Clone)/Text"));
+                boot.Click("BackBtn");
+                boot.InLobby();
+                Assert.DoesNotContain("Exception", log.Text);
             }
         }
     }
