@@ -8,11 +8,12 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
-    // A listener set in the inspector: the method of that name, without arguments, of the scripts on the target's object.
+    // A listener set in the inspector: the method of that name, without arguments, of the scripts on the target's object
+    // (in a prefab, the path of that object).
     [Serializable]
     public class PersistentCall
     {
-        public Object m_Target;
+        public Component m_Target;
         public string m_MethodName;
     }
 
@@ -30,7 +31,7 @@ namespace UnityEngine.Events
         protected void InvokePersistent()
         {
             foreach (PersistentCall call in m_PersistentCalls.m_Calls)
-                (call.m_Target as GameObject ?? (call.m_Target as Component)?.gameObject)?.SendMessage(call.m_MethodName, null);
+                call.m_Target?.SendMessage(call.m_MethodName, null);
         }
         protected void Add(Delegate d) { if (d != null) m_Calls.Add(d); }
         protected Delegate[] Calls { get { return m_Calls.ToArray(); } }
