@@ -13,31 +13,6 @@ namespace ELMEREX.Tests
 {
     public class SocialTests
     {
-        /// <summary>What the game logs as errors from now on (the log is stderr); Dispose puts stderr back.</summary>
-        private sealed class ErrorLog : IDisposable
-        {
-            private readonly TextWriter mStderr = Console.Error;
-            private readonly StringWriter mLog = new StringWriter();
-
-            public ErrorLog()
-            {
-                Console.SetError(mLog);
-            }
-
-            public string Text { get { return mLog.ToString(); } }
-
-            public void Dispose()
-            {
-                Console.SetError(mStderr);
-            }
-        }
-
-        /// <summary>The lobby's "information" object opens the friend screen in place of the lobby.</summary>
-        private static void OpenFriends(GameBoot boot)
-        {
-            PresenterMgr.Instance.OpenView("friend");
-        }
-
         private static bool Follows(GameBoot boot, User user, User other)
         {
             lock (boot.Server.Sync)
@@ -71,54 +46,127 @@ namespace ELMEREX.Tests
                 .Select(side => side.name + ": " + side.GetComponentInChildren<UnityEngine.UI.Text>().text).ToList();
         }
 
-        [Fact]
-        public void InvitationLeadsIntoARoomWithChatAndInvites()
+        /// <summary>A room that another player hosts on the server.</summary>
+        private static Room Hosts(GameBoot boot, User host)
         {
-            using (GameBoot boot = new GameBoot().LogIn())
+            lock (boot.Server.Sync)
             {
-                User host = boot.ServerUser("host"), friend = boot.ServerUser("friend");
-                Room hosted = new Room();
+                Room room = new Room();
+                room.Rule = Fight.FillRule(new pbFightRule(), 1, 1);
+                room.Members.Add(host);
+                Arena.Of(boot.Server).Rooms[room.Id] = room;
+                Arena.Of(boot.Server).RoomOf[host] = room;
+                return room;
+            }
+        }
+
+        /// <summary>The host's invitation to the player, as the server keeps and sends it.</summary>
+        private static void Invites(GameBoot boot, Room room, User host)
+        {
+            lock (boot.Server.Sync)
+            {
+                room.Invites[boot.User.Id] = host;
+                boot.User.Session.Push(2016, new pbRoomInvite { room_id = room.Id, user_id = host.Id, nickname = host.Info.nickname });
+            }
+        }
+
+        /// <summary>Another player comes into the player's room (ready or not), as the server tells the members.</summary>
+        private static void Joins(GameBoot boot, User user, bool ready)
+        {
+            lock (boot.Server.Sync)
+            {
+                Arena arena = Arena.Of(boot.Server);
+                Room room = arena.RoomOf[boot.User];
+                room.Members.Add(user);
+                arena.RoomOf[user] = room;
+                if (ready)
+                    room.Ready.Add(user);
+                pbRoom delta = new pbRoom { match_role_change = new pbRoomRoleChange() };
+                delta.match_role_change.update_list.Add(room.RoleOf(user));
+                room.Push(2002, delta, user);
+            }
+        }
+
+        private static T OnServer<T>(GameBoot boot, Func<T> read)
+        {
+            lock (boot.Server.Sync)
+                return read();
+        }
+
+        [Fact]
+        public void CustomRoomIsSetChattedInvitedKickedAndStartedAndAnInvitationIsAnswered()
+        {
+            using (GameBoot boot = new GameBoot().LogIn().InLobby())
+            using (ErrorLog errors = new ErrorLog())
+            {
+                User host = boot.ServerUser("host"), friend = boot.ServerUser("friend", u => u.Follows[boot.User.Id] = 1);
                 lock (boot.Server.Sync)
-                {
-                    hosted.Rule = Fight.FillRule(new pbFightRule(), 1, 1);
-                    hosted.Members.Add(host);
-                    Arena.Of(boot.Server).Rooms[hosted.Id] = hosted;
-                    Arena.Of(boot.Server).RoomOf[host] = hosted;
-                    // The host's invite, as the server sends it.
-                    boot.User.Session.Push(2016, new pbRoomInvite { room_id = hosted.Id, user_id = host.Id, nickname = host.Info.nickname });
-                }
-                // The lobby has finished loading, which the main view reports in the program.
-                GameBoot.P<MainPresent>("main").Loading = false;
-                RoomPresent rooms = GameBoot.P<RoomPresent>("room");
-                boot.RunUntil(() => rooms.InviteData != null, "the invitation");
-                Assert.True(GameBoot.ViewMade("room", "invite"));
+                    boot.User.Follows[friend.Id] = 1;
 
-                RoomModel model = rooms.GetModel<RoomModel>();
-                model.C2S_JoinRoom(rooms.InviteData.room_id);
-                boot.RunUntil(() => model.Room != null, "the room");
-                Assert.Equal(hosted.Id, model.Room.id);
-                Assert.Equal(new[] { host.Id, boot.User.Id }, model.Room.match_role_change.update_list.Select(r => r.id.Value));
-                Assert.False(model.IsHost());
+                // Nothing in the game opens the room settings; the AI switch is saved as they close.
+                GameBoot.P<MatchPresent>("match").OpenView("roomsetting");
+                boot.Click("AiOpen");
+                boot.Click("Close001");
+                using (FileStream saved = File.OpenRead(PathUtil.GameSettingPath))
+                    Assert.True(ProtoBuf.Serializer.Deserialize<GameSetting>(saved)._openAi);
 
-                model.C2S_Chat(new pbRoomChat { user_id = boot.User.Id, msg = "hello room" });
-                model.C2S_Invite(friend.Id);
-                boot.RunUntil(() => model.ChatDatas.Any(c => c.Content == "hello room"), "the room chat");
-                Assert.Equal(boot.User.Info.nickname, model.ChatDatas.Last().NickName);
-                boot.RunUntil(() => { lock (boot.Server.Sync) return hosted.Invites.ContainsKey(friend.Id); }, "the invite on the server");
+                Room hosted = Hosts(boot, host);
+                Invites(boot, hosted, host);
+                boot.Click("RefuseBtn");
+                boot.RunUntil(() => OnServer(boot, () => hosted.Invites.Count == 0), "the refusal");
+                Invites(boot, hosted, host);
+                boot.Click("AcceptBtn");
+                Shows(boot, host.Id + "/Content/Name", host.Info.nickname);
+                boot.Click("StartGame");
+                boot.RunUntil(() => OnServer(boot, () => hosted.Ready.Contains(boot.User)), "the guest ready");
+                boot.Click("BackBt");
+                boot.Click("DialogConfirmBt2");
+                boot.InLobby();
+                boot.RunUntil(() => OnServer(boot, () => !hosted.Members.Contains(boot.User)), "the guest gone");
+
+                boot.Click("Room");
+                Shows(boot, boot.User.Id + "/Content/Name", boot.User.Info.nickname);
+                boot.Click("SettingBt");
+                boot.Click("Rule_TurnTime/Add");
+                Shows(boot, "Rule_TurnTime/Value", "35");
+                boot.Click("SaveBtn");
+                Room room = OnServer(boot, () => Arena.Of(boot.Server).RoomOf[boot.User]);
+                boot.RunUntil(() => OnServer(boot, () => room.Rule.time == 35), "the rule saved");
+                boot.TypeText("ChatInput", "hello room");
+                boot.Click("SendBtn");
+                Shows(boot, "SelfMsg/Text", "hello room");
+
+                boot.Click("InviteBtn");
+                Shows(boot, "FriendList/Content/#0/Name", friend.Info.nickname);
+                boot.Click("FriendList/Content/#0");
+                boot.RunUntil(() => OnServer(boot, () => room.Invites.ContainsKey(friend.Id)), "the invitation sent");
+                boot.Click("FriendPanel/CloseBtn");
+                Joins(boot, friend, false);
+                Shows(boot, friend.Id + "/Content/Name", friend.Info.nickname);
+                boot.Click(friend.Id + "/Content/" + friend.Id);
+                boot.Click("DialogConfirmBt2");
+                boot.RunUntil(() => TouchScreen.Find(friend.Id + "/InviteBtn") != null, "the kick");
+                Assert.Equal(new[] { boot.User }, OnServer(boot, () => room.Members.ToArray()));
+
+                Joins(boot, friend, true);
+                boot.RunUntil(() => TouchScreen.Find(friend.Id + "/Content/Ready") != null, "the friend ready");
+                boot.Click("StartGame");
+                boot.RunUntil(() => OnServer(boot, () => Fight.Of(boot.User) != null), "the start");
+                Assert.DoesNotContain("Exception", errors.Text);
             }
         }
 
         [Fact]
         public void FollowsAreListedFollowedBackUnfollowedSearchedAndShownOnACard()
         {
-            using (GameBoot boot = new GameBoot().LogIn())
+            using (GameBoot boot = new GameBoot().LogIn().InLobby())
             using (ErrorLog errors = new ErrorLog())
             {
                 User fan = boot.ServerUser("fan", u => u.Follows[boot.User.Id] = 1), other = boot.ServerUser("other");
                 // The screen asks for the follow list twice as it opens (its own ask and the follow tab's); an answer
                 // coming after the tap on the followers tab would list the follows again.
                 List<KeyValuesUpdate> follows = GameBoot.Listen("AllFollowUser");
-                OpenFriends(boot);
+                ScreenJobs.TapScene(boot, "dynamic/main02_Modular/information");
                 boot.RunUntil(() => follows.Count == 2, "the follow lists");
                 Shows(boot, "FollowCount", "0/50");
                 Shows(boot, "FollowerCount", "1");
@@ -147,6 +195,9 @@ namespace ELMEREX.Tests
                 boot.Click("otherinformation/BackBtn");
                 boot.RunUntil(() => TouchScreen.Find("search/Search_SV") != null, "the search again");
                 Assert.Null(TouchScreen.Find("otherinformation"));
+                boot.Click("search/BackBtn");
+                boot.Click("friend/BackBtn");
+                boot.InLobby();
                 Assert.DoesNotContain("Exception", errors.Text);
             }
         }
@@ -154,7 +205,7 @@ namespace ELMEREX.Tests
         [Fact]
         public void PrivateChatSendsAndReceivesWithinTheLimit()
         {
-            using (GameBoot boot = new GameBoot().LogIn())
+            using (GameBoot boot = new GameBoot().LogIn().InLobby())
             using (ErrorLog errors = new ErrorLog())
             {
                 User friend = boot.ServerUser("friend", u => u.Follows[boot.User.Id] = 1);
@@ -163,7 +214,7 @@ namespace ELMEREX.Tests
                 int limit = Data.Constant.message_max;
                 for (int i = 1; i <= limit; i++)
                     Says(boot, friend, "line " + i);
-                OpenFriends(boot);
+                ScreenJobs.TapScene(boot, "dynamic/main02_Modular/information");
                 boot.RunUntil(() => TouchScreen.Find("ChatBtnRedPoint") != null, "the unread mark");
 
                 boot.Click("ChatBtn");
