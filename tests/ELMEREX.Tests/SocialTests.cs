@@ -13,12 +13,6 @@ namespace ELMEREX.Tests
 {
     public class SocialTests
     {
-        private static bool Follows(GameBoot boot, User user, User other)
-        {
-            lock (boot.Server.Sync)
-                return user.Follows.ContainsKey(other.Id);
-        }
-
         /// <summary>Another player's message, as the server keeps and announces it.</summary>
         private static void Says(GameBoot boot, User sender, string text)
         {
@@ -175,18 +169,18 @@ namespace ELMEREX.Tests
                 Shows(boot, fan.Id + "/Name", fan.Info.nickname);
                 boot.Click(fan.Id + "/Interact");
                 boot.RunUntil(() => TouchScreen.Find(fan.Id + "/Relation/UnFollowBtn") != null, "the follow back");
-                Assert.True(Follows(boot, boot.User, fan));
+                Assert.True(OnServer(boot, () => boot.User.Follows.ContainsKey(fan.Id)));
                 boot.Click("UnFollowBtn");
                 boot.Click("DialogConfirmBt2");
                 boot.RunUntil(() => TouchScreen.Find(fan.Id + "/Interact/FollowIcon") != null, "the unfollow");
-                Assert.False(Follows(boot, boot.User, fan));
+                Assert.False(OnServer(boot, () => boot.User.Follows.ContainsKey(fan.Id)));
 
                 boot.Click("friend/SearchBtn");
                 boot.TypeText("Input", other.Id.ToString());
                 boot.Click("search/SearchBtn");
                 boot.Click(other.Id + "/Interact");
                 boot.RunUntil(() => TouchScreen.Find(other.Id + "/Interact/ChatIcon") != null, "the follow from the search");
-                Assert.True(Follows(boot, boot.User, other));
+                Assert.True(OnServer(boot, () => boot.User.Follows.ContainsKey(other.Id)));
 
                 boot.Click(other.Id + "/Name");
                 Shows(boot, "Card/Id", other.Id.ToString());
