@@ -153,8 +153,7 @@ namespace UnityEngine.UI
 
     public class LoopScrollSendIndexSource : LoopScrollDataSource
     {
-        // A new source for each scroll list, since its LoopObjCallBack belongs to that one list.
-        public static LoopScrollSendIndexSource Instance { get { return new LoopScrollSendIndexSource(); } }
+        public static readonly LoopScrollSendIndexSource Instance = new LoopScrollSendIndexSource();
 
         public override void ProvideData(Transform transform, int idx)
         {

@@ -1,4 +1,4 @@
-// Stand-in for the UGUI extension's LoopScrollRect base (with LoopScrollDataSource, LoopScrollPrefabSource): a scroll list that keeps only the cells in view. Compiled with the game (its default data source is the game's LoopScrollSendIndexSource).
+// Stand-in for the UGUI extension's LoopScrollRect base (with LoopScrollDataSource, LoopScrollPrefabSource): a scroll list that keeps only the cells in view. Compiled with the game (its default data source is a LoopScrollSendIndexSource of the game's).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -44,7 +44,8 @@ namespace UnityEngine.UI
     public abstract class LoopScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
         public LoopScrollPrefabSource prefabSource = new LoopScrollPrefabSource();
-        public LoopScrollDataSource dataSource = LoopScrollSendIndexSource.Instance;
+        // Each list has its own data source, as each list has its own LoopObjCallBack.
+        public LoopScrollDataSource dataSource = new LoopScrollSendIndexSource();
         // Number of data items; a negative count is endless.
         public int totalCount;
         public bool EnableDrag = true;
