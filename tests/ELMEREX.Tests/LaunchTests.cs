@@ -65,6 +65,7 @@ namespace ELMEREX.Tests
         [Fact]
         public void LoginReceivesTheProfileAndEntersTheGame()
         {
+            using (ErrorLog log = new ErrorLog())
             using (GameBoot boot = new GameBoot())
             {
                 boot.LogIn("hero1");
@@ -73,6 +74,7 @@ namespace ELMEREX.Tests
                 Assert.Equal(boot.User.Id, PlayerPrefs.GetInt("user_id"));
                 Assert.NotNull(GameManager.Instance.GetComponent<GuideManager>());
                 Assert.False(PresenterMgr.Instance.IsViewOpened("login"));
+                Assert.DoesNotContain("Exception", log.Text);
             }
         }
     }

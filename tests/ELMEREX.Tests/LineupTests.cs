@@ -11,21 +11,12 @@ namespace ELMEREX.Tests
     public class LineupTests
     {
         /// <summary>
-        /// A tap on an object of the lobby's 3D scene: physics and rendering are stand-ins, so its
-        /// SceneObjectClick gets what the tap would.
-        /// </summary>
-        static void Tap(Transform sceneObject)
-        {
-            sceneObject.GetComponent<SceneObjectClick>().OnClick(sceneObject.gameObject);
-        }
-
-        /// <summary>
         /// On the hero or tower screen, opened from its scene object: once it shows the one in use,
         /// picks another that the player owns and taps UseBtn.
         /// </summary>
         static void UseOnScreen(GameBoot boot, Transform sceneObject, string inUse, string pick, string picked)
         {
-            Tap(sceneObject);
+            ScreenJobs.TapScene(boot, sceneObject);
             // The screen selects the one in use a frame after it opens.
             boot.RunUntil(() => boot.TextOn("Info/Name") == inUse, inUse + " shown");
             boot.Click(pick);
@@ -58,7 +49,7 @@ namespace ELMEREX.Tests
         {
             using (GameBoot boot = new GameBoot().LogIn("skin", u => Lobby.Give(u, 300101, 1, new Lobby.Changes(u))).InLobby())
             {
-                Tap(MainScene.Instance.main_role);
+                ScreenJobs.TapScene(boot, MainScene.Instance.main_role);
                 boot.Click("Skins/300101");
                 Assert.Null(TouchScreen.Find("Skins/300101/Locked"));
                 boot.Click("WearBtn");
@@ -84,7 +75,7 @@ namespace ELMEREX.Tests
         {
             using (GameBoot boot = new GameBoot().LogIn("dice", u => u.Setting.dice_list.Add(200002)).InLobby())
             {
-                Tap(MainScene.Instance.main_dice);
+                ScreenJobs.TapScene(boot, MainScene.Instance.main_dice);
                 boot.Click("200002");
                 Assert.NotNull(TouchScreen.Find("200001/InUse"));
                 boot.Click("UseBtn");
@@ -99,7 +90,7 @@ namespace ELMEREX.Tests
         {
             using (GameBoot boot = new GameBoot().LogIn("items", u => { u.Setting.goods_cell = 1; u.Info.diamond = 500; }).InLobby())
             {
-                Tap(MainScene.Instance.main_prefab);
+                ScreenJobs.TapScene(boot, MainScene.Instance.main_prefab);
                 boot.Click("UnlockBtn");
                 boot.RunUntil(() => TouchScreen.Find("Cell2/Locked") == null, "the second cell unlocked");
                 Assert.NotNull(TouchScreen.Find("Cell3/Locked"));

@@ -13,6 +13,7 @@ namespace ELMEREX.Tests
         [Fact]
         public void LobbyShowsTheLineupThePlayersInFightsAndTheLotteryTimer()
         {
+            using (ErrorLog log = new ErrorLog())
             using (GameBoot boot = new GameBoot())
             {
                 User other = boot.ServerUser("other");
@@ -29,6 +30,7 @@ namespace ELMEREX.Tests
                 Assert.Null(TouchScreen.Find("CollapseGo"));
                 boot.Click("CollapseBt_1");
                 Assert.NotNull(TouchScreen.Find("CollapseGo"));
+                Assert.DoesNotContain("Exception", log.Text);
             }
         }
 
@@ -53,6 +55,7 @@ namespace ELMEREX.Tests
         [Fact]
         public void ProfileIsRenamedAndDescribedOnItsScreens()
         {
+            using (ErrorLog log = new ErrorLog())
             using (GameBoot boot = new GameBoot().LogIn().InLobby())
             {
                 boot.Click("RoleBtn");
@@ -72,12 +75,14 @@ namespace ELMEREX.Tests
                 boot.RunUntil(() => TouchScreen.Find("DesInput") == null, "the description window closed");
                 Assert.Equal("about me", boot.TextOn("Card/Desc"));
                 Assert.Equal("about me", boot.User.Info.desc);
+                Assert.DoesNotContain("Exception", log.Text);
             }
         }
 
         [Fact]
         public void LevelUpWindowOpensAndItsButtonClosesIt()
         {
+            using (ErrorLog log = new ErrorLog())
             using (GameBoot boot = new GameBoot().LogIn().InLobby())
             {
                 lock (boot.Server.Sync)
@@ -89,20 +94,21 @@ namespace ELMEREX.Tests
                 boot.Click("SureBtn");
                 boot.RunUntil(() => TouchScreen.Find("CurUnlockContent") == null, "the level-up window closed");
                 Assert.Equal("Lv.2", boot.TextOn("RoleBtn/Lv"));
+                Assert.DoesNotContain("Exception", log.Text);
             }
         }
 
         [Fact]
         public void BlockLayoutOpensFromTheSceneAndBackCloses()
         {
+            using (ErrorLog log = new ErrorLog())
             using (GameBoot boot = new GameBoot().LogIn().InLobby())
             {
-                // A tap on the scene's cube reaches its SceneObjectClick through physics, a stand-in here.
-                UnityEngine.GameObject cube = MainScene.Instance.transform.Find("dynamic/main02_Modular/main02_mofang").gameObject;
-                cube.GetComponent<SceneObjectClick>().OnClick(cube);
+                ScreenJobs.TapScene(boot, "dynamic/main02_Modular/main02_mofang");
                 boot.Click("Back");
                 boot.RunUntil(() => PresenterMgr.Instance.IsViewOpened("main"), "the lobby again");
                 Assert.False(PresenterMgr.Instance.IsViewOpened("blocklayout"));
+                Assert.DoesNotContain("Exception", log.Text);
             }
         }
 

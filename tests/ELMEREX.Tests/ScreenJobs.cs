@@ -1,4 +1,4 @@
-// Helpers of the tests that go through the lobby's screens (season, mail, missions, gacha, lottery).
+// Helpers of the tests that go through the lobby's screens.
 using System;
 using System.IO;
 using UnityEngine;
@@ -11,11 +11,16 @@ namespace ELMEREX.Tests
         /// A tap on an object of the lobby's scene: the scene is not drawn, so no ray finds it; its
         /// SceneObjectClick runs what the tap would.
         /// </summary>
+        public static void TapScene(GameBoot boot, Transform sceneObject)
+        {
+            sceneObject.GetComponent<SceneObjectClick>().OnClick(sceneObject.gameObject);
+            boot.RunFor(0.2);
+        }
+
+        /// <summary>A tap on the object at that path under the lobby scene's MainScene.</summary>
         public static void TapScene(GameBoot boot, string path)
         {
-            Transform scene = MainScene.Instance.transform.Find(path);
-            scene.GetComponent<SceneObjectClick>().OnClick(scene.gameObject);
-            boot.RunFor(0.2);
+            TapScene(boot, MainScene.Instance.transform.Find(path));
         }
     }
 

@@ -15,6 +15,7 @@ namespace ELMEREX.Tests
             string folder = Path.Combine(Path.GetTempPath(), "elmerex-settings-" + Guid.NewGuid().ToString("N"));
             try
             {
+                using (ErrorLog log = new ErrorLog())
                 using (GameBoot boot = new GameBoot(null, null, folder).LogIn().InLobby())
                 {
                     Assert.True(Data.Setting._bgmEnabled);
@@ -34,6 +35,7 @@ namespace ELMEREX.Tests
                     Assert.Null(TouchScreen.Find("HelpPages"));
                     boot.Click("CloseBt");
                     Assert.False(PresenterMgr.Instance.IsViewOpened("setting"));
+                    Assert.DoesNotContain("Exception", log.Text);
                 }
                 using (GameBoot boot = new GameBoot(null, null, folder))
                 {
