@@ -136,10 +136,7 @@ namespace ELMEREX.Tests
             return PresenterMgr.Instance.GetPresenter(presenter).GetModel<T>();
         }
 
-        /// <summary>
-        /// True once the view has been made for opening. Prefabs are blank here, so a view's Init
-        /// may throw on its missing children after that; what lies under the view has run.
-        /// </summary>
+        /// <summary>True once the view has been made for opening (its prefab may still be on its way).</summary>
         public static bool ViewMade(string presenter, string view)
         {
             Presenter owner = PresenterMgr.Instance == null ? null : PresenterMgr.Instance.GetPresenter(presenter);
