@@ -40,7 +40,7 @@ namespace ELMEREX
             var lvd = Data.GetCurrentLv(_data.FUser.season_score.GetValueOrDefault());
             // The rank sprite is reloaded only when its name differs, so scrolling does not reload
             // the same icon.
-            if (Child.imgList[0].overrideSprite == null || Child.imgList[0].overrideSprite.name != lvd.ico)
+            if (Child.imgList[0].overrideSprite.name != lvd.ico)
             {
                 Child.imgList[0].overrideSprite = ResourceManager.Instance.LoadSprite("ui/common", lvd.ico);
             }
