@@ -1,5 +1,5 @@
-// Jobs: a fight turn, the fight's results, the dungeon series, resuming an unfinished fight: each through its screens
-// (the PvP match itself: LobbyTests.MatchStartsAndCancels).
+// Jobs: a fight turn, the fight's results, the dungeon series, resuming an unfinished fight (after login, after the
+// link drops): each through its screens (the PvP match itself: LobbyTests.MatchStartsAndCancels).
 using System.Linq;
 using GameServer;
 using protobuf;
@@ -97,14 +97,15 @@ namespace ELMEREX.Tests
                     GameServer.Fight fight = Arena.Of(boot.Server).FightOf[rival];
                     fight.Act(fight.Roles.Single(r => r.User == rival), new pbFightCmd { act = GameServer.Fight.ActSurrender });
                 }
+                // The mission that the fight moved on shows its progress for a moment as the results open.
+                Assert.Equal("1/1", boot.TextOn("clone(Clone)/Progress/Value"));
                 // Ranks: the bot, the rival, then the player who gave up first; the rewards, and the exp on its row.
                 boot.RunUntil(() => TouchScreen.Find("FihgtBt") != null, "the results", 30);
                 Assert.Equal(new[] { "Robot3", rival.Info.nickname, boot.User.Info.nickname },
                     Enumerable.Range(0, 3).Select(i => boot.TextOn("finish/Players/#" + i + "/Name")));
                 Assert.Equal("+20", boot.TextOn(boot.User.Id + "/Exp"));
-                Assert.Equal(new[] { "+10", "+20" }, new[] { boot.TextOn("Rewards/Grid/#0/Num"), boot.TextOn("Rewards/Grid/#1/Num") });
-                // The level the exp made, and the mission that the fight moved on.
-                Assert.Equal("1/1", boot.TextOn("missionupdate/All/#0/Num"));
+                Assert.Equal(new[] { "+10", "+20" }, new[] { boot.TextOn("Rewards/#0/Num"), boot.TextOn("Rewards/#1/Num") });
+                // The level the exp made.
                 boot.Click("lvup/SureBtn");
                 boot.Click(rival.Id + "/FollowBt");
                 boot.RunUntil(() => boot.User.Follows.ContainsKey(rival.Id), "the follow");
@@ -156,6 +157,21 @@ namespace ELMEREX.Tests
                 boot.RunUntil(() => PresenterMgr.Instance.IsViewOpened("fight") && TouchScreen.Find("Players/#2/Name") != null, "the rejoined fight", 30);
                 Assert.Equal(user.Info.nickname, boot.TextOn("Players/#0/Name"));
                 Assert.Equal(3, Fight.RubikCube.role_list.Count);
+            }
+        }
+
+        [Fact]
+        public void FightIsResumedAfterTheGameLinkDrops()
+        {
+            using (GameBoot boot = new GameBoot().LogIn().InLobby())
+            {
+                RubikBattle battle = MatchFromTheLobby(boot);
+                pbRubikCube before = Fight.FinalRubkCube;
+                lock (boot.Server.Sync)
+                    boot.User.Session.Close();
+                boot.RunUntil(() => Fight.FinalRubkCube != before && GameBoot.GameLinkUp, "the fight's full data after the reconnect", 20);
+                Assert.Same(battle, BattleManager.Instance.CurrentBattle);
+                Assert.Equal(boot.User.Info.nickname, boot.TextOn("Players/#0/Name"));
             }
         }
     }
