@@ -37,6 +37,7 @@ namespace ELMEREX.Tests
         [Fact]
         public void MatchStartsAndCancels()
         {
+            using (ErrorLog log = new ErrorLog())
             using (GameBoot boot = new GameBoot().LogIn().InLobby())
             {
                 boot.Click("Match");
@@ -50,6 +51,7 @@ namespace ELMEREX.Tests
                 boot.RunUntil(() => PresenterMgr.Instance.IsViewOpened("fight") && TouchScreen.Find("Players/#2/Name") != null, "the fight's players", 30);
                 Assert.IsType<RubikBattle>(BattleManager.Instance.CurrentBattle);
                 Assert.Equal(boot.User.Info.nickname, boot.TextOn("Players/#0/Name"));
+                Assert.DoesNotContain("Exception", log.Text);
             }
         }
 

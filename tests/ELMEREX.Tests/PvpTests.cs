@@ -34,6 +34,7 @@ namespace ELMEREX.Tests
         [Fact]
         public void TurnUsesPropsRollsChatsAndHandsOver()
         {
+            using (ErrorLog log = new ErrorLog())
             using (GameBoot boot = new GameBoot().LogIn("turner", u => u.Props.Add(new pbBagConsumeProp { id = 500001, num = 1 })).InLobby())
             {
                 RubikBattle battle = MatchFromTheLobby(boot);
@@ -70,12 +71,14 @@ namespace ELMEREX.Tests
                     || TouchScreen.Find("Players/#2/Alarm") != null, "the next player's turn");
                 // The others play their turns (the server's bots), and the screen comes back to this player.
                 MyTurn(boot);
+                Assert.DoesNotContain("Exception", log.Text);
             }
         }
 
         [Fact]
         public void SurrenderShowsTheResultsAndFightsAgain()
         {
+            using (ErrorLog log = new ErrorLog())
             using (GameBoot boot = new GameBoot())
             {
                 // A rival waits for a match; offline, it is loaded as soon as its fight starts.
@@ -114,12 +117,14 @@ namespace ELMEREX.Tests
                 boot.RunUntil(() => PresenterMgr.Instance.IsViewOpened("main") && TouchScreen.Find("CancelBt") != null, "the lobby matching again");
                 boot.Click("CancelBt");
                 Assert.Equal("Lv.2", boot.TextOn("RoleBtn/Lv"));
+                Assert.DoesNotContain("Exception", log.Text);
             }
         }
 
         [Fact]
         public void UnfinishedDungeonIsFoughtAndQuitToTheLobby()
         {
+            using (ErrorLog log = new ErrorLog())
             using (GameBoot boot = new GameBoot().LogIn("diver", u => u.Dungeons.Add(new pbDungeon { id = 10000, status = 0 })))
             {
                 boot.RunUntil(() => SceneManager.GetActiveScene().name == "Transition", "the transition scene");
@@ -140,12 +145,14 @@ namespace ELMEREX.Tests
                 Assert.Equal(boot.User.Info.nickname, boot.TextOn("finish/Players/#0/Name"));
                 boot.Click("QuitBt");
                 boot.InLobby();
+                Assert.DoesNotContain("Exception", log.Text);
             }
         }
 
         [Fact]
         public void UnfinishedFightIsRejoinedFromTheLoginDialog()
         {
+            using (ErrorLog log = new ErrorLog())
             using (GameBoot boot = new GameBoot())
             {
                 User user = boot.ServerUser("returner", u => u.Guides.Add(10001));
@@ -157,12 +164,14 @@ namespace ELMEREX.Tests
                 boot.RunUntil(() => PresenterMgr.Instance.IsViewOpened("fight") && TouchScreen.Find("Players/#2/Name") != null, "the rejoined fight", 30);
                 Assert.Equal(user.Info.nickname, boot.TextOn("Players/#0/Name"));
                 Assert.Equal(3, Fight.RubikCube.role_list.Count);
+                Assert.DoesNotContain("Exception", log.Text);
             }
         }
 
         [Fact]
         public void FightIsResumedAfterTheGameLinkDrops()
         {
+            using (ErrorLog log = new ErrorLog())
             using (GameBoot boot = new GameBoot().LogIn().InLobby())
             {
                 RubikBattle battle = MatchFromTheLobby(boot);
@@ -172,6 +181,7 @@ namespace ELMEREX.Tests
                 boot.RunUntil(() => Fight.FinalRubkCube != before && GameBoot.GameLinkUp, "the fight's full data after the reconnect", 20);
                 Assert.Same(battle, BattleManager.Instance.CurrentBattle);
                 Assert.Equal(boot.User.Info.nickname, boot.TextOn("Players/#0/Name"));
+                Assert.DoesNotContain("Exception", log.Text);
             }
         }
     }
