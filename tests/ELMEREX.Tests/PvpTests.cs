@@ -127,6 +127,25 @@ namespace ELMEREX.Tests
         }
 
         [Fact]
+        public void RoomFightsResultsQuitBackToTheRoom()
+        {
+            using (ErrorLog log = new ErrorLog())
+            using (GameBoot boot = new GameBoot().LogIn().InLobby())
+            {
+                boot.Click("Room");
+                boot.Click("StartGame");
+                boot.RunUntil(() => PresenterMgr.Instance.IsViewOpened("fight") && BattleManager.Instance.battleReady, "the room's fight", 30);
+                boot.Click("SettingBt");
+                boot.Click("SurrenderBt");
+                boot.RunUntil(() => TouchScreen.Find("QuitBt") != null, "the results", 30);
+                Assert.Null(TouchScreen.Find("FihgtBt"));
+                boot.Click("QuitBt");
+                boot.RunUntil(() => PresenterMgr.Instance.IsViewOpened("room") && TouchScreen.Find("StartGame") != null, "the room again");
+                Assert.DoesNotContain("Exception", log.Text);
+            }
+        }
+
+        [Fact]
         public void UnfinishedDungeonIsFoughtAndQuitToTheLobby()
         {
             using (ErrorLog log = new ErrorLog())
