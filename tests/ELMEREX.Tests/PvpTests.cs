@@ -61,7 +61,10 @@ namespace ELMEREX.Tests
                 boot.RunUntil(() => Fight.FinalRubkCube.user_stage_end_timestamp > end, "the longer turn");
                 boot.Click("RollBt");
                 boot.RunUntil(() => Fight.FinalRubkCube.is_roll == 1 && TouchScreen.Find("HandeOverBt") != null, "the roll");
+                // Once the player has walked the roll, the skill wants energy, which this fight hasn't given yet.
+                boot.RunUntil(() => !battle.LocalPlayer.IsMoving, "the walk");
                 boot.Click("SkillBt");
+                Assert.Equal(Data.GetLanguageValue("fight_16"), boot.TextOn("Window1(Clone)/Text"));
                 boot.Click("ChatBt");
                 boot.RunUntil(() => TouchScreen.Find("EmojiP").transform.localScale.x == 1, "the open emoji panel");
                 boot.Click("EmojiP/1");
