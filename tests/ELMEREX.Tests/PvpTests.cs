@@ -67,6 +67,7 @@ namespace ELMEREX.Tests
                 Assert.Equal(Data.GetLanguageValue("fight_16"), boot.TextOn("Window1(Clone)/Text"));
                 boot.Click("ChatBt");
                 boot.RunUntil(() => TouchScreen.Find("EmojiP").transform.localScale.x == 1, "the open emoji panel");
+                boot.RunFor(0.1);
                 boot.Click("EmojiP/1");
                 boot.RunUntil(() => TouchScreen.Find("EmojiP") == null, "the emoji sent");
                 boot.Click("HandeOverBt");
