@@ -76,6 +76,10 @@ namespace UnityEngine
         {
             string file = FindFile(name);
             string shortName = name.Substring(name.LastIndexOf('/') + 1);
+            bool gameObjectType = type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type);
+            // A prefab of the folder, or else (for an asset that the folder lacks) its stand-in.
+            string prefab = !gameObjectType ? null : m_Root != null && File.Exists(Path.Combine(m_Root, name + ".prefab")) ? Path.Combine(m_Root, name + ".prefab")
+                : (type != typeof(Object) || file == null) && File.Exists(StandIn(shortName)) ? StandIn(shortName) : null;
             Object o;
             if (type == typeof(AssetBundleManifest)) o = new AssetBundleManifest(file);
             else if (typeof(ScriptableObject).IsAssignableFrom(type))
@@ -84,19 +88,14 @@ namespace UnityEngine
                 if (file != null) JsonUtility.FromJsonOverwrite(File.ReadAllText(file), so);
                 o = so;
             }
-            else if ((type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) && m_Root != null && File.Exists(Path.Combine(m_Root, name + ".prefab")))
+            else if (type == typeof(TextAsset) || (type == typeof(Object) && file != null && prefab == null)) o = file == null ? null : new TextAsset(File.ReadAllBytes(file));
+            else if (type == typeof(Object) && prefab == null && BlankStandIn(shortName) != null) o = (Object)Activator.CreateInstance(BlankStandIn(shortName));
+            else if (prefab != null)
             {
-                var go = Prefab.Load(Path.Combine(m_Root, name + ".prefab"), shortName);
+                var go = Prefab.Load(prefab, shortName);
                 o = type == typeof(Object) || type == typeof(GameObject) ? (Object)go : go.GetComponent(type);
             }
-            else if (type == typeof(TextAsset) || (type == typeof(Object) && file != null)) o = file == null ? null : new TextAsset(File.ReadAllBytes(file));
-            else if (type == typeof(Object) && BlankStandIn(shortName) != null) o = (Object)Activator.CreateInstance(BlankStandIn(shortName));
-            else if ((type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) && File.Exists(StandIn(shortName)))
-            {
-                var go = Prefab.Load(StandIn(shortName), shortName);
-                o = type == typeof(Object) || type == typeof(GameObject) ? (Object)go : go.GetComponent(type);
-            }
-            else if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            else if (gameObjectType)
             {
                 var go = new GameObject(shortName, true);
                 Debug.Log("Blank placeholder for the missing asset " + name + " (" + (string.IsNullOrEmpty(m_Root) ? "no such bundle" : m_Root) + ")");
