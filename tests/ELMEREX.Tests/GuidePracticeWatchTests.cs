@@ -15,7 +15,7 @@ namespace ELMEREX.Tests
         }
 
         [Fact]
-        public void NewPlayerPlaysTheTutorialFightAndReturnsToLogin()
+        public void NewPlayerPlaysTheTutorialFightRenamesAndReturnsToLogin()
         {
             // The sign-in answers as the login screen opens; the player taps login once the lobby's scene
             // has loaded behind it (the tutorial opens its door).
@@ -41,6 +41,11 @@ namespace ELMEREX.Tests
                 Assert.NotNull(TouchScreen.Find("guidefinish"));
                 boot.Click("Mask0");
                 boot.RunUntil(() => TouchScreen.Find("Mask0") == null, "the overlay's end");
+                // The tutorial's end asks a name of a player who never changed it.
+                boot.TypeText("NameInput", "Newbie");
+                boot.Click("SureBtn");
+                boot.RunUntil(() => TouchScreen.Find("NameInput") == null, "the rename");
+                Assert.Equal("Newbie", boot.User.Info.nickname);
                 boot.Click("QuitBt");
                 boot.RunUntil(() => TouchScreen.Find("Bt_denglu01") != null, "the login screen");
                 Assert.Contains(10001, boot.User.Guides);
