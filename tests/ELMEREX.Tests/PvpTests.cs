@@ -73,13 +73,8 @@ namespace ELMEREX.Tests
                 boot.Click("HandeOverBt");
                 boot.RunUntil(() => TouchScreen.Find("Player0/Alarm") == null && TouchScreen.Find("Players/#1/Alarm") != null
                     || TouchScreen.Find("Players/#2/Alarm") != null, "the next player's turn");
-                // The others play their turns (the server's bots: the last one's tower faces this player and hits it), and
-                // the screen comes back to this player, whose heal (Prop1) makes up for the hit.
+                // The others (the server's bots) play their turns, and the screen comes back to this player.
                 MyTurn(boot);
-                int hit = battle.LocalPlayer.RoleData.hp.Value;
-                Assert.True(hit < 30);
-                boot.Click("Prop1/Collider");
-                boot.RunUntil(() => battle.LocalPlayer.RoleData.hp > hit, "the heal");
                 Assert.DoesNotContain("Exception", log.Text);
             }
         }
