@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
 using System.Reflection;
 using System.Threading;
 using GameServer;
@@ -73,7 +72,7 @@ namespace ELMEREX.Tests
             if (!File.Exists(Path.Combine(scenes, scene.name + ".prefab")))
                 return;
             GameObject objects = UnityEngine.Object.Instantiate(AssetBundle.LoadFromFile(scenes).LoadAsset<GameObject>(scene.name));
-            foreach (Transform root in new List<Transform>(objects.transform.Cast<Transform>()))
+            foreach (Transform root in objects.transform)
                 root.SetParent(null);
             UnityEngine.Object.DestroyImmediate(objects);
         }
