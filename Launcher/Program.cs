@@ -25,6 +25,11 @@ public static class Program
         {
             Environment.SetEnvironmentVariable("UNITY_URL_MAP", "https://dev.game.example:5555=http://127.0.0.1:5555");
         }
+        // The unwritten scenes and blank models have their stand-ins in stubs/StandIns.
+        if (Environment.GetEnvironmentVariable("UNITY_STAND_IN_ASSETS") == null)
+        {
+            Environment.SetEnvironmentVariable("UNITY_STAND_IN_ASSETS", System.IO.Path.GetFullPath("stubs/StandIns"));
+        }
 
         bool stop = false, inputEnded = false;
         Console.CancelKeyPress += (sender, e) => { e.Cancel = true; stop = true; };

@@ -10,7 +10,6 @@ using GameServer;
 using TinyNet;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -55,26 +54,10 @@ namespace ELMEREX.Tests
             Environment.SetEnvironmentVariable("UNITY_DATA_PATH", dataPath ?? Path.Combine(RepoDir, "001_ELMEREX", "Assets"));
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", PersistentPath);
             Environment.SetEnvironmentVariable("UNITY_URL_MAP", "https://dev.game.example:5555=http://127.0.0.1:" + Server.HttpPort);
-            Environment.SetEnvironmentVariable("UNITY_STAND_IN_ASSETS", Path.Combine(RepoDir, "tests", "ELMEREX.Tests", "StandIns"));
+            Environment.SetEnvironmentVariable("UNITY_STAND_IN_ASSETS", Path.Combine(RepoDir, "stubs", "StandIns"));
             EngineLoop.Reset();
             ResetGameStatics();
-            SceneManager.sceneLoaded += StandInForTheScene;
             Program.CreateBootScene();
-        }
-
-        /// <summary>
-        /// The 3D scenes are not written: when the code loads one that has a stand-in (Scenes/name.prefab,
-        /// the scene's objects that the code looks up), its objects stand in for it.
-        /// </summary>
-        private static void StandInForTheScene(Scene scene, LoadSceneMode mode)
-        {
-            string scenes = Path.Combine(RepoDir, "tests", "ELMEREX.Tests", "Scenes");
-            if (!File.Exists(Path.Combine(scenes, scene.name + ".prefab")))
-                return;
-            GameObject objects = UnityEngine.Object.Instantiate(AssetBundle.LoadFromFile(scenes).LoadAsset<GameObject>(scene.name));
-            foreach (Transform root in objects.transform)
-                root.SetParent(null);
-            UnityEngine.Object.DestroyImmediate(objects);
         }
 
         /// <summary>
@@ -266,7 +249,6 @@ namespace ELMEREX.Tests
         public void Dispose()
         {
             Environment.SetEnvironmentVariable("SDK_USER_ID", null);
-            SceneManager.sceneLoaded -= StandInForTheScene;
             Server.Stop();
             EngineLoop.Reset();
             if (mOwnsPersistentPath)

@@ -1,5 +1,9 @@
-// Part of the stand-in for the Unity engine: UnityEngine.SceneManagement (scenes have no contents here).
+// Part of the stand-in for the Unity engine: UnityEngine.SceneManagement. Scenes are not written: a scene that has a
+// stand-in (Scenes/name.prefab in the folder UNITY_STAND_IN_ASSETS, each child of its root one of the scene's root
+// objects, holding just what the code looks up) gets those objects as it loads; any other scene has no contents.
+using System;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
@@ -56,9 +60,20 @@ namespace UnityEngine.SceneManagement
                         if (go && go.transform.parent == null && go.m_Scene != -1) go.DestroyNow();
                     s_Active = scene;
                 }
+                PutInStandIn(r.name);
                 r.op.Complete();
                 sceneLoaded?.Invoke(scene, r.mode);
             }
+        }
+
+        static void PutInStandIn(string name)
+        {
+            string folder = Environment.GetEnvironmentVariable("UNITY_STAND_IN_ASSETS");
+            string file = folder == null ? null : Path.Combine(folder, "Scenes", name + ".prefab");
+            if (file == null || !File.Exists(file)) return;
+            GameObject objects = Object.Instantiate(Prefab.Load(file, name));
+            foreach (Transform root in objects.transform) root.SetParent(null);
+            Object.DestroyImmediate(objects);
         }
 
         internal static void ResetScenes()
