@@ -218,11 +218,35 @@ public class FireType : MonoBehaviour {
         return ret;
     }
 
+    /// <summary>
+    /// Writes the script's parameters to the fire file of id and fireType, as LoadFireFile reads it.
+    /// </summary>
     public void SaveFireFile() {
+        fireScrpit.ScpritToParam();
+        object param = fireScrpit is FireBzier ? ((FireBzier)fireScrpit).param
+            : fireScrpit is FireLine ? (object)((FireLine)fireScrpit).param : ((FireAnimation)fireScrpit).param;
+        System.IO.File.WriteAllText(FireFilePath(id + "_" + (int)fireType), JsonUtility.ToJson(param));
     }
 
+    /// <summary>
+    /// Makes the script of fireType when there is none or the type changed, and hands it the fire
+    /// file (by default that of id and fireType, "1_0" for id 1 and bzier) with the target. Without
+    /// that file the script keeps what it had.
+    /// </summary>
     public FireBase LoadFireFile(string name = "", bool _editor = true) {
+        if (fireScrpit == null || CheckNewFireScript()) {
+            NewFireScript(_editor);
+        }
+        string file = FireFilePath(name == "" ? id + "_" + (int)fireType : name);
+        if (System.IO.File.Exists(file)) {
+            fireScrpit.LoadFireFile(System.IO.File.ReadAllText(file), targetPos, tower.transform);
+        }
         return fireScrpit;
+    }
+
+    // The fire files, in the same JSON as the game's own fire parameters (the fire/fire bundle).
+    static string FireFilePath(string name) {
+        return Application.dataPath + "/FireTest/File/" + name + ".txt";
     }
 
     public void TableUpdateData(config_tower ct, bool _newTable, bool _editor = false) {
@@ -250,6 +274,6 @@ public class FireType : MonoBehaviour {
     }
 
     public GameObject CreatePrimtiveCube() {
-        return null;
+        return GameObject.CreatePrimitive(PrimitiveType.Cube);
     }
 }

@@ -187,7 +187,7 @@ namespace UnityEngine
         public static GameObject CreatePrimitive(PrimitiveType type) { return new GameObject(type.ToString()); }
     }
 
-    public enum PrimitiveType { Sphere }
+    public enum PrimitiveType { Sphere, Cube = 3 }
 
     public class Component : Object
     {
