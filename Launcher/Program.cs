@@ -1,5 +1,6 @@
 // The start: does the host's part of Unity's boot scene (the objects the code finds by name, with
-// their components) and then runs the player loop frame by frame, until Ctrl-C, the end of input
+// their components), or with --scene NAME plays that scene in its place as the editor plays the scene
+// that is open, and then runs the player loop frame by frame, until Ctrl-C, the end of input
 // or the optional --seconds N. Lines typed on its input tap, type and show the screen (TouchScreen).
 using System;
 using System.Collections.Concurrent;
@@ -8,6 +9,7 @@ using System.Threading;
 using ELMEREX;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 public static class Program
@@ -37,7 +39,9 @@ public static class Program
         ConcurrentQueue<string> typed = new ConcurrentQueue<string>();
         new Thread(() => { string line; while ((line = Console.In.ReadLine()) != null) typed.Enqueue(line); inputEnded = true; }) { IsBackground = true }.Start();
 
-        CreateBootScene();
+        int scene = Array.IndexOf(args, "--scene");
+        if (scene >= 0 && scene + 1 < args.Length) SceneManager.LoadScene(args[scene + 1]);
+        else CreateBootScene();
         Stopwatch clock = Stopwatch.StartNew();
         // Without --seconds, the end of the input stops it too, once its lines have run.
         while (!stop && clock.Elapsed.TotalSeconds < seconds && !(inputEnded && typed.IsEmpty && double.IsPositiveInfinity(seconds)))

@@ -1,7 +1,7 @@
 // Part of the stand-in for the Unity engine: a prefab read from a plain JSON file (name.prefab) in its bundle's folder.
 // An object is {"name", "active", "layer", "components": {"TypeName": {field: value}}, "children": [objects]};
 // a value for a field of an object type is the path of an object in the same prefab ("" its root, "A/B"), or for
-// an asset type (a Material) the name of a blank one.
+// an asset type (a Material) the name of a blank one. An object's place is "Transform": {"m_LocalPosition": {"x", "y", "z"}}.
 // A child of an object with a RectTransform gets one too, as under a canvas.
 using System;
 using System.Collections.Generic;

@@ -10,7 +10,7 @@ namespace UnityEngine
     {
         internal Transform m_Parent;
         internal List<Transform> m_Children = new List<Transform>();
-        internal Vector3 m_LocalPosition;
+        [SerializeField] internal Vector3 m_LocalPosition;
         internal Quaternion m_LocalRotation = Quaternion.identity;
         internal Vector3 m_LocalScale = Vector3.one;
 
