@@ -215,10 +215,10 @@ namespace ELMEREX.Tests
             }
         }
 
-        /// <summary>A tap, as the Launcher's typed "click NAME", once the object is on the screen.</summary>
+        /// <summary>A tap, as the Launcher's typed "click NAME", once the object is on the screen (or its collider in the scene).</summary>
         public void Click(string name)
         {
-            RunUntil(() => TouchScreen.Find(name) != null, name + " on the screen");
+            RunUntil(() => TouchScreen.Find(name) != null || TouchScreen.FindInScene(name)?.GetComponentInChildren<Collider>() != null, name + " on the screen");
             TouchScreen.Click(name);
         }
 

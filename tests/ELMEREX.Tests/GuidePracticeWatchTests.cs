@@ -93,15 +93,11 @@ namespace ELMEREX.Tests
             return (PveBattle)BattleManager.Instance.CurrentBattle;
         }
 
-        /// <summary>
-        /// The attack prop, then a tap on the centre of the rival's layer: the tap comes through physics, a
-        /// stand-in here, so the fight's command gets the cube the tap would pick.
-        /// </summary>
+        /// <summary>With the attack prop selected, a tap on the centre of the rival's layer.</summary>
         private static void AttackTheRival(GameBoot boot, PveBattle battle)
         {
-            boot.Click("Prop2/Collider");
             Cube centre = RubikMgr.Instance.RubikInstance.GetLayer(battle.LocalPlayer.TowerToward).CenterCube;
-            Assert.True(FightCmdMgr.Instance.ExecuteCommand(FightCommandType.Attack, centre.ShowGO));
+            boot.Click(centre.ShowGO.name + "/face_" + battle.LocalPlayer.TowerToward);
         }
 
         [Fact]
@@ -112,11 +108,14 @@ namespace ELMEREX.Tests
             {
                 PveBattle battle = StartCampaignLevel(boot);
                 pbRole rival = battle.GetPlayer(1).RoleData;
+                boot.Click("Prop2/Collider");
                 AttackTheRival(boot, battle);
                 boot.RunUntil(() => rival.hp == 9, "the hit on the rival");
                 Assert.Equal("<size=24>1/</size>9", boot.TextOn("Prop2/Num"));
                 // Ten such hits fell the rival, and the player holds two attacks: the rival is down to its last hit point.
+                // The fight takes no tap on a cube within 0.15 s of the last.
                 rival.hp = 1;
+                boot.RunFor(0.2);
                 AttackTheRival(boot, battle);
                 boot.RunUntil(() => TouchScreen.Find("finish/Win") != null, "the won level's result");
                 // A first clear: the level's award, claimed from the server (2221); back to the chapter, the level done.
@@ -166,7 +165,7 @@ namespace ELMEREX.Tests
                 {
                     GameServer.Fight.LoadingTimeout = timeout;
                 }
-                ScreenJobs.TapScene(boot, "dynamic/main02_Modular/kanban");
+                boot.Click("main02_Modular/kanban");
                 Assert.Equal(star.Info.nickname, boot.TextOn("Nickname"));
                 BulletinBoadrdModel board = GameBoot.M<BulletinBoadrdModel>("bulletinboard");
                 protobuf.pbFightBoardList shown = board.BoardData;

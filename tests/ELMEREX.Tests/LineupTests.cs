@@ -16,7 +16,7 @@ namespace ELMEREX.Tests
         /// </summary>
         static void UseOnScreen(GameBoot boot, Transform sceneObject, string inUse, string pick, string picked)
         {
-            ScreenJobs.TapScene(boot, sceneObject);
+            boot.Click(sceneObject.name);
             // The screen selects the one in use a frame after it opens.
             boot.RunUntil(() => boot.TextOn("Info/Name") == inUse, inUse + " shown");
             boot.Click(pick);
@@ -49,7 +49,7 @@ namespace ELMEREX.Tests
         {
             using (GameBoot boot = new GameBoot().LogIn("skin", u => Lobby.Give(u, 300101, 1, new Lobby.Changes(u))).InLobby())
             {
-                ScreenJobs.TapScene(boot, MainScene.Instance.main_role);
+                boot.Click("main_role");
                 boot.Click("Skins/300101");
                 Assert.Null(TouchScreen.Find("Skins/300101/Locked"));
                 boot.Click("WearBtn");
@@ -75,7 +75,7 @@ namespace ELMEREX.Tests
         {
             using (GameBoot boot = new GameBoot().LogIn("dice", u => u.Setting.dice_list.Add(200002)).InLobby())
             {
-                ScreenJobs.TapScene(boot, MainScene.Instance.main_dice);
+                boot.Click("main_dice");
                 boot.Click("200002");
                 Assert.NotNull(TouchScreen.Find("200001/InUse"));
                 boot.Click("UseBtn");
@@ -90,7 +90,7 @@ namespace ELMEREX.Tests
         {
             using (GameBoot boot = new GameBoot().LogIn("items", u => { u.Setting.goods_cell = 1; u.Info.diamond = 500; }).InLobby())
             {
-                ScreenJobs.TapScene(boot, MainScene.Instance.main_prefab);
+                boot.Click("main_prefab");
                 boot.Click("UnlockBtn");
                 boot.RunUntil(() => TouchScreen.Find("Cell2/Locked") == null, "the second cell unlocked");
                 Assert.NotNull(TouchScreen.Find("Cell3/Locked"));

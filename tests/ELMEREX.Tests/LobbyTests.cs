@@ -107,7 +107,7 @@ namespace ELMEREX.Tests
             using (ErrorLog log = new ErrorLog())
             using (GameBoot boot = new GameBoot().LogIn().InLobby())
             {
-                ScreenJobs.TapScene(boot, "dynamic/main02_Modular/main02_mofang");
+                boot.Click("main02_Modular/main02_mofang");
                 boot.Click("Back");
                 boot.RunUntil(() => PresenterMgr.Instance.IsViewOpened("main"), "the lobby again");
                 Assert.False(PresenterMgr.Instance.IsViewOpened("blocklayout"));
@@ -122,7 +122,7 @@ namespace ELMEREX.Tests
             using (ErrorLog log = new ErrorLog())
             {
                 List<KeyValuesUpdate> bought = GameBoot.Listen("BuyNiuDan");
-                ScreenJobs.TapScene(boot, "dynamic/main02_niudanji");
+                boot.Click("main02_niudanji");
                 boot.Click("BuyBtn");
                 boot.RunUntil(() => bought.Count > 0, "the gacha answer");
                 int id = (int)bought[0].Values;

@@ -14,7 +14,7 @@ namespace ELMEREX.Tests
             using (GameBoot boot = new GameBoot().LogIn().InLobby())
             using (ErrorLog log = new ErrorLog())
             {
-                ScreenJobs.TapScene(boot, "dynamic/main02_Modular/mail");
+                boot.Click("main02_Modular/mail");
                 pbMail gift = boot.User.Mails.First(m => m.item_list.Count > 1);
                 boot.Click("mail_list/" + gift.id);
                 Assert.Equal(gift.content, boot.TextOn("content/Letter/Body/Text"));

@@ -43,16 +43,19 @@ namespace ELMEREX.Tests
                 // The shield (Prop0) goes on the player's tower at once.
                 boot.Click("Prop0/Collider");
                 boot.RunUntil(() => boot.TextOn("Player0/Sheild/Num") == "2", "the shield");
-                // The attack (Prop2) is selected; a tap on a cube of the layer the tower faces comes through physics, a
-                // stand-in here, so the fight's command gets the cube the tap would pick.
+                // The attack (Prop2) is selected, and a tap on a face of a cube of the layer the tower faces picks its target.
                 boot.Click("Prop2/Collider");
                 Cube target = RubikMgr.Instance.RubikInstance.GetLayer(battle.LocalPlayer.TowerToward).GetCube(1);
-                Assert.True(FightCmdMgr.Instance.ExecuteCommand(FightCommandType.Attack, target.ShowGO));
+                boot.Click(target.ShowGO.name + "/face_" + battle.LocalPlayer.TowerToward);
                 boot.RunUntil(() => !target.IsNormal, "the knocked cube");
-                // The turn prop (Prop3), then the layer a tap would pick: layer 0, clockwise.
+                // With the settings' click solution, the turn prop (Prop3), then a face of layer 0 and a marker of its turns.
+                boot.Click("SettingBt");
+                boot.Click("Solution2");
+                boot.Click("CloseBt");
                 boot.Click("Prop3/Collider");
                 Cube corner = RubikMgr.Instance.RubikInstance.GetLayer(0).GetCube(0);
-                Assert.True(FightCmdMgr.Instance.ExecuteCommand(FightCmdMgr.AnswerType.Spin, 0, true));
+                boot.Click(corner.ShowGO.name + "/face_0");
+                boot.Click("vfx_rotator01_target");
                 boot.RunUntil(() => RubikMgr.Instance.RubikInstance.GetLayer(0).GetCube(0) != corner, "the turned layer");
                 Assert.Equal("0", boot.TextOn("Player0/Items/100004/Num"));
                 // The quick prop under Content: more time for the turn.

@@ -160,7 +160,7 @@ namespace ELMEREX.Tests
                 // The screen asks for the follow list twice as it opens (its own ask and the follow tab's); an answer
                 // coming after the tap on the followers tab would list the follows again.
                 List<KeyValuesUpdate> follows = GameBoot.Listen("AllFollowUser");
-                ScreenJobs.TapScene(boot, "dynamic/main02_Modular/information");
+                boot.Click("main02_Modular/information");
                 boot.RunUntil(() => follows.Count == 2, "the follow lists");
                 Shows(boot, "FollowCount", "0/50");
                 Shows(boot, "FollowerCount", "1");
@@ -208,7 +208,7 @@ namespace ELMEREX.Tests
                 int limit = Data.Constant.message_max;
                 for (int i = 1; i <= limit; i++)
                     Says(boot, friend, "line " + i);
-                ScreenJobs.TapScene(boot, "dynamic/main02_Modular/information");
+                boot.Click("main02_Modular/information");
                 boot.RunUntil(() => TouchScreen.Find("ChatBtnRedPoint") != null, "the unread mark");
 
                 boot.Click("ChatBtn");

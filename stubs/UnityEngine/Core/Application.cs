@@ -73,13 +73,27 @@ namespace UnityEngine
 
     public enum KeyCode { Return = 13, M = 109, T = 116, KeypadEnter = 271 }
 
-    // No input device: no touches, no keys, no buttons; values only.
+    // No input device: no touches and no keys. A tap on a scene's object (TouchScreen) presses the pointer for one
+    // frame and lifts it the next, over that object's collider (Physics); the UI's taps are its events alone.
     public static class Input
     {
+        static int s_DownFrame = -1;
+        internal static Collider s_Tapped;
         public static Vector3 mousePosition { get; set; }
         public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
-        public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButtonUp(int button) { return false; }
+        public static bool GetMouseButtonDown(int button) { return button == 0 && Time.frameCount == s_DownFrame; }
+        public static bool GetMouseButtonUp(int button) { return button == 0 && Time.frameCount == s_DownFrame + 1; }
         public static bool GetKeyDown(KeyCode key) { return false; }
+
+        // The collider under the pointer while a tap presses and lifts it, else null.
+        internal static Collider UnderPointer { get { return Time.frameCount == s_DownFrame || Time.frameCount == s_DownFrame + 1 ? s_Tapped : null; } }
+
+        internal static void Tap(Collider collider)
+        {
+            s_Tapped = collider;
+            s_DownFrame = Time.frameCount + 1;
+        }
+
+        internal static void ResetTap() { s_Tapped = null; s_DownFrame = -1; }
     }
 }

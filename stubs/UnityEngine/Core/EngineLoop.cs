@@ -75,6 +75,7 @@ namespace UnityEngine
             Resources.ClearCache();
             Application.ResetPaths();
             PlayerPrefs.Reload();
+            Input.ResetTap();
         }
 
         internal static void DestroyLater(Object o, float delay) { s_DelayedDestroy.Add(new KeyValuePair<Object, float>(o, Time.time + delay)); }

@@ -2,6 +2,8 @@
 // A typed line stands in for them: "click NAME" taps an object, "type NAME TEXT" types into an InputField, "screen"
 // tells what the UI shows. NAME is an object's name at any depth under the open UI (the active root objects with
 // a Canvas), or a path "A/B/C" below such an object, where "#N" is the N-th child; the first active match wins.
+// A tap on a name that the UI lacks goes to the scene's other objects: the pointer goes down over the object's
+// collider (its own, else the first in its children) and up the next frame, and the code's rays find it (Physics).
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -28,6 +30,11 @@ namespace UnityEngine.EventSystems
         /// <summary>A tap: the pointer down, up and click, each to the first object up from the one tapped that takes it.</summary>
         public static void Click(string name)
         {
+            if (Find(name) == null)
+            {
+                TapInScene(name);
+                return;
+            }
             GameObject go = Shown(name);
             var data = new PointerEventData { button = PointerEventData.InputButton.Left, eligibleForClick = true };
             Send<IPointerDownHandler>(go, h => h.OnPointerDown(data));
@@ -54,17 +61,33 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        static IEnumerable<GameObject> UIRoots()
+        static void TapInScene(string name)
         {
-            foreach (var go in EngineLoop.s_Objects.ToArray())
-                if (go && go.transform.parent == null && go.activeInHierarchy && go.GetComponent<Canvas>() != null) yield return go;
+            GameObject go = FindInScene(name);
+            if (go == null) throw new ArgumentException("No active object " + name + " on the screen or in the scene");
+            Collider collider = go.GetComponentInChildren<Collider>();
+            if (collider == null) throw new ArgumentException(name + " has no collider to tap");
+            Input.Tap(collider);
         }
 
+        static IEnumerable<GameObject> Roots(bool ui)
+        {
+            foreach (var go in EngineLoop.s_Objects.ToArray())
+                if (go && go.transform.parent == null && go.activeInHierarchy && (go.GetComponent<Canvas>() != null) == ui) yield return go;
+        }
+
+        static IEnumerable<GameObject> UIRoots() { return Roots(true); }
+
         /// <summary>The first active object of that name or path under the open UI, or null.</summary>
-        public static GameObject Find(string name)
+        public static GameObject Find(string name) { return Find(name, UIRoots()); }
+
+        /// <summary>The first active object of that name or path among the scene's objects outside the UI, or null.</summary>
+        public static GameObject FindInScene(string name) { return Find(name, Roots(false)); }
+
+        static GameObject Find(string name, IEnumerable<GameObject> roots)
         {
             string[] path = name.Split('/');
-            foreach (var root in UIRoots())
+            foreach (var root in roots)
             {
                 GameObject found = Find(root.transform, path);
                 if (found != null) return found;

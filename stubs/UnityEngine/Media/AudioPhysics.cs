@@ -1,4 +1,4 @@
-// Part of the stand-in for the Unity engine: audio (state only, no sound is made) and physics (nothing is hit).
+// Part of the stand-in for the Unity engine: audio (state only, no sound is made) and physics (a tap's collider is hit).
 using System;
 
 namespace UnityEngine
@@ -30,10 +30,18 @@ namespace UnityEngine
         public Collider collider;
     }
 
+    // Nothing is drawn, so no ray is traced: a ray hits the collider that a tap holds the pointer over (Input), where
+    // that collider is enabled, active and on a layer of the ray's mask, and misses otherwise.
     public static class Physics
     {
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo) { hitInfo = default; return false; }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask = -5) { hitInfo = default; return false; }
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, float.PositiveInfinity); }
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask = -5)
+        {
+            Collider c = Input.UnderPointer;
+            bool hit = c && c.enabled && c.gameObject.activeInHierarchy && (layerMask & (1 << c.gameObject.layer)) != 0;
+            hitInfo = hit ? new RaycastHit { collider = c } : default;
+            return hit;
+        }
     }
 
     public class Collider : Component
