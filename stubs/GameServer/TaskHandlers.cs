@@ -55,7 +55,7 @@ namespace GameServer
         private static pbTaskList Times(User user)
         {
             pbTaskList list = new pbTaskList();
-            list.normal_task_time = Lobby.NextDay() - Server.Now();
+            list.normal_task_time = Lobby.NextDay();
             list.act_task_time = 0;
             list.is_new = user.TasksRead == 0 ? 1 : 0;
             return list;

@@ -51,6 +51,7 @@ namespace ELMEREX.Tests
                 boot.Click("smallChest");
                 string id = boot.User.Tasks[0].id.ToString();
                 Assert.Equal("1/1", boot.TextOn(id + "/Progress/Value"));
+                Assert.Matches(@"^Refreshes in (0[1-9]|1\d|2[0-4]) h$", boot.TextOn("refresh/Text"));
                 // The claim button bears the mission's id.
                 boot.Click(id + "/" + id);
                 boot.RunUntil(() => TouchScreen.Find(id + "/Claimed") != null, "the claimed mission");

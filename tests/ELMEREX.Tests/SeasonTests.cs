@@ -20,6 +20,7 @@ namespace ELMEREX.Tests
                 int tickets = boot.User.Season.ticket.Value;
                 boot.Click("Season");
                 Assert.Equal(tickets.ToString(), boot.TextOn("season/Tickets/Num"));
+                Assert.Equal("Season time: 1/1 00:00 to 12/31 00:00", boot.TextOn("season/Time"));
                 pbKv daily = GameBoot.P<SeasonPresent>("season").GetModel().DayReward.rewards[0];
                 boot.Click("ClaimBt");
                 Assert.Equal(daily.value.ToString(), boot.TextOn("Reward/List/" + daily.key + "/Num"));
