@@ -76,6 +76,15 @@ namespace ELMEREX.Tests
                 Assert.Equal(3, Fight.RubikCube.role_list.Count);
                 Assert.Single(Fight.RubikCube.role_list, r => r.user_id == boot.User.Id);
                 Assert.Equal(boot.User.Info.nickname, boot.TextOn("fight/Players/Player0/Name"));
+                // Given up, then the results' fight again: a new practice fight, through the Transition scene.
+                pbRubikCube first = Fight.RubikCube;
+                boot.RunUntil(() => BattleManager.Instance.battleReady, "the fight's start", 30);
+                boot.Click("SettingBt");
+                boot.Click("SurrenderBt");
+                boot.RunUntil(() => TouchScreen.Find("FihgtBt") != null, "the results", 30);
+                boot.Click("FihgtBt");
+                boot.RunUntil(() => Fight.RubikCube != first && BattleManager.Instance.battleReady, "the new practice fight", 30);
+                Assert.Equal(4, Fight.RubikCube.battle_type);
                 Assert.DoesNotContain("Exception", log.Text);
             }
         }

@@ -152,9 +152,6 @@ namespace ELMEREX.Tests
             {
                 boot.RunUntil(() => SceneManager.GetActiveScene().name == "Transition", "the transition scene");
                 Assert.Equal(GameMode.Dungeon, SceneTransition.Mode);
-                // The script of the Transition scene, which starts what SceneTransition.Mode names, is not in the
-                // source: its request stands in for it.
-                Fight.C2S_StartDungeon(10000);
                 boot.RunUntil(() => PresenterMgr.Instance.IsViewOpened("fight") && BattleManager.Instance.battleReady, "the dungeon fight", 30);
                 Assert.Equal(BattleType.Dungeon, BattleManager.battleType);
                 Assert.Equal(boot.User.Info.nickname, boot.TextOn("Players/#0/Name"));
