@@ -14,7 +14,7 @@ namespace ELMEREX.Tests
             using (GameBoot boot = new GameBoot().LogIn().InLobby())
             using (ErrorLog log = new ErrorLog())
             {
-                ScreenJobs.TapScene(boot, "dynamic/main02_Modular/mail");
+                boot.Click("main02_Modular/mail");
                 pbMail gift = boot.User.Mails.First(m => m.item_list.Count > 1);
                 boot.Click("mail_list/" + gift.id);
                 Assert.Equal(gift.content, boot.TextOn("content/Letter/Body/Text"));
@@ -51,6 +51,7 @@ namespace ELMEREX.Tests
                 boot.Click("smallChest");
                 string id = boot.User.Tasks[0].id.ToString();
                 Assert.Equal("1/1", boot.TextOn(id + "/Progress/Value"));
+                Assert.Matches(@"^Refreshes in (0[1-9]|1\d|2[0-4]) h$", boot.TextOn("refresh/Text"));
                 // The claim button bears the mission's id.
                 boot.Click(id + "/" + id);
                 boot.RunUntil(() => TouchScreen.Find(id + "/Claimed") != null, "the claimed mission");
