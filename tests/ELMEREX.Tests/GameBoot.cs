@@ -18,7 +18,8 @@ namespace ELMEREX.Tests
 {
     /// <summary>
     /// One boot: a fresh stand-in server on free ports, a fresh persistent data folder, the game's
-    /// static state cleared, and the boot scene of Program.CreateBootScene. Dispose stops it all.
+    /// static state cleared, and the boot scene of Program.CreateBootScene (or, as the Launcher's
+    /// --scene, the scene of that name in its place). Dispose stops it all.
     /// </summary>
     public sealed class GameBoot : IDisposable
     {
@@ -42,7 +43,7 @@ namespace ELMEREX.Tests
 
         /// <param name="dataPath">Application.dataPath; default the repo's 001_ELMEREX/Assets.</param>
         /// <param name="persistentPath">Application.persistentDataPath, kept after Dispose; default a new temp folder, deleted after.</param>
-        public GameBoot(ServerOptions options = null, string dataPath = null, string persistentPath = null)
+        public GameBoot(ServerOptions options = null, string dataPath = null, string persistentPath = null, string scene = null)
         {
             options = options ?? new ServerOptions();
             options.HttpPort = options.GatewayPort = options.GamePort = options.FightPort = 0;
@@ -57,7 +58,10 @@ namespace ELMEREX.Tests
             Environment.SetEnvironmentVariable("UNITY_STAND_IN_ASSETS", Path.Combine(RepoDir, "stubs", "StandIns"));
             EngineLoop.Reset();
             ResetGameStatics();
-            Program.CreateBootScene();
+            if (scene != null)
+                UnityEngine.SceneManagement.SceneManager.LoadScene(scene);
+            else
+                Program.CreateBootScene();
         }
 
         /// <summary>
