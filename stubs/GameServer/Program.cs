@@ -8,7 +8,8 @@ namespace GameServer
     /// Arguments (each also read from an environment variable; arguments win):
     /// --http PORT (GAMESERVER_HTTP_PORT, 5555), --gateway PORT (GAMESERVER_GATEWAY_PORT, 5556),
     /// --game PORT (GAMESERVER_GAME_PORT, 5557), --fight PORT (GAMESERVER_FIGHT_PORT, 5558),
-    /// --assets DIR (GAMESERVER_ASSETS), --cdn DIR (GAMESERVER_CDN).
+    /// --assets DIR (GAMESERVER_ASSETS), --cdn DIR (GAMESERVER_CDN), --dungeon ID (GAMESERVER_DUNGEON, none: a
+    /// dungeon that each new user has open).
     /// </summary>
     public static class Program
     {
@@ -21,6 +22,7 @@ namespace GameServer
             options.FightPort = int.Parse(Setting(args, "--fight", "GAMESERVER_FIGHT_PORT") ?? options.FightPort.ToString());
             options.AssetsDir = Setting(args, "--assets", "GAMESERVER_ASSETS");
             options.CdnDir = Setting(args, "--cdn", "GAMESERVER_CDN");
+            options.Dungeon = int.Parse(Setting(args, "--dungeon", "GAMESERVER_DUNGEON") ?? "0");
 
             Server server = Server.Start(options);
             Console.WriteLine("GameServer on " + Server.Host + ": http " + server.HttpPort + ", gateway " + server.GatewayPort

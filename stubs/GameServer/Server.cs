@@ -25,6 +25,8 @@ namespace GameServer
         public string CdnDir;
         /// <summary>Writes what the server does to stdout.</summary>
         public bool Log = true;
+        /// <summary>A dungeon that each new user has open (its series starts at the login after the tutorial); 0 none.</summary>
+        public int Dungeon;
     }
 
     public sealed class Server
@@ -90,6 +92,8 @@ namespace GameServer
             if (created)
             {
                 user = new User(mNextUserId++, platformUid ?? string.Empty);
+                if (mOptions.Dungeon != 0)
+                    user.Dungeons.Add(new protobuf.pbDungeon { id = mOptions.Dungeon, status = 0 });
                 UsersByPlatformUid[user.PlatformUid] = user;
                 UsersById[user.Id] = user;
             }
