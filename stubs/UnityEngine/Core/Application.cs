@@ -78,7 +78,7 @@ namespace UnityEngine
     public static class Input
     {
         static int s_DownFrame = -1;
-        internal static Collider s_Tapped;
+        static Collider s_Tapped;
         public static Vector3 mousePosition { get; set; }
         public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
         public static bool GetMouseButtonDown(int button) { return button == 0 && Time.frameCount == s_DownFrame; }
