@@ -30,12 +30,12 @@ namespace UnityEngine.EventSystems
         /// <summary>A tap: the pointer down, up and click, each to the first object up from the one tapped that takes it.</summary>
         public static void Click(string name)
         {
-            if (Find(name) == null)
+            GameObject go = Find(name);
+            if (go == null)
             {
                 TapInScene(name);
                 return;
             }
-            GameObject go = Shown(name);
             var data = new PointerEventData { button = PointerEventData.InputButton.Left, eligibleForClick = true };
             Send<IPointerDownHandler>(go, h => h.OnPointerDown(data));
             Send<IPointerUpHandler>(go, h => h.OnPointerUp(data));
