@@ -314,9 +314,8 @@ public class AssetBundleLoader
                 _obj = _ab.LoadAsset(assetName);
                 if (_obj != null)
                 {
-                    // Cached under the loaded object's name, not the requested assetName, so a
-                    // later lookup by a path-style name can miss the cache and load again.
-                    _loadedAssets[_obj.name] = _obj;
+                    // Cached under the requested assetName so later lookups by that name match.
+                    _loadedAssets[assetName] = _obj;
                 }
             }
         }
@@ -550,8 +549,11 @@ public class AssetBundleLoader
         }
         if (item == null)
         {
-            // No cache check here, unlike the overload above, so a missing key throws
-            // KeyNotFoundException.
+            // A missing key yields no item, as in the overload above.
+            if (!_loadedAssets.ContainsKey(assetName))
+            {
+                return false;
+            }
             GameObject _loadGo = _loadedAssets[assetName] as GameObject;
             _loadGo = GameObject.Instantiate(_loadGo, pos, rta);
             _loadGo.name= assetName;
