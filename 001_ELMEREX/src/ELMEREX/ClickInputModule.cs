@@ -91,7 +91,7 @@ namespace ELMEREX
 
             Ray ray = _cam.ScreenPointToRay(Input.mousePosition);
             RaycastHit hit;
-            if (Physics.Raycast(ray, out hit, _mask))
+            if (Physics.Raycast(ray, out hit, Mathf.Infinity, _mask))
             {
                 // The hit object's name must be "face_" followed by an integer; anything else
                 // (such as a target marker) fails the parse and falls through to RaycastCheck.
@@ -300,7 +300,7 @@ namespace ELMEREX
             RaycastHit hit;
             if (Physics.Raycast(ray, out hit))
             {
-                inSameCube = hit.collider.gameObject == _targetFace;
+                inSameCube = _startDetect && hit.collider.gameObject == _targetFace;
             }
 
             if (inSameCube)
