@@ -75,7 +75,8 @@ namespace ELMEREX
             OppPlayer = BattleManager.Instance.CurrentBattle.GetPlayer(data.target_id.GetValueOrDefault());
             // Rotation is taken from the target's board layer, so both shield effects face the
             // same way as the target's tower.
-            allObjRotation = GetObjectRotation(OppPlayer);
+            if (OppPlayer != null)
+                allObjRotation = GetObjectRotation(OppPlayer);
             FightPresent presenter = PresenterMgr.Instance.GetPresenter<FightPresent>("fight");
             FightModel model = presenter.GetModel() as FightModel;
             model.OnChange(data);
@@ -698,8 +699,8 @@ namespace ELMEREX
                             ceb.StartEffect(data);
                             break;
                         }
-                        // Range groups and role changes also take over the whole remaining list,
-                        // including any records already handled earlier in it.
+                        // Range groups also take over the whole remaining list, including any
+                        // records already handled earlier in it.
                         if (data[i].type.Value == (int)CommandEffType.ActiveSkillRangeGroup)
                         {
                             ceb.SetSource(source);
@@ -710,8 +711,8 @@ namespace ELMEREX
                         if (data[i].type.Value == (int)CommandEffType.ChangeRole)
                         {
                             ceb.SetSource(source);
-                            ceb.StartEffect(data);
-                            break;
+                            ceb.StartEffect(new List<pbFightEffect> { data[i] });
+                            continue;
                         }
                         // Records between PlayEffect and its matching EndPlayEffect are collected
                         // and started as one PlayEffect group. The group starts when the depth
@@ -864,8 +865,7 @@ namespace ELMEREX
                 {
                     if (pb.type.Value == (int) CommandEffType.Walk ||
                         pb.type.Value == (int) CommandEffType.ActiveSkill || 
-                        pb.type.Value == (int) CommandEffType.DirectMove || 
-                        pb.type.Value == (int) CommandEffType.ChangeRole)
+                        pb.type.Value == (int) CommandEffType.DirectMove)
                     {
                         CommandEffectBase ceb1 = GetCommandEffect(pb.type.Value);
                         // A DirectMove that follows other effects starts after 1 second, so the
@@ -940,35 +940,35 @@ namespace ELMEREX
                     }
 
                     // 特殊处理，收集道具相关数据到一个entity，用于结算值发放流程
-                    if (data[i].type.Value == (int)CommandEffType.AddProp)
+                    if (newPbData[i].type.Value == (int)CommandEffType.AddProp)
                     {
                         int ix = i;
-                        for (int j = (i + 1); j < data.Count; j++)
+                        for (int j = (i + 1); j < newPbData.Count; j++)
                         {
-                            if (data[j].type.Value != (int)CommandEffType.AddProp &&
-                                data[j].type.Value != (int)CommandEffType.Hurt)
+                            if (newPbData[j].type.Value != (int)CommandEffType.AddProp &&
+                                newPbData[j].type.Value != (int)CommandEffType.Hurt)
                             {
                                 break;
                             }
 
-                            if (data[j].type.Value != (int)CommandEffType.Hurt)
+                            if (newPbData[j].type.Value != (int)CommandEffType.Hurt)
                             {
-                                cdata.Add(data[j]);
+                                cdata.Add(newPbData[j]);
                             }
                             else
                             {
                                 // 伤害数据单独处理
-                                CommandEffectBase ccc = GetCommandEffect(data[j].type.Value);
+                                CommandEffectBase ccc = GetCommandEffect(newPbData[j].type.Value);
                                 ccc.SetSource(source);
                                 List<pbFightEffect> t = new List<pbFightEffect>();
-                                t.Add(data[j]);
+                                t.Add(newPbData[j]);
                                 ccc.StartEffect(t);
                             }
 
                             ix++;
                         }
 
-                        i = ix;
+                        newPbData.RemoveRange(i + 1, ix - i);
 
                         if (source == EffectSource.Walk)
                         {
