@@ -20,7 +20,7 @@ namespace ELMEREX
         public bool Check()
         {
             // A cap of 0 or less means no limit.
-            if ((_times > 0) && (_currTimes > _times))
+            if ((_times > 0) && (_currTimes >= _times))
             {
                 return false;
             }
