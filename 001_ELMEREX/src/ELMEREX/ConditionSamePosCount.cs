@@ -25,6 +25,7 @@ namespace ELMEREX
             {
                 return false;
             }
+            this._curr = 0;
             pbRubikCube item = null;
             for (int i = 0; i < list.Count; i++)
             {
@@ -44,8 +45,8 @@ namespace ELMEREX
                             {
                                 if (list2[j].args[0] == this.id)
                                 {
-                                    // _curr is not reset within Check or Init, so counts from
-                                    // earlier calls carry over.
+                                    // _curr is reset at the start of each Check, so counts from
+                                    // earlier calls do not carry over.
                                     this._curr++;
                                 }
                             }
