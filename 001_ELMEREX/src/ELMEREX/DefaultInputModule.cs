@@ -448,7 +448,7 @@ namespace ELMEREX
 
             // A fast swipe confirms at once, and the turn animation is scaled from 280 by how far
             // the speed exceeds the confirm speed. At twice the confirm speed it is 560.
-            if (_dragSpeed > Constant.confirm_speed * ResolutionMgr.SizeRatio)
+            if (_speedDetect && _dragSpeed > Constant.confirm_speed * ResolutionMgr.SizeRatio)
             {
                 Layer.SetRotateSpeed((_dragSpeed / (Constant.confirm_speed * ResolutionMgr.SizeRatio)) * 280);
                 SpeedDetect();
@@ -590,6 +590,7 @@ namespace ELMEREX
         /// </summary>
         protected override void OnDown()
         {
+            _targetFace = null;
             //非玩家回合 直接返回
             if (!_battle.TM.IsMyTurn())
             {
@@ -603,8 +604,7 @@ namespace ELMEREX
             }
             Ray ray = _cam.ScreenPointToRay(Input.mousePosition);
             RaycastHit hitInfo;
-            // The third argument of this overload is the max distance, not a layer mask.
-            if (Physics.Raycast(ray, out hitInfo, (int)_mask))
+            if (Physics.Raycast(ray, out hitInfo, Mathf.Infinity, _mask))
             {
                 // Collider names must be "face_" followed by a number. Any other name logs and
                 // does not arm detection.
