@@ -28,7 +28,7 @@ namespace ELMEREX
             EventTriggerListener.Get(Comp.children[0].gameObject).onClick = OnClick;
             EventTriggerListener.Get(Comp.children[1].gameObject).onClick = OnHide;
 
-            // Every child is hidden first; only the isNew path below shows one.
+            // Every child is hidden first; the isNew path below shows child 2, otherwise child 0.
             for (int i = 0; i < Comp.children.Length; i++)
             {
                 Comp.children[i].gameObject.SetActive(false);
@@ -58,6 +58,10 @@ namespace ELMEREX
                 {
                     Destroy(gameObject);
                 });
+            }
+            else
+            {
+                Comp.children[0].gameObject.SetActive(true);
             }
         }
 
