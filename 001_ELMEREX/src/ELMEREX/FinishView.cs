@@ -1075,9 +1075,9 @@ namespace ELMEREX
                             break;
                     }
                 }
-                // The quit button appears only once no dungeon entry has status 0. The fight-again
-                // button is hidden in Room mode.
-                if (isFinishedAllDungeon)
+                // The quit button appears in Room mode or once no dungeon entry has status 0. The
+                // fight-again button is hidden in Room mode.
+                if (isFinishedAllDungeon || _mode == GameMode.Room)
                 {
                 _root.QuitBt.SetActive(true);
                 }
