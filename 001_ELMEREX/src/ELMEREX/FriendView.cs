@@ -460,7 +460,14 @@ namespace ELMEREX
             if (loopSR.totalCount == 0)
             {
                 loopSR.ClearCells();
-                loopSR.dataSource.LoopObjCallBack = LoopScrollItemCallBack;
+                if (_showMyFollow)
+                {
+                    loopSR.dataSource.LoopObjCallBack = LoopScrollItemCallBack;
+                }
+                else
+                {
+                    loopSR.dataSource.LoopObjCallBack = LoopScrollItemCallBack_1;
+                }
                 root.allItemChildren[0].textList[2].gameObject.SetActive(true);
             }
             else
