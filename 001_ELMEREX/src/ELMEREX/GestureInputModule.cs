@@ -150,9 +150,8 @@ namespace ELMEREX
             Ray r;
             r = _cam.ScreenPointToRay(Input.mousePosition);
             RaycastHit hit;
-            // The third argument goes into the maxDistance parameter of this Raycast overload, not
-            // the layer mask, so any collider can be hit.
-            if (Physics.Raycast(r, out hit, _mask))
+            // The ray has no distance limit and only hits colliders on the layers in the mask.
+            if (Physics.Raycast(r, out hit, Mathf.Infinity, _mask))
             {
                 string strindex = hit.collider.gameObject.name.Replace("face_", string.Empty);
                 _targetFace = hit.collider.gameObject;
@@ -512,7 +511,7 @@ namespace ELMEREX
             Ray r;
             r = _cam.ScreenPointToRay(Input.mousePosition);
             RaycastHit hit;
-            if (Physics.Raycast(r, out hit, _mask))
+            if (Physics.Raycast(r, out hit, Mathf.Infinity, _mask))
             {
                 _targetFace = hit.collider.gameObject;
             }
