@@ -258,9 +258,10 @@ namespace ELMEREX
             {
                 if(_callback != null)
                 {
-                    _callback();
-                    // The callback is cleared after use, so finishing a run calls it only once.
+                    Action cb = _callback;
+                    // The callback is cleared before use, so finishing a run calls it only once.
                     _callback = null;
+                    cb();
                 }
             }
         }
