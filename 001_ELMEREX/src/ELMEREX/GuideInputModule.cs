@@ -271,7 +271,7 @@ namespace ELMEREX
             RaycastHit hit;
             // A drag is armed only when the press hits a collider whose name, after stripping
             // "face_", parses as an integer.
-            if (Physics.Raycast(r, out hit, _mask))
+            if (Physics.Raycast(r, out hit, Mathf.Infinity, _mask))
             {
                 Debug.Log(hit.collider.gameObject.name);
                 string strindex = hit.collider.gameObject.name.Replace("face_", string.Empty);
