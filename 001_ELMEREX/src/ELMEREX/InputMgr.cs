@@ -41,6 +41,7 @@ namespace ELMEREX
             // The index rises before the rotation is sent, so each local rotation carries a fresh
             // index.
             RotateIndex++;
+            LastIndex = RotateIndex;
             RubikMgr.Instance.RubikInstance.ResetSyncInfo();
         }
         /// <summary>
