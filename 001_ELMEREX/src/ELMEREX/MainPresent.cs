@@ -369,9 +369,11 @@ namespace ELMEREX
             {
                 if (mr.materials.Length > 1)
                 {
-                    // Renderer.materials returns a copy of the array, so assigning into one
-                    // element of it does not change the renderer.
-                    mr.materials[1] = ResourceManager.Instance.LoadMaterial("materials_main/" + cps.main_materials[2], obj);
+                    // Renderer.materials returns a copy of the array, so the copy is changed and
+                    // then assigned back to the renderer.
+                    UnityEngine.Material[] mats = mr.materials;
+                    mats[1] = ResourceManager.Instance.LoadMaterial("materials_main/" + cps.main_materials[2], obj);
+                    mr.materials = mats;
                 }
             }
             // The name is set to the id so the next call can tell whether this model can be
@@ -512,7 +514,7 @@ namespace ELMEREX
         public void UpdateShowPrefab()
         {
             //添加道具
-            protobuf.pbFightSetting fs = prefabPresent.GetModel().GetFightSetting();
+            protobuf.pbFightSetting fs = this.PrefabPresent.GetModel().GetFightSetting();
             Transform t = null;
             int i = 0;
             MeshRenderer mr = null;
