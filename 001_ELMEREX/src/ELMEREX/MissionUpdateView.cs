@@ -115,9 +115,8 @@ namespace ELMEREX
             seq = DOTween.Sequence();
             // Each entry takes 2 seconds: 0.5 s sliding down by its own height, 1 s held there
             // (same target), 0.5 s back to 0. Three entries take 6 s before Close.
-            while (allObj.Count > 0)
+            foreach (var obj in allObj)
             {
-                var obj = allObj.Dequeue();
                 seq.Append(obj.DOAnchorPosY(-obj.sizeDelta.y, 0.5f));
                 seq.Append(obj.DOAnchorPosY(-obj.sizeDelta.y, 1));
                 seq.Append(obj.DOAnchorPosY(0, 0.5f));
