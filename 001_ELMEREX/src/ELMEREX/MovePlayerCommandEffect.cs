@@ -22,7 +22,7 @@ namespace ELMEREX
             player = BattleManager.Instance.CurrentBattle.GetPlayer(uid);
             // If the player is already on the target face, nothing moves and the effect finishes
             // at once.
-            if(player.FaceId == faceid)
+            if(player == null || player.FaceId == faceid)
             {
                 isFinish = true;
                 return;
