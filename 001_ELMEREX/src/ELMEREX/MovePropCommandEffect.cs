@@ -189,6 +189,7 @@ namespace ELMEREX
                 }
                 else
                 {
+                    GameObject.Destroy(go);
                     RoutineCallback();
                 }
                 
