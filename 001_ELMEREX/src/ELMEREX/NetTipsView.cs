@@ -42,11 +42,12 @@ namespace ELMEREX
             // Close runs before the callback, so a callback that reopens this dialog is not closed
             // straight after.
             Close();
-            if(_callback != null)
+            var cb = _callback;
+            if(cb != null)
             {
-                _callback();
                 // Cleared so one confirm fires the callback at most once.
                 _callback = null;
+                cb();
             }
         }
 
