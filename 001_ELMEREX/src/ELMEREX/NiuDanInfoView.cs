@@ -236,9 +236,9 @@ namespace ELMEREX
 							go = ResourceManager.Instance.LoadGameObject(Data.Player_skins[Data.Players[buyId].skin].model);
 							go.transform.SetParent(niudanjiBall.transform.Find("Hero"));
 							MessageCenter.SendMessage("NiuDanGet", new KeyValuesUpdate("title", "niudan_7"));
-							if (Data.Player_skins[Data.Players[buyId].id].main_materials.Length > 0)
+							if (Data.Player_skins[Data.Players[buyId].skin].main_materials.Length > 0)
 							{
-								go.GetComponentInChildren<SkinnedMeshRenderer>().material = ResourceManager.Instance.LoadMaterial("materials_main/" + Data.Player_skins[Data.Players[buyId].id].main_materials[0], go);
+								go.GetComponentInChildren<SkinnedMeshRenderer>().material = ResourceManager.Instance.LoadMaterial("materials_main/" + Data.Player_skins[Data.Players[buyId].skin].main_materials[0], go);
 							}
 
 							Animator new_anim = go.GetComponentInChildren<Animator>();
