@@ -98,11 +98,12 @@ namespace ELMEREX
                     Skill s = SkillManager.Instance.AddSkill(skillid, p.Model, _targets.ToArray());
                     s.Name = skillCmd.user_id + "PassiveSkill" + s.GetHashCode();
                     // The non-synced and no-animation paths also call PlaySyncEffect. That lowers
-                    // cbcount with no matching increase, and Update resets it to 0 before the next
-                    // step.
+                    // cbcount, so they raise it first to keep pending synced callbacks counted.
+                    cbcount++;
                     PlaySyncEffect(data);
                 }
             }else{
+                cbcount++;
                 PlaySyncEffect(data);
             }
         }
