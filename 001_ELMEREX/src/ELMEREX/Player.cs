@@ -396,10 +396,10 @@ namespace ELMEREX
                     if (componentsInChildren[j].name.Contains("buffer"))
                     {
                         config_player_skin skin;
-                        if (!Data.Player_skins.TryGetValue(base._pbRole.player_skin.Value, out skin))
+                        if (!Data.Player_skins.TryGetValue(base._pbRole.player_skin.GetValueOrDefault(), out skin))
                         {
-                            // This uses .Value, unlike the other lookups, so a role with no skin
-                            // or no player id throws here.
+                            // The player id uses .Value, unlike the other lookups, so a role with
+                            // no player id throws here.
                             skin = Data.Player_skins[Data.Players[base._pbRole.player_id.Value].skin];
                         }
                         for (int i = 0; i < base._pbRole.buff_list.Count; i++)
