@@ -559,8 +559,8 @@ namespace ELMEREX
         {
             if(selectId == 0)
                 return;
-            // hero.Value throws when no battle hero is set in the fight setting.
-            if(selectId == prefabP.GetModel().GetFightSetting().hero.Value && selectSkinId == prefabP.HeroSkin[selectId]) {
+            // With no battle hero set in the fight setting, the selected hero never matches here.
+            if(selectId == prefabP.GetModel().GetFightSetting().hero.GetValueOrDefault() && selectSkinId == prefabP.HeroSkin[selectId]) {
                 //弹一个提示，已经佩戴上了
                 PresenterMgr.Instance.GetPresenter<TipsPresent>("tips").ShowFloatTipWithKey("common_5");
             }
@@ -651,7 +651,7 @@ namespace ELMEREX
                 {
                     ClickRoleBtn(t.gameObject);
                 }
-                t = roleListContent.Find(prefabP.GetModel().GetFightSetting().hero.Value + "/HasUsePos");
+                t = roleListContent.Find(usingId + "/HasUsePos");
                 if(t != null) {
                     hasUse.position = t.position;
                 }
