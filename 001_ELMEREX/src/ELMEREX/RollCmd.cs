@@ -278,6 +278,13 @@ namespace ELMEREX
                             effect.args.Add(1);
                             elst.list.Add(effect);
                             #region 扣血
+                            hp--;
+                            if (hp <= 0)
+                            {
+                                hp = 0;
+                                // Death ends the walk, as in the unshielded case.
+                                i = point - 1;
+                            }
                             effect = new pbFightEffect();
                             effect.user_id = playerId;
                             effect.target_id = playerId;
