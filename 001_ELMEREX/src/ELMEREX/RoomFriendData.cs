@@ -38,7 +38,7 @@ namespace ELMEREX
             IsInvited = true;
             // The timer key is built from the friend id, so Dispose can find and remove the same
             // timer later.
-            TimerItem timer = TimeManager.Instance.GetTimer($"RFD_{FUser.id}");
+            TimerItem timer = TimeManager.Instance.GetTimer($"RFD_{_id}");
             // The invited state clears itself after the timer fires and then notifies
             // OnStateChange so the list can redraw.
             timer.RegistCallBack(5, 1, InviteEnd);
