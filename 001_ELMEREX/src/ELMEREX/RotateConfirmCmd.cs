@@ -60,7 +60,7 @@ namespace ELMEREX
             #region 更新角色转向
             // Only a role standing on the rotated layer turns; its facing steps one entry along
             // that layer's row of RotateFaceFace, wrapping at both ends.
-            if (layer < RubikDefine.RotateFaceFace.Length)
+            if (layer < RubikDefine.RotateFaceFace.GetLength(0))
             {
                 for (int j = 0; j < newData.role_list.Count; j++)
                 {
