@@ -1030,7 +1030,7 @@ namespace ELMEREX
                             itemId = l.GetFaceItem(0);
                             RubikItemInfo itemlast = result[result.Count - 1];
                             RubikItemInfo itemfirst = result[firstIndex];
-                            if(!shouldadd && itemfirst.itemid == itemId)
+                            if(!shouldadd && itemfirst.itemid == itemId && itemlast.itemid == itemId)
                             {
                                 itemfirst.corner += itemlast.corner;
                                 itemfirst.side += itemlast.side;
