@@ -151,9 +151,8 @@ namespace ELMEREX
             }
             if (direction == Vector3.down)
             {
-                // This branch alone pivots on the object's own position rather than
-                // rotateAroundPoint.
-                obj.transform.RotateAround(obj.transform.position, Vector3.left, 180);
+                // This branch also pivots on rotateAroundPoint.
+                obj.transform.RotateAround(rotateAroundPoint, Vector3.left, 180);
             }
         }
 
@@ -428,7 +427,7 @@ namespace ELMEREX
                 if (targetLayerObj == Vector3.up || targetLayerObj == Vector3.down)
                 {
 
-                    TempVec = Vector3.Normalize(new Vector3(SumAxis.x * 0.5f, SumAxis.y, SumAxis.z));
+                    TempVec = Vector3.Normalize(new Vector3(targetPos.x * 0.5f, SumAxis.y, SumAxis.z));
                     midPoint = new Vector3(TempVec.x, TempVec.y * hight, TempVec.z * hight);
                 }
                 else if (targetLayerObj == Vector3.left || targetLayerObj == Vector3.right)
