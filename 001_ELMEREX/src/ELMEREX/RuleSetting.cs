@@ -22,6 +22,10 @@ namespace ELMEREX
 		public static bool operator ==(RuleSetting lhs,RuleSetting rhs)
 		{
 			bool result = false;
+			if(object.ReferenceEquals(lhs,rhs))
+				return true;
+			if(object.ReferenceEquals(lhs,null)||object.ReferenceEquals(rhs,null))
+				return false;
 			if(
 			lhs.Rule.time==rhs.Rule.time&&
 			lhs.Rule.item_visual==rhs.Rule.item_visual&&
@@ -47,6 +51,10 @@ namespace ELMEREX
 		public static bool operator !=(RuleSetting lhs,RuleSetting rhs)
 		{
 			bool result = true;
+			if(object.ReferenceEquals(lhs,rhs))
+				return false;
+			if(object.ReferenceEquals(lhs,null)||object.ReferenceEquals(rhs,null))
+				return true;
 			if(
 			lhs.Rule.time==rhs.Rule.time&&
 			lhs.Rule.item_visual==rhs.Rule.item_visual&&
