@@ -218,7 +218,7 @@ namespace ELMEREX
                 ic.imgList[0].sprite = ResourceManager.Instance.LoadSprite("ui/common", "alt1_common_gz_zibg_003");
                 ic.textList[0].SetText("friend_2");
             }
-            else if (user.relation.Value == 2)
+            else if (user.relation.GetValueOrDefault() == 2)
             {
                 ic.objList[1].SetActive(true);
                 ic.imgList[0].sprite = ResourceManager.Instance.LoadSprite("ui/common", "alt1_common_gz_zibg_003");
