@@ -201,10 +201,11 @@ namespace ELMEREX
             // Seconds until the next daily reward; a missing next_time counts as 0, which gives a
             // negative value.
             int left = DayReward.next_time.GetValueOrDefault() - TimeManager.Instance.ServerTimeStamp;
-            // Only an exact zero triggers the refetch, so this relies on being called once per
-            // second of server time.
-            if (left == 0)
+            // Zero or less triggers the refetch, so a late tick that steps past zero still stops
+            // the timer.
+            if (left <= 0)
             {
+                left = 0;
                 C2S_DailyRewardInit();
                 TimeManager.Instance.RemoveTimer("SRewardTimer");
             }
