@@ -198,7 +198,8 @@ namespace ELMEREX
                     {
                         Datas.Add(fd.user_list[j]);
                     }
-                    _root.Me.InitSelf(fd.my_rank.GetValueOrDefault());
+                    if (fd.my_rank.GetValueOrDefault() != 0)
+                        _root.Me.InitSelf(fd.my_rank.GetValueOrDefault());
                 }
             }
             // If no page turned on the self row, it is filled with -1.
