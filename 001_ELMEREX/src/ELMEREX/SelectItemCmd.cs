@@ -41,6 +41,7 @@ namespace ELMEREX
                     Object.DestroyImmediate(_SelectEff);
                     _SelectEff = null;
                 }
+                _lastid = 0;
             }
             _itemid = (int)objs[0];
         }
