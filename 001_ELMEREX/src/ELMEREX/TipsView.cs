@@ -72,12 +72,15 @@ namespace ELMEREX
 
         void OnCancel(GameObject g)
         {
-            if (_present.Param.OnClickAction != null)
-                _present.Param.OnClickAction(1);
+            var current = _present.Param;
+            if (current.OnClickAction != null)
+                current.OnClickAction(1);
 
-            if (_present.Param.OnClickAction_1 != null)
-                _present.Param.OnClickAction_1(1, _present.Param.Params);
-            // Param is cleared on cancel but not on confirm.
+            if (current.OnClickAction_1 != null)
+                current.OnClickAction_1(1, current.Params);
+            // Param is cleared on cancel but not on confirm, unless a callback already set a new one.
+            if (_present.Param != current)
+                return;
             _present.Param = null;
             this.Close();
         }
