@@ -88,10 +88,20 @@ namespace ELMEREX
             // Sorting reorders FD, so FD[0] is the best match only for the latest Calculate call.
             FD.Sort();
 
-            res[0] = (int)_lockedAxis;
-            res[1] = (int)FD[0].RotateDir;
+            int best = 0;
+            for (int i = 0; i < FD.Count; i++)
+            {
+                if (FD[i].RA == _lockedAxis)
+                {
+                    best = i;
+                    break;
+                }
+            }
 
-            _rd = FD[0].RotateDir;
+            res[0] = (int)_lockedAxis;
+            res[1] = (int)FD[best].RotateDir;
+
+            _rd = FD[best].RotateDir;
 
             return res;
         }
