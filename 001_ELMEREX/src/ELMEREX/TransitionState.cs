@@ -88,10 +88,11 @@ namespace ELMEREX
 
         void LoadEff()
         {
-            // A non-empty cache means the effects were already spawned; OnUpdate calls this every
-            // frame after 1.5 s.
-            if (_caches.Count > 0)
+            // A set load flag means the effects were already spawned this entry; OnUpdate calls
+            // this every frame after 1.5 s.
+            if (_isLoad || _caches.Count > 0)
                 return;
+            _isLoad = true;
 
 
             GameObject eff = ResourceManager.Instance.LoadGameObject("effect/vfx_common_towerbase");
