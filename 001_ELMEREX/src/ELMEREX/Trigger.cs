@@ -88,8 +88,11 @@ namespace ELMEREX
             else
                 _eventtype = new List<int>();
 
-            // relations is copied without a null check, so a row with no relations throws here.
-            _relations = new List<int>(data.relations);
+            // relations falls back to an empty list when the row has none.
+            if (data.relations != null)
+                _relations = new List<int>(data.relations);
+            else
+                _relations = new List<int>();
 
             if (data.pre_trigger != null)
                 _pretriggers = new List<int>(data.pre_trigger);
