@@ -140,7 +140,7 @@ namespace ELMEREX
             {
                 // Works on a copy, so cutting out nested groups leaves eData indices unchanged
                 // until the RemoveRange below.
-                curTriggerFightEff = ProtoBuf.Serializer.DeepClone(eData);
+                curTriggerFightEff = ProtoBuf.Serializer.DeepClone(eData.GetRange(0, groupSkillRange));
 
                 // Nested groups split off into otherTriggerFightEff and run after the trigger's
                 // own effects.
