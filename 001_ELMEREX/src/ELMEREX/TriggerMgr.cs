@@ -74,8 +74,8 @@ namespace ELMEREX
         }
 
         /// <summary>
-        /// Clears only the local list; global ones accumulate across calls, so the same trigger can
-        /// be added more than once.
+        /// Clears only the local list; global ones accumulate across calls, each trigger added only
+        /// once.
         /// </summary>
         public void InitRelationTrigger(Trigger triger)
         {
@@ -89,7 +89,10 @@ namespace ELMEREX
                     {
                         if (_allTriggers[j].Globle)
                         {
-                            _curGlobleTriggers.Add(_allTriggers[j]);
+                            if (!_curGlobleTriggers.Contains(_allTriggers[j]))
+                            {
+                                _curGlobleTriggers.Add(_allTriggers[j]);
+                            }
                         }
                         else
                         {
