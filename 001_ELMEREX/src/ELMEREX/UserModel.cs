@@ -183,11 +183,12 @@ namespace ELMEREX
 			var mainPresent = PresenterMgr.Instance.GetPresenter<MainPresent>("main");
 			// The old level is captured here because IncUpdateData overwrites userInfo.lv.
 			int oldLv = userInfo.lv.GetValueOrDefault();
+			string oldName = userInfo.nickname;
 			Util.IncUpdateData(userInfo,b);
 
-			// Runs after the merge, so this only triggers when b carries a nickname other than the
-			// merged one.
-			if (b.nickname != userInfo.nickname)
+			// Compared with the name held before the merge, so this only triggers when b carries a
+			// nickname other than the previous one.
+			if (b.nickname != null && b.nickname != oldName)
 			{
 				SDKTNSumbitInfo info = new SDKTNSumbitInfo();
 				info.roleId = userInfo.id.Value.ToString();
