@@ -249,7 +249,8 @@ public class FireBzier : FireBase
         {
             // Editor handles from the previous load are destroyed before new ones are created from
             // param.
-            UnityEngine.Object.Destroy(PreFacePoint[i].gameObject);
+            if (PreFacePoint[i] != null)
+                UnityEngine.Object.Destroy(PreFacePoint[i].gameObject);
         }
         PreFacePoint = new Transform[param.prePointPos.Length];
         for (int i = 0; i < PreFacePoint.Length; i++)
@@ -260,7 +261,8 @@ public class FireBzier : FireBase
 
         for (int i = 0; i < LastFacePoint.Length; i++)
         {
-            UnityEngine.Object.Destroy(LastFacePoint[i].gameObject);
+            if (LastFacePoint[i] != null)
+                UnityEngine.Object.Destroy(LastFacePoint[i].gameObject);
         }
         LastFacePoint = new Transform[param.lastPointPos.Length];
         for (int i = 0; i < LastFacePoint.Length; i++)
@@ -375,6 +377,16 @@ public class FireBzier : FireBase
         {
             if (MidFacePoint != null)
                 GameObject.Destroy(MidFacePoint.gameObject);
+            for (int i = 0; i < PreFacePoint.Length; i++)
+            {
+                if (PreFacePoint[i] != null)
+                    GameObject.Destroy(PreFacePoint[i].gameObject);
+            }
+            for (int i = 0; i < LastFacePoint.Length; i++)
+            {
+                if (LastFacePoint[i] != null)
+                    GameObject.Destroy(LastFacePoint[i].gameObject);
+            }
         }
         if (moveGo != null)
             GameObject.Destroy(moveGo.gameObject);
