@@ -127,7 +127,10 @@ public class GaussianBlurTexture : MonoBehaviour
     /// </summary>
     void Release()
     {
-        _referenceCount--;
+        if (_referenceCount > 0)
+        {
+            _referenceCount--;
+        }
         if (_referenceCount <= 0 && _tex != null)
         {
             RenderTexture.ReleaseTemporary(_tex);
