@@ -385,6 +385,7 @@ public class GuideManager : MonoBehaviour
                                             GuideBase b = GetGuideComp(_currentId);
                                             if (b != null)
                                             {
+                                                ExcuteGuide(t.id);
                                                 _currentGuide = b.OnHighlight();
                                                 _currentGuide.CloneRoot.transform.SetParent(_mount, true);
                                                 GameUtil.changeGOLayer(_currentGuide.gameObject, _mount.gameObject.layer);
@@ -409,6 +410,7 @@ public class GuideManager : MonoBehaviour
                                             GuideBase b = GetGuideComp(_currentId);
                                             if (b != null)
                                             {
+                                                ExcuteGuide(t.id);
                                                 _currentGuide = b.OnHighlight();
                                                 _currentGuide.CloneRoot.transform.SetParent(_mount, true);
                                                 GameUtil.changeGOLayer(_currentGuide.gameObject, _mount.gameObject.layer);
