@@ -74,6 +74,10 @@ public class PlayerAnimAction : GuideActionBase
 
     public override bool OnGuideFinished()
     {
+        if (_sequence != null)
+        {
+            _sequence.Kill();
+        }
         if (_tweener0 != null)
         {
             _tweener0.Kill();
