@@ -60,6 +60,10 @@ public class RadionButton : Button
     /// </summary>
     public override void OnPointerClick(PointerEventData eventData)
     {
+        if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable())
+        {
+            return;
+        }
         if (Lock)
         {
             onLockEvent.Invoke();
