@@ -19,6 +19,7 @@ public class ResourceManager : MonoBehaviour
 
     private List<AssetBundleLoader> _loaders;
     private ObjectPool<AssetBundleLoader> _pool = new ObjectPool<AssetBundleLoader>();
+    private Dictionary<string, Coroutine> _goLoads = new Dictionary<string, Coroutine>();
     /// <summary>
     /// Seconds between the automatic GC sweeps scheduled in Init.
     /// </summary>
@@ -95,7 +96,10 @@ public class ResourceManager : MonoBehaviour
                 loader.Init(abPath);
             }
             _LoaderDic[abPath] = loader;
-            _loaders.Add(loader);
+            if (!find)
+            {
+                _loaders.Add(loader);
+            }
         }
         return loader;
     }
@@ -227,27 +231,40 @@ public class ResourceManager : MonoBehaviour
     public void LoadGameObjectSync(string abPath, string assetName, AssetBundleLoader.LoadGOCallBack func)
     {
         AssetBundleLoader loader = GetLoader(abPath, true);
-        StartCoroutine(loader.LoadGameObjectAsync(assetName, func));
+        _goLoads[abPath + ":" + assetName] = StartCoroutine(loader.LoadGameObjectAsync(assetName, func));
     }
 
     public void LoadGameObjectSync(string pathname, AssetBundleLoader.LoadGOCallBack func)
     {
         string[] names = GetBundleFilename(pathname);
         AssetBundleLoader loader = GetLoader(names[0], true);
-        StartCoroutine(loader.LoadGameObjectAsync(names[1], func));
+        _goLoads[names[0] + ":" + names[1]] = StartCoroutine(loader.LoadGameObjectAsync(names[1], func));
     }
 
     public void StopLoadGameObject(string abPath, string assetName, AssetBundleLoader.LoadGOCallBack func)
     {
         AssetBundleLoader loader = GetLoader(abPath, true);
-        StopCoroutine(loader.LoadGameObjectAsync(assetName, func));
+        StopGoLoad(abPath + ":" + assetName);
     }
 
     public void StopLoadGameObject(string pathname, AssetBundleLoader.LoadGOCallBack func)
     {
         string[] names = GetBundleFilename(pathname);
         AssetBundleLoader loader = GetLoader(names[0], true);
-        StopCoroutine(loader.LoadGameObjectAsync(names[1], func));
+        StopGoLoad(names[0] + ":" + names[1]);
+    }
+
+    private void StopGoLoad(string key)
+    {
+        Coroutine co;
+        if (_goLoads.TryGetValue(key, out co))
+        {
+            _goLoads.Remove(key);
+            if (co != null)
+            {
+                StopCoroutine(co);
+            }
+        }
     }
 
     public AudioClip LoadAudio(string abPath, string assetName, bool _music)
@@ -416,7 +433,6 @@ public class ResourceManager : MonoBehaviour
                 }
             }
         }
-        _pool.PoolObject(loader);
     }
 
     public void ReleaseUnUseAsset()
@@ -433,7 +449,7 @@ public class ResourceManager : MonoBehaviour
         for (int i = 0; i < _loaders.Count; i++)
         {
             temp = _loaders[i];
-            if (!temp.IsDontRelease() && temp.IsAutoGC() && temp.ReferenceCount == 0)
+            if (!temp.isDisposed && !temp.IsDontRelease() && temp.IsAutoGC() && temp.ReferenceCount == 0)
             {
                 // An exception from one release is swallowed so the sweep goes on with the rest.
                 try
@@ -456,6 +472,7 @@ public class ResourceManager : MonoBehaviour
             {
                 _loaders.RemoveAt(i);
                 _LoaderDic.Remove(temp.path);
+                _pool.PoolObject(temp);
             }
         }
 
@@ -513,6 +530,7 @@ public class ResourceManager : MonoBehaviour
             {
                 _loaders.RemoveAt(i);
                 _LoaderDic.Remove(temp.path);
+                _pool.PoolObject(temp);
             }
         }
     }

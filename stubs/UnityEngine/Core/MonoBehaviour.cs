@@ -48,6 +48,7 @@ namespace UnityEngine
             return co;
         }
         public void StopCoroutine(IEnumerator routine) { Stop(c => c.m_Root == routine); }
+        public void StopCoroutine(Coroutine routine) { Stop(c => c == routine); }
         public void StopAllCoroutines() { Stop(c => true); }
         void Stop(Predicate<Coroutine> match)
         {
