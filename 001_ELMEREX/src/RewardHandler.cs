@@ -218,9 +218,10 @@ public class RewardHandler
                     else
                     {
                         Release();
+                        return;
                     }
 
-                    // ShowReward is reached even after Release has already run for an empty list.
+                    // ShowReward is reached only when the list was not empty.
                     ShowReward();
                 }
                 else if (bt == BattleType.Guide)
@@ -245,8 +246,8 @@ public class RewardHandler
 
                     if (templist.Count > 0)
                     {
-                        // The guide Push path leaves _result1 null when templist is empty, yet the
-                        // check of _result1.Count below still runs.
+                        // The guide Push path leaves _result1 null when templist is empty, and then
+                        // returns before the check of _result1.Count below.
                         _result1 = HandleEventReward(ref templist); //1:金币类型事件奖励  主动结算（无法第一时间展示 延时1s后再展示）
                         for (int i = 0; i < _result1.Count; i++)
                         {
@@ -278,6 +279,7 @@ public class RewardHandler
                     else
                     {
                         Release();
+                        return;
                     }
 
                     // When there are no event rewards, showing the items waits one second through
@@ -351,6 +353,7 @@ public class RewardHandler
                     else
                     {
                         Release();
+                        return;
                     }
 
                     ShowReward();
@@ -408,6 +411,7 @@ public class RewardHandler
                     else
                     {
                         Release();
+                        return;
                     }
 
                     if (_result1.Count > 0) ShowReward();
