@@ -92,7 +92,7 @@ public class SDKManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns (local filetime in ms minus the 1601-to-1970 gap in ms) divided by 1000. ToFileTime
+    /// Returns local filetime in ms minus the 1601-to-1970 gap in ms. ToFileTime
     /// treats the argument as local time and converts it to UTC, and it throws
     /// ArgumentOutOfRangeException for times before 1601 UTC.
     /// </summary>
@@ -103,7 +103,7 @@ public class SDKManager : MonoBehaviour
         // Gap between 1601-01-01 and 1970-01-01 in milliseconds, 11644473600000. Both dates are
         // Unspecified, which ToFileTimeUtc reads as UTC.
         long span = (utcTime.ToFileTimeUtc() - baseTime.ToFileTimeUtc()) / 10000;
-        return (dateTime.ToFileTime() / 10000 - span) / 1000;
+        return (dateTime.ToFileTime() / 10000 - span);
     }
 
     /// <summary>
