@@ -77,7 +77,7 @@ public class ScrollView3D : MonoBehaviour
         Transform trans = null;
         // Every named child from startIndex on is hidden first, so cells beyond the new count stay
         // hidden.
-        for (int i = startIndex; i < Parent.childCount; i++)
+        for (int i = startIndex; i < startIndex + Parent.childCount; i++)
         {
             trans = Parent.Find(i + "");
             if (trans != null)
@@ -85,6 +85,7 @@ public class ScrollView3D : MonoBehaviour
                 trans.gameObject.SetActive(false);
             }
         }
+        trans = null;
         int m = 0;
         int n = 0;
         float x = 0;
@@ -107,6 +108,7 @@ public class ScrollView3D : MonoBehaviour
             if (startIndex > 0 && startIndex + i == startIndex)
             {
                 clone.SetActive(true);
+                m++;
                 continue;
             }
 
