@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Shows the named object when state is above zero and hides it otherwise.
@@ -31,13 +32,38 @@ public class ShowHideGoAction : GuideActionBase
     {
         if (!string.IsNullOrEmpty(_path))
         {
-            GameObject go = GameObject.Find(_path);
+            GameObject go = GameObject.Find(_path) ?? FindIncludingInactive(_path);
             if(go != null)
             {
                 go.SetActive(_state > 0);
             }
         }
         return true;
+    }
+
+    private static GameObject FindIncludingInactive(string path)
+    {
+        string p = path.TrimStart('/');
+        for (int i = 0; i < SceneManager.sceneCount; i++)
+        {
+            Scene scene = SceneManager.GetSceneAt(i);
+            if (!scene.isLoaded) continue;
+            foreach (GameObject root in scene.GetRootGameObjects())
+            {
+                if (root.name == p) return root;
+                if (p.StartsWith(root.name + "/"))
+                {
+                    Transform fromRoot = root.transform.Find(p.Substring(root.name.Length + 1));
+                    if (fromRoot != null) return fromRoot.gameObject;
+                }
+                foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
+                {
+                    Transform found = t.Find(p);
+                    if (found != null) return found.gameObject;
+                }
+            }
+        }
+        return null;
     }
 
     public override bool OnGuideFinished()

@@ -14,6 +14,12 @@ namespace UnityEngine.SceneManagement
     {
         internal int m_Handle;
         public string name { get; internal set; }
+        public bool isLoaded { get { return m_Handle != 0; } }
+        public GameObject[] GetRootGameObjects()
+        {
+            int handle = m_Handle;
+            return EngineLoop.s_Objects.FindAll(go => go && go.transform.parent == null && go.m_Scene == handle).ToArray();
+        }
         public override bool Equals(object o) { return o is Scene s && s.m_Handle == m_Handle; }
         public override int GetHashCode() { return m_Handle; }
     }
@@ -31,6 +37,9 @@ namespace UnityEngine.SceneManagement
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
         public static Scene GetActiveScene() { return s_Active; }
+        // Only the active scene is loaded: every load replaces it.
+        public static int sceneCount { get { return 1; } }
+        public static Scene GetSceneAt(int index) { return s_Active; }
 
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
         public static void LoadScene(string sceneName, LoadSceneMode mode) { Queue(sceneName, -1, mode); }
