@@ -78,12 +78,15 @@ public class SoundClip
 
 
     /// <summary>
-    /// Only looping sounds are destroyed here. One-shots rely on the timed Destroy in Play.
+    /// Looping sounds, and sounds whose delayed start has not run yet, are destroyed here.
+    /// Other one-shots rely on the timed Destroy in Play.
     /// </summary>
     public void Stop()
     {
+        bool pending = _sequence.IsActive();
+        _sequence.Kill();
         AudioSrc.Stop();
-        if (Table.IsLoop)
+        if (Table.IsLoop || pending)
         {
             Object.Destroy(AudioSrc.gameObject);
         }

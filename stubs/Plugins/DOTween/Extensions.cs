@@ -58,6 +58,7 @@ namespace DG.Tweening
             if (includeDelay) t.delayed = 0;
             t.playing = true;
         }
+        public static bool IsActive(this Tween t) { return t != null && !t.killed; }
         public static bool IsPlaying(this Tween t) { return t.playing && !t.complete && !t.killed; }
         public static bool IsComplete(this Tween t) { return t.complete; }
     }
