@@ -57,9 +57,9 @@ public class ThinkingGameInterface
         {
             dic = new Dictionary<string, object>();
             dic[TGPropertiesDefine.role_id] = uid.ToString();
-            // creattime is taken as DateTime ticks, which are 100-nanosecond units counted from
-            // year 1.
-            dic[TGPropertiesDefine.register_time] = SDKManager.Instance.ConverDateTimeToJavaSecond(new DateTime(creattime));
+            // creattime is taken as Unix seconds, counted from 1970-01-01 UTC, and converted to
+            // local time.
+            dic[TGPropertiesDefine.register_time] = SDKManager.Instance.ConverDateTimeToJavaSecond(new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(creattime).ToLocalTime());
             SDKManager.Instance.OnTGameUserSet(dic);
         }
         catch (SystemException ex)
