@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Lazily created singleton. Named timers live in _list, and the server clock is advanced locally
@@ -255,8 +256,8 @@ public class TimeManager
     /// <returns></returns>
     public static long ConvertDateTimeToInt(string time)
     {
-        // DateTime.Parse follows the current culture's date format.
-        DateTime t = DateTime.Parse(time);
+        // The day-first format is read the same way whatever the current culture is.
+        DateTime t = DateTime.ParseExact(time, "d.M.yyyy H:mm:ss", CultureInfo.InvariantCulture);
         return ConvertDateTimeToInt(t);
     }
 
