@@ -511,12 +511,18 @@ public class Util
                                     //考虑泛型
                                     PropertyInfo gpi = listType.GetProperty("Item");
                                     // The element count comes from src. If desc holds fewer items,
-                                    // the indexer throws. Extra items in desc are kept.
+                                    // the remaining src items are appended. Extra items in desc are kept.
                                     int ncOunt = (int)listType.GetProperty("Count").GetValue(src, null);
+                                    int nDescCount = (int)listType.GetProperty("Count").GetValue(desc, null);
                                     for (int i = 0; i < ncOunt; i++)
                                     {
                                         // 考虑泛型 
                                         object itemSrc = gpi.GetValue(src, new object[] { i });
+                                        if (i >= nDescCount)
+                                        {
+                                            listType.GetMethod("Add").Invoke(desc, new object[] { itemSrc });
+                                            continue;
+                                        }
                                         object itemDesc = gpi.GetValue(desc, new object[] { i });
                                         IncUpdateDataType(ref itemDesc, ref itemSrc, false);
                                         gpi.SetValue(desc, itemDesc, new object[] { i });
