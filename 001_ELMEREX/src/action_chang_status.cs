@@ -216,7 +216,7 @@ public class action_chang_status : action_processor {
                         // Frames are split evenly per target, e.g. 10 frames over 3 targets gives
                         // 3 frames each; fewer frames than targets would give 0, so it is raised
                         // to 1.
-                        intervalFrame = _frame.frame_length / skillTargetList.Count;
+                        intervalFrame = skillTargetList.Count > 0 ? _frame.frame_length / skillTargetList.Count : 1;
                         if (intervalFrame <= 0)
                         {
                             intervalFrame = 1;
