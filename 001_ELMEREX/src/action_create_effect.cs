@@ -127,8 +127,8 @@ public class action_create_effect : action_processor
             Vector3 scale = g_value[i].scale;
             Quaternion rotation = Quaternion.identity;
 
-            position = g_value[i].position + data.positionOffset;
-            rotation = Quaternion.Euler(g_value[i].rotation.eulerAngles + data.rotationOffset);
+            position = g_value[i].position;
+            rotation = g_value[i].rotation;
 
             Transform parent = g_value[i].parent;
 
@@ -136,7 +136,7 @@ public class action_create_effect : action_processor
 
             // In interval mode GetAllValue only sets up the per-target schedule, so nothing is
             // spawned here. update() and end() do the spawning through EffectCreateToTarget.
-            if (_frame.frame_length > 1)
+            if (intervalFrame >= 0)
             {
                 return;
             }
@@ -880,7 +880,7 @@ public class action_create_effect : action_processor
                 return false;
             }
             // Each call advances the index, so repeated calls walk the targets once and then stop.
-            ELMEREX.SkillTarget sTarget = _effect.skill.Target[skillTargetIndex];
+            ELMEREX.SkillTarget sTarget = st[skillTargetIndex];
             skillTargetIndex++;
 
 
