@@ -239,7 +239,8 @@ public class action_delete_effect : action_processor
 							var rt = ri;
 							te = rt.gameObject;
 						}
-						golist.Add(te);
+						tr = te != null ? te.transform.Find(data.name) : null;
+						golist.Add(tr != null ? tr.gameObject : null);
 					}
 					go = golist.ToArray();
 				}
@@ -254,7 +255,8 @@ public class action_delete_effect : action_processor
 				{
 					if (players[i].RoleData.hp > 0)
 					{
-						go[i] = players[i].Model;
+						tr = players[i].Model.transform.Find(data.name);
+						go[i] = tr != null ? tr.gameObject : null;
 					}
 				}
 				break;
@@ -266,7 +268,8 @@ public class action_delete_effect : action_processor
 					{
 						if (players[i].RoleData.hp > 0)
 						{
-							go[i] = players[i].Tower;
+							tr = players[i].Tower.transform.Find(data.name);
+							go[i] = tr != null ? tr.gameObject : null;
 						}
 					}
 				}
@@ -291,7 +294,8 @@ public class action_delete_effect : action_processor
 				{
 					if (players[i].RoleData.hp > 0)
 					{
-						go[i] = players[i].Model;
+						tr = players[i].Model.transform.Find(data.name);
+						go[i] = tr != null ? tr.gameObject : null;
 					}
 				}
 				break;
@@ -304,7 +308,8 @@ public class action_delete_effect : action_processor
 					{
 						if (players[i].RoleData.hp > 0)
 						{
-							go[i] = players[i].Tower;
+							tr = players[i].Tower.transform.Find(data.name);
+							go[i] = tr != null ? tr.gameObject : null;
 						}
 					}
 				}
