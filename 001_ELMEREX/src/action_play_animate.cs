@@ -177,11 +177,11 @@ public class action_play_animate : action_processor
 						{
 							te = list[j].go.GetComponentInChildren<Animator>();
 						}
-						// This checks param[0] but still reads from list[j].go, so the result
-						// matches the line above and throws when go is null.
+						// When param[0] is a GameObject, its Animator is used instead of the one
+						// found on go.
 						if (list[j].param.Count > 0 && list[j].param[0].GetType() == typeof(GameObject))
 						{
-							te = list[j].go.GetComponentInChildren<Animator>();
+							te = ((GameObject)list[j].param[0]).GetComponentInChildren<Animator>();
 						}
 						// In non-observer battles a configured UI object overrides the Animator
 						// for every target.
