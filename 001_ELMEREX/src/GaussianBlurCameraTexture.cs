@@ -140,12 +140,14 @@ public class GaussianBlurCameraTexture : MonoBehaviour
     }
 
     /// <summary>
-    /// The shared texture is freed only once every reference is released; the count can drop below
-    /// zero and still release.
+    /// The shared texture is freed only once every reference is released.
     /// </summary>
     void Release()
     {
-        _referenceCount--;
+        if (_referenceCount > 0)
+        {
+            _referenceCount--;
+        }
         if (_referenceCount <= 0 && _tex != null)
         {
             RenderTexture.ReleaseTemporary(_tex);
