@@ -508,6 +508,7 @@ namespace ELMEREX
         protected override void OnDown()
         {
             base.OnDown();
+            _targetFace = null;
             Ray r;
             r = _cam.ScreenPointToRay(Input.mousePosition);
             RaycastHit hit;
