@@ -262,6 +262,7 @@ namespace ELMEREX
         }
         protected override void OnDown()
         {
+            _targetFace = null;
             if (!_battle.TM.IsMyTurn())
                 return;
             if (RubikMgr.Instance.RubikInstance.IsRotating())
