@@ -56,7 +56,7 @@ namespace ELMEREX
 
         /// <summary>
         /// The axis comes from the earlier LockAxis call and is not recomputed here. The direction
-        /// comes from whichever FaceDirection lies closest in angle to the drag.
+        /// comes from the FaceDirection of that axis that lies closest in angle to the drag.
         /// </summary>
         public override int[] Caculate(Vector3 dragDir)
         {
@@ -68,9 +68,18 @@ namespace ELMEREX
             // Sorting reorders FD by ascending Angle, so FD[0] is the best match and the order no
             // longer matches the build order.
             FD.Sort();
+            int best = 0;
+            for (int i = 0; i < FD.Count; i++)
+            {
+                if (FD[i].RA == _lockedAxis)
+                {
+                    best = i;
+                    break;
+                }
+            }
             result[0] = (int)_lockedAxis;
-            result[1] = (int)FD[0].RotateDir;
-            _rd = FD[0].RotateDir;
+            result[1] = (int)FD[best].RotateDir;
+            _rd = FD[best].RotateDir;
             return result;
         }
 
