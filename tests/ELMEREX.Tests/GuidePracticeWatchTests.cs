@@ -155,6 +155,37 @@ namespace ELMEREX.Tests
         }
 
         [Fact]
+        public void CampaignTrapTakesTheLastShieldAndHitPoint()
+        {
+            using (GameBoot boot = new GameBoot().LogIn().InLobby())
+            using (ErrorLog log = new ErrorLog())
+            {
+                PveBattle battle = StartCampaignLevel(boot);
+                // A roll of one onto a trap (2 damage), with one shield point and one hit point left: both go.
+                pbRole me = battle.LocalPlayer.RoleData;
+                me.hp = 1;
+                me.shield = 1;
+                Fight.FinalRubkCube.square_list[me.square_id.Value].face_list[(me.face_id.Value + 7) % 8].event_prop = 101101;
+                int[] range = Data.CurrLevelInitData.dice_num_range;
+                Data.CurrLevelInitData.dice_num_range = new[] { 1, 1 };
+                try
+                {
+                    boot.Click("RollBt");
+                }
+                finally
+                {
+                    Data.CurrLevelInitData.dice_num_range = range;
+                }
+                boot.RunUntil(() => me.shield == 0 && me.hp == 0, "the fall on the trap");
+                // The walk's result, which the fight's next commands start from, holds the same.
+                pbRole walked = Fight.FinalRubkCube.role_list.Single(r => r.user_id == me.user_id);
+                Assert.Equal(0, walked.hp);
+                Assert.Equal(0, walked.shield);
+                Assert.DoesNotContain("Exception", log.Text);
+            }
+        }
+
+        [Fact]
         public void RunningFightIsWatchedFromTheBoard()
         {
             using (GameBoot boot = new GameBoot().LogIn().InLobby())
