@@ -150,7 +150,8 @@ public class FireLine : FireBase, UnityEngine.ISerializationCallbackReceiver
             {
                 // Handles are destroyed here and again in the editor branch below. Destroy is
                 // deferred, so both passes see the same objects.
-                GameObject.Destroy(allPath[i].gameObject);
+                if (allPath[i] != null)
+                    GameObject.Destroy(allPath[i].gameObject);
             }
         }
         if (_editor)
@@ -159,7 +160,8 @@ public class FireLine : FireBase, UnityEngine.ISerializationCallbackReceiver
             {
                 for (int i = 0; i < allPath.Length; i++)
                 {
-                    GameObject.Destroy(allPath[i].gameObject);
+                    if (allPath[i] != null)
+                        GameObject.Destroy(allPath[i].gameObject);
                 }
             }
             allPath = new Transform[param.wayPoints.Length];
