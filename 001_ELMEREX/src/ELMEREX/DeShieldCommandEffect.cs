@@ -33,7 +33,8 @@ namespace ELMEREX
         {
             player = BattleManager.Instance.CurrentBattle.GetPlayer(data.user_id.GetValueOrDefault());
             OppPlayer = BattleManager.Instance.CurrentBattle.GetPlayer(data.target_id.GetValueOrDefault());
-            allObjRotation = GetObjectRotation(OppPlayer);
+            if (OppPlayer != null)
+                allObjRotation = GetObjectRotation(OppPlayer);
 
             FightPresent fightPresent = PresenterMgr.Instance.GetPresenter<FightPresent>(PlayMode.Fight);
             FightModel fightModel = fightPresent.GetModel();
