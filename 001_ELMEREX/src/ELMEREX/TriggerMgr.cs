@@ -67,7 +67,8 @@ namespace ELMEREX
                 if (_allTriggers[i].ID == firstid)
                 {
                     _allTriggers[i].Finish();
-                    InitRelationTrigger(_allTriggers[i]);
+                    if (_allTriggers[i].ContentConfig.relations != null)
+                        InitRelationTrigger(_allTriggers[i]);
                     break;
                 }
             }
