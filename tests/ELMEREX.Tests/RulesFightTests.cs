@@ -105,5 +105,46 @@ namespace ELMEREX.Tests
                 fight._finalRubkCube = null;
             }
         }
+
+        [Fact]
+        public void APropRunOrARoleChangeLetsTheEffectsAfterItPlayAndEnd()
+        {
+            RulesGame.NewCube();
+            int me = RulesGame.User.GetUserId();
+            FightModel fight = RulesGame.Fight;
+            pbRubikCube state = new pbRubikCube { battle_type = 4, theme_id = 1001 };
+            state.role_list.Add(Role(me, 0, 10, 0));
+            state.role_list[0].goods_list.Add(new pbKv { key = 100001, value = 0 });
+            fight.RubikCube = state;
+            fight._finalRubkCube = ProtoBuf.Serializer.DeepClone(state);
+            Player player = new Player(state.role_list[0]);
+            // The path around its layer that the scene gives a player, for the move.
+            player.SetPath(new UnityEngine.Vector3[8]);
+            BattleManager.Instance.CurrentBattle.AddPlayer(player);
+            try
+            {
+                // The run of gains is played as one, and the move after it then plays alone.
+                Send(FightCmdDefine.Skill, me, null, Effect(CommandEffType.AddProp, me, me, 100001, 1),
+                    Effect(CommandEffType.AddProp, me, me, 100001, 1), Effect(CommandEffType.DirectMove, me, me, 3));
+                Settle();
+                Assert.Equal(2, state.role_list[0].goods_list[0].value);
+                Assert.Equal(3, state.role_list[0].face_id);
+                // A role change, in a passive skill or alone, and a heal after it: both play and end.
+                Send(FightCmdDefine.Skill, me, null, Effect(CommandEffType.PassiveSkill, me, me, 1),
+                    Effect(CommandEffType.ChangeRole, me, me, 0, 300001), Effect(CommandEffType.Heal, me, me, 1),
+                    Effect(CommandEffType.FinishPassiveSkill, me, me));
+                Settle();
+                Assert.Equal(11, state.role_list[0].hp);
+                Send(FightCmdDefine.Skill, me, null, Effect(CommandEffType.ChangeRole, me, me, 0, 300001),
+                    Effect(CommandEffType.Heal, me, me, 1));
+                Settle();
+                Assert.Equal(12, state.role_list[0].hp);
+            }
+            finally
+            {
+                fight.RubikCube = null;
+                fight._finalRubkCube = null;
+            }
+        }
     }
 }
