@@ -474,7 +474,7 @@ public class action_create_effect : action_processor
                     if (_frame.frame_length > 1)
                     {
                         intervalTarget = new List<ELMEREX.SkillTarget>();
-                        intervalFrame = _frame.frame_length / _st.Count;
+                        intervalFrame = _st.Count > 0 ? _frame.frame_length / _st.Count : 1;
                         if(intervalFrame <= 0)
                         {
                             intervalFrame = 1;
