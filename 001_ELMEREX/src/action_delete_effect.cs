@@ -204,7 +204,7 @@ public class action_delete_effect : action_processor
 						intervalTarget = new List<SkillTarget>();
 						// Example: frame_length 10 over 3 targets gives an interval of 3 frames,
 						// and 10 over 20 targets gives 0, which is raised to 1 below.
-						intervalFrame = _frame.frame_length / list.Count; 
+						intervalFrame = list.Count > 0 ? _frame.frame_length / list.Count : 1; 
 						if (intervalFrame <= 0)
 						{
 							intervalFrame = 1; 
