@@ -18,15 +18,16 @@ namespace ELMEREX
 
 		/// <summary>
 		/// Spawns three tower-base effects, one at each of three cube faces. The first call does
-		/// this, and the non-empty cache prevents a second spawn. After 3.6 s each effect's
+		/// this, and the load flag prevents a second spawn. After 3.6 s each effect's
 		/// Animator starts, the effect is destroyed 3 s later, and the cache is cleared.
 		/// </summary>
 		private void LoadEff()
 		{
-			if (_caches.Count > 0)
+			if (_isLoad || _caches.Count > 0)
 			{
 				return;
 			}
+			_isLoad = true;
 			
 			GameObject eff = ResourceManager.Instance.LoadGameObject("effect/vfx_common_towerbase");
 			eff.transform.position = new Vector3(0,1.5f,0);
@@ -120,8 +121,8 @@ namespace ELMEREX
         {
             base.OnUpdate(fsm, elapseSeconds);
 			_time+=elapseSeconds;
-			// From 1.5 s onward LoadEff is called every frame. The cache guard makes only the
-			// first call spawn effects, until the timer clears the cache.
+			// From 1.5 s onward LoadEff is called every frame. The load flag makes only the
+			// first call of each entry spawn effects.
 			if(_time>=1.5f)
 			{
 				LoadEff();
