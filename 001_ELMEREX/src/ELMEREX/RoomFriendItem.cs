@@ -77,7 +77,7 @@ namespace ELMEREX
             {
                 return;
             }
-            if (data.FUser.id != _data.FUser.id)
+            if (data != _data)
             {
                 return;
             }
@@ -129,7 +129,7 @@ namespace ELMEREX
                 Child.objList[i].SetActive(false);
             }
             
-            if (_data.FUser.online_state == 1)
+            if (_data.FUser != null && _data.FUser.online_state == 1)
             {
                 switch (_data.FUser.battle_state)
                 {
