@@ -458,7 +458,7 @@ namespace ELMEREX
             for (int i = 0; i < presenter.Friends.Count; i++)
             {
                 RoomFriendData friend = presenter.Friends[i];
-                if (friend.FUser.id == id.id)
+                if (friend.FUser != null && friend.FUser.id == id.id)
                 {
                     TipsPresent tipPresenter = PresenterMgr.Instance.GetPresenter<TipsPresent>("tips");
                     TipsParam param = new TipsParam();
