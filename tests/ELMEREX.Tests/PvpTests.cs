@@ -134,6 +134,12 @@ namespace ELMEREX.Tests
             using (ErrorLog log = new ErrorLog())
             using (GameBoot boot = new GameBoot().LogIn().InLobby())
             {
+                // A dungeon opened meanwhile (7002) keeps no button of the room's results away.
+                lock (boot.Server.Sync)
+                {
+                    boot.User.Dungeons.Add(new pbDungeon { id = 10000, status = 0 });
+                    FightHandlers.PushDungeons(boot.User.Session, boot.User);
+                }
                 boot.Click("Room");
                 boot.Click("StartGame");
                 boot.RunUntil(() => PresenterMgr.Instance.IsViewOpened("fight") && BattleManager.Instance.battleReady, "the room's fight", 30);
