@@ -197,6 +197,33 @@ namespace ELMEREX.Tests
         }
 
         [Fact]
+        public void FollowerComingToAnEmptyFollowersTabIsListed()
+        {
+            using (GameBoot boot = new GameBoot().LogIn().InLobby())
+            using (ErrorLog errors = new ErrorLog())
+            {
+                User followed = boot.ServerUser("followed"), fan = boot.ServerUser("fan");
+                lock (boot.Server.Sync)
+                    boot.User.Follows[followed.Id] = 1;
+                List<KeyValuesUpdate> followers = GameBoot.Listen("AllBeFollowUser");
+                boot.Click("main02_Modular/information");
+                Shows(boot, followed.Id + "/Name", followed.Info.nickname);
+                boot.Click("BeFollow");
+                boot.RunUntil(() => followers.Count == 2, "the follower lists");
+                // Another player follows: the server sends the new follower list.
+                lock (boot.Server.Sync)
+                {
+                    fan.Follows[boot.User.Id] = 1;
+                    pbFollowUserChange list = new pbFollowUserChange { count = 1 };
+                    list.update_list.Add(new pbFollowUser { id = fan.Id, nickname = fan.Info.nickname, relation = 2, online_state = 0, op_timestamp = 1 });
+                    boot.User.Session.Push(13042, list);
+                }
+                Shows(boot, fan.Id + "/Name", fan.Info.nickname);
+                Assert.DoesNotContain("Exception", errors.Text);
+            }
+        }
+
+        [Fact]
         public void PrivateChatSendsAndReceivesWithinTheLimit()
         {
             using (GameBoot boot = new GameBoot().LogIn().InLobby())
