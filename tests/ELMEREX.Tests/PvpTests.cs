@@ -115,6 +115,11 @@ namespace ELMEREX.Tests
                     Enumerable.Range(0, 3).Select(i => boot.TextOn("finish/Players/#" + i + "/Name")));
                 Assert.Equal("+20", boot.TextOn(boot.User.Id + "/Exp"));
                 Assert.Equal(new[] { "+10", "+20" }, new[] { boot.TextOn("Rewards/#0/Num"), boot.TextOn("Rewards/#1/Num") });
+                // The mission popup takes its bars with it as it closes.
+                BaseView update = GameBoot.P<MissionPresent>("mission").GetView("missionupdate");
+                boot.RunUntil(() => update.IsHide, "the mission popup closed", 30);
+                boot.RunFor(0.1);
+                Assert.Equal(1, update.root.GetGO("All").transform.childCount);
                 // The level the exp made.
                 boot.Click("lvup/SureBtn");
                 boot.Click(rival.Id + "/FollowBt");
