@@ -447,9 +447,8 @@ namespace ELMEREX
             {
                 return;
             }
-            // hero.Value throws when hero is unset. A tower cannot be used if its id equals the
-            // hero id.
-            int heroId = prefabP.GetModel().GetFightSetting().hero.Value;
+            // A tower cannot be used if its id equals the hero id; an unset hero counts as 0.
+            int heroId = prefabP.GetModel().GetFightSetting().hero.GetValueOrDefault();
             if (selectId == heroId)
             {
                 PresenterMgr.Instance.GetPresenter<TipsPresent>("tips").ShowFloatTipWithKey("common_5");
