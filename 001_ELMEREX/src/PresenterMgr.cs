@@ -1,471 +1,264 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
-using DG.Tweening;
-using XLua;
 
-public enum UIShowMode
+/// <summary>
+/// Holds every presenter by name, finds the presenter that owns a view, and keeps track of the
+/// open views and of the screen orientation. GameManager creates it and ticks it each frame.
+/// </summary>
+public class PresenterMgr
 {
-    HideOther,
-    NeedInvoke,
-    DoNothing,
-    HideMainUI,
-    MutuallyExclusive,
-    ClearCacheInvoke
-}
+    public const string FIGHT_PRESENTER = FrameworkFactory.FightP;
+    public const string USER_PRESENTER = FrameworkFactory.UserP;
+    public const string OBSERVERFIGHT_PRESENTER = FrameworkFactory.ObserverFightP;
+    public const string GUIDEFIGHT_PRESENTER = FrameworkFactory.GuideFightP;
+    public const string TIPS_PRESENTER = FrameworkFactory.TipsP;
+    public const string PVE_PRESENTER = FrameworkFactory.PveP;
 
-public class UIType
-{
-    public bool ClearStack;
+    private static PresenterMgr _instance;
+
     /// <summary>
-    /// 窗口显示类型
+    /// Null until GameManager has created the manager.
     /// </summary>
-    public UIShowMode ShowMode;
-}
-
-[LuaCallCSharp]
-public abstract class Presenter
-{
-    protected string _name;
-    public string Name
+    public static PresenterMgr Instance
     {
-        get { return _name; }
+        get { return _instance; }
     }
-    protected string defaultView = string.Empty;
-    protected Dictionary<string, BaseView> _Views;
-    protected List<string> BindViews;
-    protected IModel model;
-    protected List<string> opendViews;
+
+    private readonly Dictionary<string, Presenter> _presenters = new Dictionary<string, Presenter>();
+    // view name -> name of the presenter that owns it
+    private readonly Dictionary<string, string> _viewOwners = new Dictionary<string, string>();
+    private readonly List<BaseView> _openViews = new List<BaseView>();
+    private readonly List<ViewOritentation> _orientations = new List<ViewOritentation>();
+    private ScreenOrientation _orientation;
+
+    public PresenterMgr()
+    {
+        _instance = this;
+        _orientation = ScreenOrientationNow();
+    }
+
+    public ScreenOrientation Orientation
+    {
+        get { return _orientation; }
+    }
+
     /// <summary>
-    /// Names that are not in BindViews are ignored.
+    /// Creates the presenter and its model through FrameworkFactory and links them. With open set,
+    /// the presenter's Open runs at once (presenters subscribe their events there).
     /// </summary>
-    protected void M_OpenView(string name, bool stack = false, int? depth = null)
+    public void RegistPresenter(string name, List<string> views, string modelName, string defaultView, bool open)
     {
-        if (!BindViews.Contains(name))
+        Presenter presenter = FrameworkFactory.GetPresenter(name);
+        IModel model = FrameworkFactory.GetModel(modelName);
+        presenter.Init(name, views, model, defaultView);
+        model.Init();
+        model.RegistNetMessage();
+        _presenters[name] = presenter;
+        for (int i = 0; i < views.Count; i++)
         {
-            return;
+            _viewOwners[views[i]] = name;
         }
-
-        BaseView targetView;
-        // The new view is stored in _Views before its panel finishes loading, so opening it again
-        // during the load finds this instance and does not create another.
-        if (!_Views.TryGetValue(name, out targetView))
+        if (open)
         {
-            var newview = FrameworkFactory.GetView(name);
-
-            var uiDate = Data.Views[name];
-            InitViewEvent(newview);
-            _Views[name] = newview;
-            if (uiDate != null)
-            {
-                UIManager.Instance.ShowPanel(uiDate, name, (go) => {
-                    // The view can be destroyed, for example by Pause, before the panel arrives;
-                    // the late panel is then removed instead of being bound.
-                    if (newview.IsDestroy)
-                    {
-                        UIManager.Instance.RemovePanel(go);
-                        return;
-                    }
-                    // Inactive canvases are included. The i-th configured layer and order are
-                    // applied to the i-th canvas in hierarchy order.
-                    var canvases = go.GetComponentsInChildren<Canvas>(true);
-                    if (canvases != null)
-                    {
-                        // order_in_layer is read with the same index, so it must be at least as
-                        // long as sorting_layer. Extra config entries beyond the canvas count are
-                        // ignored, and extra canvases keep their own sorting.
-                        for (int i = 0; i < uiDate.sorting_layer.Length; i++)
-                        {
-                            if (i >= canvases.Length) break;
-                            canvases[i].overrideSorting = true;
-                            // The config name "layer0" maps to Unity's built-in "Default" sorting
-                            // layer.
-                            canvases[i].sortingLayerName = uiDate.sorting_layer[i] == "layer0" ? "Default" : uiDate.sorting_layer[i];
-                            canvases[i].sortingOrder = uiDate.order_in_layer[i];
-                        }
-                    }
-                    // Init runs before Open, so the view has its root and its presenter when it
-                    // opens.
-                    newview.Init(name, this, Util.AddMissingComponent<UIViewRoot>(go));
-                    newview.Open();
-                });
-            }
-        }
-        else if (!targetView.IsOpen || targetView.IsHide)
-        {
-            // An existing view is reopened only when it is closed or hidden. A view that is
-            // already visible is left as it is.
-            targetView.Open();
+            presenter.Open();
         }
     }
-    public virtual void OnOrientationChange(ScreenOrientation orientation)
+
+    public Presenter GetPresenter(string name)
     {
-        foreach (var view in _Views.Values)
+        Presenter presenter = null;
+        if (name != null)
         {
-            if (view.IsOpen)
-            {
-                view.OnOrientationChange(orientation);
-            }
+            _presenters.TryGetValue(name, out presenter);
         }
+        return presenter;
     }
-    public void OnLanguageChange()
+
+    public T GetPresenter<T>(string name) where T : Presenter
     {
-        foreach (var view in _Views.Values)
+        return GetPresenter(name) as T;
+    }
+
+    private Presenter GetOwner(string viewName)
+    {
+        string owner;
+        if (viewName != null && _viewOwners.TryGetValue(viewName, out owner))
         {
-            if (view.IsOpen)
-            {
-                view.OnLanguageChange();
-            }
+            return GetPresenter(owner);
         }
-    }
-    protected virtual void InitViewEvent(BaseView view)
-    {
-        view.ViewOpenEvent += ViewOpened;
-        view.ViewCloseEvent += ViewClosed;
-    }
-
-    protected virtual void ViewOpened(BaseView view)
-    {
-        UpdateViewStatus(view.Name);
-        PresenterMgr.BaseViewOpend(view);
-        PresenterMgr.UpdateOpenPresenter(Name);
-    }
-
-    public virtual T GetModel<T>() where T : class, IModel
-    {
-        // Returns null when the model is not of type T.
-        return model as T;
-    }
-
-    protected virtual void ViewClosed(BaseView view)
-    {
-        UpdateViewStatus(view.Name, false);
-        PresenterMgr.BaseViewClosed(view);
-    }
-
-    protected Dictionary<string, string[]> ViewContexts;
-    public string[] GetViewContext(string viewname)
-    {
-        string[] context = null;
-        // Returns null when no context is stored for the view.
-        if (ViewContexts.TryGetValue(viewname, out context))
-        {
-            return context;
-        }
+        Debug.LogWarning("No presenter owns the view " + viewName);
         return null;
     }
 
-    public void OpenViewWithModelData(string[] param)
+    public void OpenView(string viewName, bool stack = false, int? depth = null)
     {
-        model.PreViewData(param);
-    }
-    /// <summary>
-    /// Adding the same name twice has no effect. On close, the list changes only when
-    /// PresenterMgr.NeedUpdateCloseStatus allows it, and NoViewOpened fires once the list is empty.
-    /// </summary>
-    protected void UpdateViewStatus(string viewname, bool open = true)
-    {
-        if (open)
+        Presenter presenter = GetOwner(viewName);
+        if (presenter != null)
         {
-            if (!opendViews.Contains(viewname))
-            {
-                opendViews.Add(viewname);
-            }
+            presenter.OpenView(viewName, stack, depth);
         }
-        else
+    }
+
+    public void CloseView(string viewName)
+    {
+        Presenter presenter = GetOwner(viewName);
+        if (presenter != null)
         {
-            if (PresenterMgr.NeedUpdateCloseStatus(Name))
-            {
-                if (opendViews.Contains(viewname))
-                {
-                    opendViews.Remove(viewname);
-                }
+            presenter.CloseView(viewName);
+        }
+    }
 
-                if (opendViews.Count <= 0)
-                {
-                    PresenterMgr.NoViewOpened(Name);
-                }
-
-            }
-
+    public void DestroyView(string viewName)
+    {
+        Presenter presenter = GetOwner(viewName);
+        if (presenter != null)
+        {
+            presenter.DestroyView(viewName);
         }
     }
 
     /// <summary>
-    /// Reopens every recorded view name, for example after Pause has destroyed the view objects.
+    /// True from the view's open until its close; a view whose panel is still loading is not open.
     /// </summary>
-    public void ResumeViews()
+    public bool IsViewOpened(string viewName)
     {
-        for (int i = 0; i < opendViews.Count; i++)
+        for (int i = 0; i < _openViews.Count; i++)
         {
-            OpenView(opendViews[i]);
-        }
-    }
-
-    public bool HasOpenView()
-    {
-        if (opendViews.Count > 0)
-        {
-            return true;
+            if (_openViews[i].Name == viewName)
+            {
+                return true;
+            }
         }
         return false;
     }
 
-    /// <summary>
-    /// For opens that are not stacked, PresenterMgr.CheckOpenView is told which view of this
-    /// presenter was opened.
-    /// </summary>
-    public virtual void OpenView(string name, bool stack = false, int? depth = null)
+    public void CloseAllViews()
     {
-        M_OpenView(name, stack, depth);
-        if (!stack)
-        {
-            PresenterMgr.CheckOpenView(Name, name);
-        }
-    }
-
-    void M_DisplayView(string name)
-    {
-        BaseView targetView;
-        if (_Views.TryGetValue(name, out targetView))
-        {
-            targetView.Display();
-        }
-    }
-
-    public virtual void DisplayView(string name)
-    {
-        M_DisplayView(name);
-    }
-
-    public Sprite LoadSprite(string name, string bundle)
-    {
-        if (string.IsNullOrEmpty(name) || string.IsNullOrEmpty(bundle))
-            return null;
-        return ResourceManager.Instance.LoadSprite(bundle, name);
-    }
-
-    public void LoadTextureAsync(string name, string bundle, RawImage filter)
-    {
-        if (!string.IsNullOrEmpty(bundle))
-            ResourceManager.Instance.LoadTextureAsync(bundle, name, (tx) => {
-                // Unity's null check catches a RawImage that was destroyed while the texture was
-                // loading.
-                if (filter)
-                    filter.texture = tx;
-            });
-    }
-
-    public Sprite LoadCommonSprite(string name)
-    {
-        if (string.IsNullOrEmpty(name))
-            return null;
-        return ResourceManager.Instance.LoadSprite("ui/common", name);
-    }
-
-    public UnityEngine.Texture LoadCommonTexture(string name)
-    {
-        if (string.IsNullOrEmpty(name))
-            return null;
-        return ResourceManager.Instance.LoadTexture("ui/common", name);
-    }
-
-    void M_CloseView(string name)
-    {
-        BaseView targetView;
-        if (_Views.TryGetValue(name, out targetView))
-        {
-            targetView.Close();
-        }
-    }
-
-    public virtual void CloseView(string name)
-    {
-        M_CloseView(name);
-    }
-
-    public void CloseAllView()
-    {
-        for (int i = 0; i < opendViews.Count; i++)
-        {
-            var viewname = opendViews[i];
-            CloseView(viewname);
-        }
-    }
-
-    public void CloseAllView(List<string> excludes)
-    {
-        for (int i = 0; i < opendViews.Count; i++)
-        {
-            var viewname = opendViews[i];
-            if (!excludes.Contains(viewname))
-            {
-                CloseView(viewname);
-            }
-        }
-    }
-    public void CloseAllViewDirectly()
-    {
-        for (int i = 0; i < opendViews.Count; i++)
-        {
-            var viewname = opendViews[i];
-            BaseView targetView;
-            if (_Views.TryGetValue(viewname, out targetView))
-            {
-                targetView.CloseDirectly();
-            }
-        }
-    }
-    void M_HideView(string name)
-    {
-        BaseView targetView;
-        if (_Views.TryGetValue(name, out targetView))
-        {
-            targetView.Hide();
-        }
-    }
-
-    public virtual void HideView(string name)
-    {
-        M_HideView(name);
-    }
-
-    public bool HasbindView(string name)
-    {
-        if (BindViews.Contains(name))
-            return true;
-        return false;
+        CloseAllViews(null);
     }
 
     /// <summary>
-    /// mod must not be null, because it is linked back to this presenter. All collections are
-    /// created here, so Init must run before any other member is used.
+    /// Closes every open view except those named in excludes.
     /// </summary>
-    void M_Init(string name, List<string> views, IModel mod, string viewname)
+    public void CloseAllViews(List<string> excludes)
     {
-        _name = name;
-        _Views = new Dictionary<string, BaseView>();
-        opendViews = new List<string>();
-        BindViews = views;
-        defaultView = viewname;
-        model = mod;
-        mod.presenter = this;
-        ViewContexts = new Dictionary<string, string[]>();
-    }
-    public virtual void Init(string name, List<string> views, IModel mod, string viewname = "")
-    {
-        M_Init(name, views, mod, viewname);
-    }
-
-    void M_Resume()
-    {
-        if (!string.IsNullOrEmpty(defaultView))
+        BaseView[] views = _openViews.ToArray();
+        for (int i = 0; i < views.Length; i++)
         {
-            OpenView(defaultView);
+            string viewName = views[i].Name;
+            if (excludes != null && excludes.Contains(viewName))
+            {
+                continue;
+            }
+            CloseView(viewName);
         }
     }
-    public virtual bool Resume()
+
+    /// <summary>
+    /// Destroys every view of every presenter; the next open of a view creates it anew.
+    /// </summary>
+    public void DestroyAllViews()
     {
-        M_Resume();
+        Presenter[] presenters = new Presenter[_presenters.Count];
+        _presenters.Values.CopyTo(presenters, 0);
+        for (int i = 0; i < presenters.Length; i++)
+        {
+            presenters[i].DestroyViews();
+        }
+        _openViews.Clear();
+    }
+
+    public void AddViewOrientation(ViewOritentation vo)
+    {
+        if (!_orientations.Contains(vo))
+        {
+            _orientations.Add(vo);
+        }
+    }
+
+    public void RemoveOrientation(ViewOritentation vo)
+    {
+        _orientations.Remove(vo);
+    }
+
+    /// <summary>
+    /// Follows the screen's orientation, then ticks every presenter.
+    /// </summary>
+    public void UpdateLogic(float deltatime)
+    {
+        ScreenOrientation orientation = ScreenOrientationNow();
+        if (orientation != _orientation)
+        {
+            _orientation = orientation;
+            foreach (Presenter presenter in _presenters.Values)
+            {
+                presenter.OnOrientationChange(orientation);
+            }
+            ViewOritentation[] vos = _orientations.ToArray();
+            for (int i = 0; i < vos.Length; i++)
+            {
+                if (vos[i] != null)
+                {
+                    vos[i].SetOritentation(orientation);
+                }
+            }
+        }
+
+        foreach (Presenter presenter in _presenters.Values)
+        {
+            presenter.UpdateLogic(deltatime);
+        }
+    }
+
+    /// <summary>
+    /// The game knows two layouts: Portrait when the screen is taller than wide, else LandscapeRight.
+    /// </summary>
+    private static ScreenOrientation ScreenOrientationNow()
+    {
+        return Screen.height > Screen.width ? ScreenOrientation.Portrait : ScreenOrientation.LandscapeRight;
+    }
+
+    #region called by Presenter
+
+    public static void BaseViewOpend(BaseView view)
+    {
+        if (!_instance._openViews.Contains(view))
+        {
+            _instance._openViews.Add(view);
+        }
+    }
+
+    public static void BaseViewClosed(BaseView view)
+    {
+        _instance._openViews.Remove(view);
+    }
+
+    /// <summary>
+    /// Which presenters have a view open is not kept: nothing asks for it.
+    /// </summary>
+    public static void UpdateOpenPresenter(string presenterName)
+    {
+    }
+
+    /// <summary>
+    /// Opens are not exclusive: a view closes itself before it opens the next one, so another
+    /// presenter's views are left as they are.
+    /// </summary>
+    public static void CheckOpenView(string presenterName, string viewName)
+    {
+    }
+
+    /// <summary>
+    /// A closed view always leaves its presenter's list of open views.
+    /// </summary>
+    public static bool NeedUpdateCloseStatus(string presenterName)
+    {
         return true;
     }
 
-    /// <summary>
-    /// Destroys every view and starts a fresh dictionary. opendViews is kept so that ResumeViews
-    /// can reopen the same names, and the model's data is cleared.
-    /// </summary>
-    void M_Pause()
+    public static void NoViewOpened(string presenterName)
     {
-        foreach (var view in _Views)
-        {
-            view.Value.Destroy();
-        }
-        _Views = new Dictionary<string, BaseView>();
-        if (model != null)
-        {
-            model.Clear();
-        }
-    }
-    public virtual bool Pause()
-    {
-        M_Pause();
-        return true;
     }
 
-    void M_Close()
-    {
-
-    }
-    public virtual bool Close()
-    {
-        M_Close();
-        return true;
-
-    }
-
-    void M_UpdateLogic(float deltatime)
-    {
-        foreach (var j in _Views)
-        {
-            // Only views whose panel has loaded and that are not hidden receive the frame update.
-            if (j.Value != null && j.Value.Loaded && !j.Value.IsHide)
-            {
-                j.Value.UpdateView(deltatime);
-            }
-
-        }
-    }
-
-    public virtual void UpdateLogic(float deltatime)
-    {
-        M_UpdateLogic(deltatime);
-
-    }
-
-
-    public BaseView GetView(string viewName)
-    {
-        BaseView targetView = null;
-        _Views.TryGetValue(viewName, out targetView);
-        return targetView;
-    }
-
-    /// <summary>
-    /// Replaces the model with a fresh one of the same name, links it to this presenter and
-    /// registers its network messages again.
-    /// </summary>
-    public void Clear()
-    {
-        if (model != null)
-        {
-            model = FrameworkFactory.GetModel(model.Name);
-            model.presenter = this;
-            model.RegistNetMessage();
-        }
-    }
-
-    public virtual void DestroyView(string name)
-    {
-        BaseView targetView = null;
-        if (_Views.TryGetValue(name, out targetView))
-        {
-            targetView.Destroy();
-            _Views.Remove(name);
-        }
-    }
-
-    public virtual void DestroyViews()
-    {
-        foreach (var item in _Views.Values)
-        {
-            item.Destroy();
-        }
-        _Views.Clear();
-    }
-
-    public UnityEngine.Texture GaussTexture;
-
-    public abstract bool Open();
-
+    #endregion
 }
