@@ -239,7 +239,7 @@ public class AssetBundleLoader
     public string[] GetAllAssetsName()
     {
         if (_ab != null)
-            return _ab.GetAllAssetNames() as string[];
+            return _ab.GetAllAssetNames();
         return null;
     }
 
@@ -390,7 +390,7 @@ public class AssetBundleLoader
         AssetItem _item;
         if (TryGetAssetItem(assetName, out _item))
         {
-            func((_item as Component).gameObject);
+            func(_item.gameObject);
         }
         else
             func(null);

@@ -183,7 +183,7 @@ public class Effect
                 Type procesortType = null;
                 if (ActionProcessors.TryGetValue(frame_data.action, out procesortType))
                 {
-                    var frame = Activator.CreateInstance(procesortType as Type) as action_processor;
+                    var frame = Activator.CreateInstance(procesortType) as action_processor;
                     frames.Add(frame);
                     frame.init(this, frame_data);
                     frame.begin();
@@ -228,7 +228,7 @@ public class Effect
                 {
                     // Every looping action other than the loop itself is registered with it, so
                     // the loop continues while any of them is still alive.
-                    if ((frames[i] as action_processor) != loopProces &&frames[i].frame.loop )
+                    if (frames[i] != loopProces &&frames[i].frame.loop )
                     {                   
                         loopProces.allAction.Add(frames[i]);
                     }

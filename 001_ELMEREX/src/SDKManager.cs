@@ -160,7 +160,7 @@ public class SDKManager : MonoBehaviour
         // before entering the main scene.
         if(userModel != null && userModel.userInfo != null)
         {
-            ThinkingGameInterface.Instance.LoginOut((int)userModel.GetUserId(), (int)userModel.userInfo.lv.Value, duration);
+            ThinkingGameInterface.Instance.LoginOut(userModel.GetUserId(), userModel.userInfo.lv.Value, duration);
 
         }
 

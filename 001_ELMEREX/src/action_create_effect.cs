@@ -322,7 +322,7 @@ public class action_create_effect : action_processor
 
                     if (data.formatName)
                     {
-                        g_value[0].resourceId = (int)FireType._instance.list_tower[FireType._instance.index].id;
+                        g_value[0].resourceId = FireType._instance.list_tower[FireType._instance.index].id;
                     }
 
                 }
@@ -389,7 +389,7 @@ public class action_create_effect : action_processor
 
                     if (data.formatName)
                     {
-                        g_value[0].resourceId = (int)FireType._instance.list_tower[FireType._instance.index].id;
+                        g_value[0].resourceId = FireType._instance.list_tower[FireType._instance.index].id;
                     }
                 }
                 break;
@@ -494,7 +494,7 @@ public class action_create_effect : action_processor
                         }
                         if (_st[i].go != null)
                         {
-                            GameObject go = (GameObject)_st[i].go;
+                            GameObject go = _st[i].go;
                             value.position = go.transform.position;
                             value.rotation = go.transform.rotation;
 
@@ -613,14 +613,14 @@ public class action_create_effect : action_processor
                     g_value[0].rotation = FireType._instance.tower.transform.rotation;
                     if (data.formatName)
                     {
-                        g_value[0].resourceId = (int)FireType._instance.list_tower[FireType._instance.index].id;
+                        g_value[0].resourceId = FireType._instance.list_tower[FireType._instance.index].id;
                     }
 
                     g_value[1].position = FireType._instance.targetTower.transform.position;
                     g_value[1].rotation = FireType._instance.targetTower.transform.rotation;
                     if (data.formatName)
                     {
-                        g_value[1].resourceId = (int)FireType._instance.list_tower[FireType._instance.index].id;
+                        g_value[1].resourceId = FireType._instance.list_tower[FireType._instance.index].id;
                     }
                 }
                 break;
@@ -663,7 +663,7 @@ public class action_create_effect : action_processor
                     g_value[0].rotation = FireType._instance.tower.transform.rotation;
                     if (data.formatName)
                     {
-                        g_value[0].resourceId = (int)FireType._instance.list_tower[FireType._instance.index].id;
+                        g_value[0].resourceId = FireType._instance.list_tower[FireType._instance.index].id;
                     }
                 }
                 break;
@@ -718,7 +718,7 @@ public class action_create_effect : action_processor
                     g_value[0].rotation = FireType._instance.targetTower.transform.rotation;
                     if (data.formatName)
                     {
-                        g_value[0].resourceId = (int)FireType._instance.list_tower[FireType._instance.index].id;
+                        g_value[0].resourceId = FireType._instance.list_tower[FireType._instance.index].id;
                     }
                 }
                 break;

@@ -123,7 +123,7 @@ namespace ELMEREX
             pbFightCmd cmd = data.fight_cmd;
             int userId = cmd.user_id.Value;
             BattleBase battleBase = BattleManager.Instance.CurrentBattle;
-            Player owner = (Player)battleBase.GetPlayer(userId);
+            Player owner = battleBase.GetPlayer(userId);
             owner.SetTowerState(TowerState.Attack);
 
             // 破甲攻击先播放子弹轨迹，再更新数据

@@ -25,7 +25,7 @@ namespace ELMEREX
             {
                 CurrentBattle.OnDestroy();
             }
-            CurrentBattle = BattleBase.Create<T>() as BattleBase;
+            CurrentBattle = BattleBase.Create<T>();
             return CurrentBattle as T;
         }
 

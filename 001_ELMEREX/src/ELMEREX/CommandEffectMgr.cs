@@ -34,7 +34,7 @@ namespace ELMEREX
             }
 
             FightPresent presenter = PresenterMgr.Instance.GetPresenter<FightPresent>("fight");
-            FightModel model = presenter.GetModel() as FightModel;
+            FightModel model = presenter.GetModel();
             for (int i = 0; i < addEntity.Count; i++)
             {
                 model.OnChange(addEntity[i]);
@@ -46,7 +46,7 @@ namespace ELMEREX
         public override void Exec(pbFightEffect data)
         {
             FightPresent presenter = PresenterMgr.Instance.GetPresenter<FightPresent>("fight");
-            FightModel model = presenter.GetModel() as FightModel;
+            FightModel model = presenter.GetModel();
             model.OnChange(data);
             isFinish = true;
         }
@@ -78,7 +78,7 @@ namespace ELMEREX
             if (OppPlayer != null)
                 allObjRotation = GetObjectRotation(OppPlayer);
             FightPresent presenter = PresenterMgr.Instance.GetPresenter<FightPresent>("fight");
-            FightModel model = presenter.GetModel() as FightModel;
+            FightModel model = presenter.GetModel();
             model.OnChange(data);
             if (shieldEffName == null)
             {

@@ -31,10 +31,10 @@ namespace ELMEREX
         {
             base.OnEnter(fsm);
             fsm.Owner.IsFastInit = true;
-            Presenter mainPresenter = PresenterMgr.Instance.GetPresenter("main") as Presenter;
+            Presenter mainPresenter = PresenterMgr.Instance.GetPresenter("main");
             mainPresenter.CloseView("main");
 
-            RoomPresent presenter = PresenterMgr.Instance.GetPresenter<RoomPresent>("room") as RoomPresent;
+            RoomPresent presenter = PresenterMgr.Instance.GetPresenter<RoomPresent>("room");
             presenter.CloseAllView();
 
             FightPresent FPresenter = PresenterMgr.Instance.GetPresenter("fight") as FightPresent;

@@ -204,7 +204,7 @@ namespace ELMEREX
         /// </summary>
         public static EffectBase ExecuteEffect(FightEffType type, params object[] objs){
     		EffectBase effect = null;
-    		switch ((FightEffType)type){
+    		switch (type){
     			case FightEffType.PassiveSkill:
     				effect = new PassiveSkillEffect(null);
     				break;

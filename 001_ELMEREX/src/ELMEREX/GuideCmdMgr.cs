@@ -210,7 +210,7 @@ namespace ELMEREX
                     if (Data.FightSteps[cid[_index]].wait_time > 0)
                     {
                         // wait_time is in tenths of a second. For example, 15 gives a 1.5 s delay.
-                        float time = (float)Data.FightSteps[cid[_index]].wait_time / 10f;
+                        float time = Data.FightSteps[cid[_index]].wait_time / 10f;
                         TimeManager.Instance.GetTimer("GuideStep").RegistCallBack(time, 1, ExecuteGuideStep, tempRuleInfo, true);
                     }
                     else
@@ -232,7 +232,7 @@ namespace ELMEREX
                 pbRubikCube tempRuleInfo = Serializer.DeepClone(rubikCube);
                 if (Data.FightSteps[cmds[_index]].wait_time > 0)
                 {
-                    float time = (float)Data.FightSteps[cmds[_index]].wait_time / 10f;
+                    float time = Data.FightSteps[cmds[_index]].wait_time / 10f;
                     TimeManager.Instance.GetTimer("GuideStep").RegistCallBack(time, 1, ExecuteGuideStep, tempRuleInfo, true);
                 }
                 else

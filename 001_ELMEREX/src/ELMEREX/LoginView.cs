@@ -40,7 +40,7 @@ namespace ELMEREX
             _lastInput = _account.text;
 
             EventTriggerListener.Get(root.objs[3]).onClick += SetIPClick;
-            GameObject inputIp = this.UIRoot.objs[4].transform.Find("Button").gameObject as GameObject;
+            GameObject inputIp = this.UIRoot.objs[4].transform.Find("Button").gameObject;
             EventTriggerListener.Get(inputIp).onClick += (SaveIP);
 
             this.UIRoot.objs[3].SetActive(false);
@@ -80,7 +80,7 @@ namespace ELMEREX
 
         void SaveIP(GameObject g)
         {
-            InputField input=  this.UIRoot.objs[4].GetComponentInChildren<InputField>() as InputField;
+            InputField input=  this.UIRoot.objs[4].GetComponentInChildren<InputField>();
             PlayerPrefs.SetString("IPConfig", input.text );
             this.UIRoot.objs[5].SetActive(false);
         }

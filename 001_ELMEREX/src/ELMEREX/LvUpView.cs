@@ -117,13 +117,13 @@ namespace ELMEREX
             // again.
             SoundMgr.Instance.PlaySoundEffect(30014);
             //需要清楚人物的升级信息。
-            MainPresent main_present=(MainPresent)PresenterMgr.Instance.GetPresenter<MainPresent>("main");
+            MainPresent main_present=PresenterMgr.Instance.GetPresenter<MainPresent>("main");
             main_present.lastLv = 0;
         }
         void ClickSureBtn(GameObject go)
         {
             Close();
-            MainPresent main_present=PresenterMgr.Instance.GetPresenter<MainPresent>("main") as MainPresent;
+            MainPresent main_present=PresenterMgr.Instance.GetPresenter<MainPresent>("main");
             MainView main_view = main_present.GetView("main") as MainView;
             if(main_view==null)
             {

@@ -144,7 +144,7 @@ namespace ELMEREX
             contentRoot.allItemChildren[0].textList[0].text = mail.title;
             contentRoot.allItemChildren[0].textList[1].text = mail.content;
 
-            ContentSizeFitter sizeFitter = contentRoot.allItemChildren[0].textList[1].GetComponent<ContentSizeFitter>() as ContentSizeFitter;
+            ContentSizeFitter sizeFitter = contentRoot.allItemChildren[0].textList[1].GetComponent<ContentSizeFitter>();
              // Text height is laid out first so the container below can copy the new height of the
              // text.
              sizeFitter.SetLayoutVertical();
@@ -405,7 +405,7 @@ namespace ELMEREX
             // The timestamp is counted in seconds from 1970-01-01 08:00, so 0 shows as
             // "1970-01-01" and "08:00:00".
             System.DateTime startTime = new System.DateTime(1970, 1, 1, 8, 0, 0, 0);
-            System.DateTime nowTime = startTime.AddSeconds((double)pb.send_timestamp.GetValueOrDefault());
+            System.DateTime nowTime = startTime.AddSeconds(pb.send_timestamp.GetValueOrDefault());
 
             ic.textList[2].text = nowTime.Year + "-" + string.Format("{0:D2}", nowTime.Month) + "-" + string.Format("{0:D2}", nowTime.Day);
             ic.textList[1].text = string.Format("{0:D2}", nowTime.Hour) + ":" + string.Format("{0:D2}", nowTime.Minute) + ":" + string.Format("{0:D2}", nowTime.Second);

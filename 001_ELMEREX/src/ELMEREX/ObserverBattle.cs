@@ -45,7 +45,7 @@ namespace ELMEREX
                 new FinishState(),
                 new FastInitState()
             };
-            _fsm = FsmManager.Instance.CreateFsm<BattleBase>("ObserverBattle", this, states) as Fsm<BattleBase>;
+            _fsm = FsmManager.Instance.CreateFsm<BattleBase>("ObserverBattle", this, states);
             var fp = PresenterMgr.Instance.GetPresenter(FormType.Fight) as FightPresent;
             // Normal entry runs the full preload; Insert joins a battle already in progress
             // through FastInit. Any other mode leaves the state machine unstarted.

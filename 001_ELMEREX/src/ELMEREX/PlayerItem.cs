@@ -605,7 +605,7 @@ namespace ELMEREX
             }
             else
             {
-                var cp = Data.Props[(int)itemId];
+                var cp = Data.Props[itemId];
                 this.Bubble.imgList[0].overrideSprite = ResourceManager.Instance.LoadSprite("ui/fight", cp.think_icon);
             }
         }
@@ -718,7 +718,7 @@ namespace ELMEREX
             
             if(this._lastHP != this._role.hp)
             {
-                int hpCha = (int)this._role.hp - (int)this._lastHP;
+                int hpCha = (int)this._role.hp - this._lastHP;
                 // Only HP losses smaller than 5 get a pop-up. Example: 6 to 3 pops -3, while a
                 // drop of 5 or more shows nothing. Every gain pops.
                 if (hpCha < 0)
@@ -748,7 +748,7 @@ namespace ELMEREX
             if(this._lastSheild != this._role.shield.GetValueOrDefault())
             {
                 // The shield pop-up shows the signed change. Example: 4 to 1 plays -3.
-                int num = (int)this._role.shield - (int)this._lastSheild;
+                int num = (int)this._role.shield - this._lastSheild;
                 var root = this._view.root as FightRoot;
                 var item = GameObject.Instantiate<NumEff>(root.Num[2]);
                 item.transform.SetParent(root.Num[2].transform.parent, false);

@@ -42,7 +42,7 @@ namespace ELMEREX
 
             // The solo battle has no transition or fast-init state, so it always starts in
             // Preload.
-            _fsm = FsmManager.Instance.CreateFsm("PveBattle", this as BattleBase, allState);
+            _fsm = FsmManager.Instance.CreateFsm("PveBattle", this, allState);
             _fsm.Start("Preload");
         }
 

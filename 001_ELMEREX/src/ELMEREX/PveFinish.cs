@@ -79,7 +79,7 @@ namespace ELMEREX
 
             // 刷新关卡
             MainPresent mp = PresenterMgr.Instance.GetPresenter<MainPresent>("main");
-            mp.pveLevel = (int)Data.CurrLevelInitData.id;
+            mp.pveLevel = Data.CurrLevelInitData.id;
         }
     }
 }

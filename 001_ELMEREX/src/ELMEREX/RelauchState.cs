@@ -44,7 +44,7 @@ namespace ELMEREX
 
             //清空登陆信息和关卡信息
             var loginPst = PresenterMgr.Instance.GetPresenter<LoginPresent>("login");
-            LoginModel m = (LoginModel)loginPst.GetModel();
+            LoginModel m = loginPst.GetModel();
             m.LoginFlag = false;
 
             PresenterMgr.Instance.CloseView("newplayerguide");

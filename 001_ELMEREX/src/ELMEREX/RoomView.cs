@@ -32,8 +32,8 @@ namespace ELMEREX
                 {
                     return _pModel;
                 }
-                PrefabPresent pre = PresenterMgr.Instance.GetPresenter<PrefabPresent>("prefab") as PrefabPresent;
-                _pModel = pre.GetModel() as PrefabModel;
+                PrefabPresent pre = PresenterMgr.Instance.GetPresenter<PrefabPresent>("prefab");
+                _pModel = pre.GetModel();
                 return _pModel;
             }
         }
@@ -116,7 +116,7 @@ namespace ELMEREX
                 _filter = new FilterHelper();
             }
             UserPresent up = PresenterMgr.Instance.GetPresenter<UserPresent>("user");
-            UserModel um = up.GetModel() as UserModel;
+            UserModel um = up.GetModel();
             pbRoomChat rm = new pbRoomChat();
             rm.msg = _filter.Detect(_root.ChatInput.text);
             rm.user_id = um.userInfo.id;
@@ -161,7 +161,7 @@ namespace ELMEREX
             _time++;
 
             UserPresent up = PresenterMgr.Instance.GetPresenter<UserPresent>("user");
-            UserModel um = up.GetModel() as UserModel;
+            UserModel um = up.GetModel();
             pbRoomChat rm = new pbRoomChat();
             rm.msg = string.Format("<color=#837575FF>【系统】游戏将在<color=#D24311FF>{0}</color>秒后启动</color>", 3 - _time);
             // user_id -1 marks this as a system chat line instead of a player message.
@@ -307,7 +307,7 @@ namespace ELMEREX
 
 
                         UserPresent up = PresenterMgr.Instance.GetPresenter<UserPresent>("user");
-                        UserModel um = up.GetModel() as UserModel;
+                        UserModel um = up.GetModel();
                         pbRoomChat rm = new pbRoomChat();
                         rm.msg = string.Format("<color=#837575FF>【系统】游戏将在<color=#D24311FF>{0}</color>秒后启动</color>", 3);
                         rm.user_id = -1;
@@ -607,7 +607,7 @@ namespace ELMEREX
             _root.RuleSettingSelectWin.Monos[0].transform.localPosition = v3;
 
             PrefabPresent p = PresenterMgr.Instance.GetPresenter<PrefabPresent>("prefab");
-            PrefabModel pm = p.GetModel() as PrefabModel;
+            PrefabModel pm = p.GetModel();
             pbFightSetting fs = pm.GetFightSetting();
             List<int> list = new List<int>();
             // Entry 0 has no config row, so it takes the else branch below and becomes the
@@ -1006,7 +1006,7 @@ namespace ELMEREX
         void OnBuyPrefab(GameObject g)
         {
             PrefabPresent pp = PresenterMgr.Instance.GetPresenter<PrefabPresent>("prefab");
-            PrefabModel pm = pp.GetModel() as PrefabModel;
+            PrefabModel pm = pp.GetModel();
         }
 
         /// <summary>
@@ -1140,7 +1140,7 @@ namespace ELMEREX
             }
 
             UserPresent up = PresenterMgr.Instance.GetPresenter<UserPresent>("user");
-            UserModel um = up.GetModel() as UserModel;
+            UserModel um = up.GetModel();
             bool isHost = _model.IsHost(um.userInfo.id);
             for (int i = 0; i < _model.Room.match_role_change.update_list.Count; i++)
             {
@@ -1359,7 +1359,7 @@ namespace ELMEREX
         void Init()
         {
             FriendPresent fp = PresenterMgr.Instance.GetPresenter<FriendPresent>("friend");
-            _fm = fp.GetModel() as FriendModel;
+            _fm = fp.GetModel();
 
 
 
@@ -1412,7 +1412,7 @@ namespace ELMEREX
         {
             _root.allItemChildren[3].children[0].gameObject.SetActive(false);
             FriendPresent fp = PresenterMgr.Instance.GetPresenter<FriendPresent>("friend");
-            FriendModel fm = fp.GetModel() as FriendModel;
+            FriendModel fm = fp.GetModel();
             for (int i = 0; i < _present.Friends.Count; i++)
             {
                 _present.Friends[i].Dispose();
@@ -1448,7 +1448,7 @@ namespace ELMEREX
             _present.SelectType = 0;
 
             PrefabPresent p = PresenterMgr.Instance.GetPresenter<PrefabPresent>("prefab");
-            PrefabModel pm = p.GetModel() as PrefabModel;
+            PrefabModel pm = p.GetModel();
             pbFightSetting fs = pm.GetFightSetting();
             _present.Ids = new List<int>(p.HasHero);
             _present.SortHero();
@@ -1469,7 +1469,7 @@ namespace ELMEREX
             _root.SelectWin.transform.position = _selected.transform.position;
 
             PrefabPresent p = PresenterMgr.Instance.GetPresenter<PrefabPresent>("prefab");
-            PrefabModel pm = p.GetModel() as PrefabModel;
+            PrefabModel pm = p.GetModel();
             pbFightSetting fs = pm.GetFightSetting();
             _present.Ids = new List<int>(fs.tower_list);
             _present.SortTower();
@@ -1493,7 +1493,7 @@ namespace ELMEREX
             _root.Pointer.anchoredPosition = new Vector2(10, 0);
 
             PrefabPresent p = PresenterMgr.Instance.GetPresenter<PrefabPresent>("prefab");
-            PrefabModel pm = p.GetModel() as PrefabModel;
+            PrefabModel pm = p.GetModel();
             pbFightSetting fs = pm.GetFightSetting();
             _present.Ids = new List<int>(fs.dice_list);
             _present.SortDice();
@@ -1511,7 +1511,7 @@ namespace ELMEREX
             ItemChildren item = _root.ItemSelectWin.GetComponent<ItemChildren>();
 
             PrefabPresent p = PresenterMgr.Instance.GetPresenter<PrefabPresent>("prefab");
-            PrefabModel pm = p.GetModel() as PrefabModel;
+            PrefabModel pm = p.GetModel();
             pbFightSetting fs = pm.GetFightSetting();
 
             // Fills one slot per goods entry. A goods_id missing from Data.Props throws

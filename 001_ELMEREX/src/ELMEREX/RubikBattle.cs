@@ -44,7 +44,7 @@ namespace ELMEREX
                 new FastInitState(),
             };
 
-            _fsm = FsmManager.Instance.CreateFsm("RubikBattle", this as BattleBase, allState);
+            _fsm = FsmManager.Instance.CreateFsm("RubikBattle", this, allState);
             var presenter = PresenterMgr.Instance.GetPresenter("fight") as FightPresent;
             // The enter mode picks the starting state: Normal goes through Preload, Insert goes to
             // FastInit. Any other mode never starts the machine.

@@ -211,7 +211,7 @@ namespace ELMEREX
                     if (BattleManager.Instance.CurrentBattle != null)
                     {
                         FightPresent fp = PresenterMgr.Instance.GetPresenter<FightPresent>("fight");
-                        FightModel fm = fp.GetModel() as FightModel;
+                        FightModel fm = fp.GetModel();
                         if (fm.ResultList != null)
                         {
                             FinishPresent p = PresenterMgr.Instance.GetPresenter<FinishPresent>("finish");

@@ -61,7 +61,7 @@ namespace ELMEREX
             };
             // The machine starts in "Preload"; the state names used by Start must match the names
             // the T*State classes register.
-            _fsm = (Fsm<BattleBase>)(FsmManager.Instance.CreateFsm("TestBattle", (BattleBase)this, states));
+            _fsm = FsmManager.Instance.CreateFsm("TestBattle", this, states);
             _fsm.Start("Preload");
         }
 
@@ -156,7 +156,7 @@ namespace ELMEREX
 
             if (_fsm != null)
             {
-                FsmManager.Instance.DestroyFsm((Fsm<BattleBase>)_fsm);
+                FsmManager.Instance.DestroyFsm(_fsm);
             }
 
 

@@ -328,7 +328,7 @@ namespace ELMEREX
             face = layer.GetFace(triggerPlayer.FaceId);
             targetIndex = triggerPlayer.FaceId;
 
-            GameObject obj = face.GetEventGO((int) first.args[0]);
+            GameObject obj = face.GetEventGO(first.args[0]);
             propId = first.args[0];
 
             string effect = Data.Event_props[first.args[0]].trigger_effect;
@@ -534,7 +534,7 @@ namespace ELMEREX
             {
                 if (!string.IsNullOrEmpty(target.trigger_animate))
                 {
-                    face.GetEventGO((int) data.args[0]).GetComponentInChildren<Animator>().Play(target.trigger_animate);
+                    face.GetEventGO(data.args[0]).GetComponentInChildren<Animator>().Play(target.trigger_animate);
                     face.TriggerEventItem(false);
                 }
                 else
