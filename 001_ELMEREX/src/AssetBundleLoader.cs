@@ -496,7 +496,7 @@ public class AssetBundleLoader
         {
             if (!_loadedAssets.ContainsKey(assetName))
             {
-                ResourceManager.Instance.DEEEE();
+                ResourceManager.Instance.CheckLoaderPaths();
                 return false;
             }
             GameObject _loadGo = _loadedAssets[assetName] as GameObject;

@@ -118,7 +118,7 @@ public class ResourceManager : MonoBehaviour
         return loader;
     }
 
-    public void DEEEE()
+    public void CheckLoaderPaths()
     {
         foreach (var item in _LoaderDic)
         {

@@ -196,12 +196,12 @@ namespace ELMEREX
                 var item = fightEffectCmd.effect_list.list[i];
                 if(item.type == (int)FightEffType.CreateEventProp)
                 {
-                    var ssssss = HandleCmd(fightEffectCmd.effect_list.list[i], new object[] { fightEffectCmd });
+                    var eventPropEffect = HandleCmd(fightEffectCmd.effect_list.list[i], new object[] { fightEffectCmd });
                     time += 0.2f; 
-                    (ssssss as CreateEventProp).startTime = time;
-                    ssssss.IsStart = true;
+                    (eventPropEffect as CreateEventProp).startTime = time;
+                    eventPropEffect.IsStart = true;
                     
-                    allEffect.Add(ssssss);
+                    allEffect.Add(eventPropEffect);
                     fightEffectCmd.effect_list.list.RemoveAt(i);
                 }
                 else
