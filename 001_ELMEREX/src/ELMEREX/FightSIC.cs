@@ -74,7 +74,7 @@ namespace ELMEREX
                 {
                     return;
                 }
-                FightCmdMgr.Instance.ExecuteCommand(16, ConsumePropDefine.Player, _id);
+                FightCmdMgr.Instance.ExecuteCommand(FightCommand.SelectConsumeProp, ConsumePropDefine.Player, _id);
             }
             if (_pres.SelectType == 1)
             {
@@ -83,7 +83,7 @@ namespace ELMEREX
                 {
                     return;
                 }
-                FightCmdMgr.Instance.ExecuteCommand(16, ConsumePropDefine.Tower, _id);
+                FightCmdMgr.Instance.ExecuteCommand(FightCommand.SelectConsumeProp, ConsumePropDefine.Tower, _id);
             }
         }
     }

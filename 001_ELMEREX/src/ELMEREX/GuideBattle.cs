@@ -185,13 +185,13 @@ namespace ELMEREX
             switch ((PropType)_selectedId)
             {
                 case PropType.Attack:
-                    FightCmdMgr.Instance.ExecuteCommand(2, new object[] {cube });
+                    FightCmdMgr.Instance.ExecuteCommand(FightCommandType.Attack, new object[] {cube });
                     break;
                 case PropType.Sheild:
-                    FightCmdMgr.Instance.ExecuteCommand(4, new object[] { cube });
+                    FightCmdMgr.Instance.ExecuteCommand(FightCommandType.Sheild, new object[] { cube });
                     break;
                 case PropType.Heal:
-                    FightCmdMgr.Instance.ExecuteCommand(3, new object[] { cube });
+                    FightCmdMgr.Instance.ExecuteCommand(FightCommandType.Heal, new object[] { cube });
                     break;
                 case PropType.Rotation:
                     break;

@@ -273,7 +273,7 @@ namespace ELMEREX
             _battle.OnSelectedItem(item.ID);
             // Sends command 11 with the item id. UpdateBubble then uses the positive id, which for
             // an attack item puts the tower into Attack_prepare.
-            FightCmdMgr.Instance.ExecuteCommand(11, item.ID);
+            FightCmdMgr.Instance.ExecuteCommand(FightCommand.OnSendItemOver, item.ID);
             UpdateBubble(_battle.LocalPlayer.RoleData.user_id, item.ID);
             _selectItemId = item.ID;
         }

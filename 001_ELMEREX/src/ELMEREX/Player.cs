@@ -893,28 +893,28 @@ namespace ELMEREX
                 {
                     if (((this._battle.TM != null) && (this._battle.TM.GameStage != GameStage.StagePrefinish)) && this.IsLocal)
                     {
-                        FightCmdMgr.Instance.ExecuteCommand(11, new object[] { 100022 });
+                        FightCmdMgr.Instance.ExecuteCommand(FightCommand.OnSendItemOver, new object[] { 100022 });
                     }
                 }
                 else if (BattleManager.battleType == BattleType.Dungeon)
                 {
                     if (((this._battle.TM != null) && (this._battle.TM.GameStage != GameStage.StagePrefinish)) && this.IsLocal)
                     {
-                        FightCmdMgr.Instance.ExecuteCommand(11, new object[] { 100022 });
+                        FightCmdMgr.Instance.ExecuteCommand(FightCommand.OnSendItemOver, new object[] { 100022 });
                     }
                 }
                 else if (BattleManager.battleType == BattleType.Guide)
                 {
                     if (((this._battle.TM != null) && (this._battle.TM.GameStage != GameStage.StagePrefinish)) && this.IsLocal)
                     {
-                        FightCmdMgr.Instance.ExecuteCommand(11, new object[] { 100022 });
+                        FightCmdMgr.Instance.ExecuteCommand(FightCommand.OnSendItemOver, new object[] { 100022 });
                     }
                 }
                 else if (BattleManager.battleType == BattleType.Pve)
                 {
                     if (((this._battle.TM != null) && (this._battle.TM.GameStage != GameStage.StagePrefinish)) && this.IsLocal)
                     {
-                        FightCmdMgr.Instance.ExecuteCommand(11, new object[] { 100022 });
+                        FightCmdMgr.Instance.ExecuteCommand(FightCommand.OnSendItemOver, new object[] { 100022 });
                     }
                 }
                 else if (BattleManager.battleType == BattleType.Observer)

@@ -77,7 +77,7 @@ namespace ELMEREX
                 Close();
             }
 
-            FightCmdMgr.Instance.ExecuteCommand(12);
+            FightCmdMgr.Instance.ExecuteCommand(FightCmdDefine.Surrender);
             Data.SaveGameSetting();
             Close();
         }
