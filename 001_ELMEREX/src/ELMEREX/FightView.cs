@@ -379,7 +379,7 @@ namespace ELMEREX
                 // on every later gain. Dropping below the cost resets it.
                 if (!_isFul)
                 {
-                    SoundMgr.Instance.PlaySoundEffect(30010);
+                    SoundMgr.Instance.PlaySoundEffect((int)SoundEffectId.Skill_Charge_Full);
                     _isFul = true;
                 }
 
@@ -444,7 +444,7 @@ namespace ELMEREX
 
                 if (!_isFul)
                 {
-                    SoundMgr.Instance.PlaySoundEffect(30010);
+                    SoundMgr.Instance.PlaySoundEffect((int)SoundEffectId.Skill_Charge_Full);
                     _isFul = true;
                 }
 
@@ -523,7 +523,7 @@ namespace ELMEREX
 
                 if (!_isFul)
                 {
-                    SoundMgr.Instance.PlaySoundEffect(30010);
+                    SoundMgr.Instance.PlaySoundEffect((int)SoundEffectId.Skill_Charge_Full);
                     _isFul = true;
                 }
 
@@ -893,7 +893,7 @@ namespace ELMEREX
         public void PlayRollAnim(pbRubikCube data)
         {
             UpdateComsumeProp();
-            SoundMgr.Instance.PlaySoundEffect(60001);
+            SoundMgr.Instance.PlaySoundEffect((int)SoundEffectId.Roll);
             _root.Mask.SetActive(true);
             // point is read but not used below.
             int point = data.fight_cmd.point[0];
@@ -1914,7 +1914,7 @@ namespace ELMEREX
 
                     _root.BigTurnCount.SetNum(_model.RubikCube.round.GetValueOrDefault());
 
-                    SoundMgr.Instance.PlaySoundEffect(30005);
+                    SoundMgr.Instance.PlaySoundEffect((int)SoundEffectId.Turn_Notice);
 
                     InitEvents();
 
@@ -2183,7 +2183,7 @@ namespace ELMEREX
                         // remaining time on each tick.
                         if (terTime == 0)
                         {
-                            SoundMgr.Instance.PlaySoundEffect(30002);
+                            SoundMgr.Instance.PlaySoundEffect((int)SoundEffectId.Redlight);
                         }
                         else if (terTime == 5)
                         {
@@ -2255,7 +2255,7 @@ namespace ELMEREX
                     if (player != null && !fp.HasOpenView())
                     {
                         player.DoCoundownEff();
-                        SoundMgr.Instance.PlaySoundEffect(30001);
+                        SoundMgr.Instance.PlaySoundEffect((int)SoundEffectId.Count_Down);
                     }
                 }
             }

@@ -356,7 +356,7 @@ public class ObserverFightView : BaseView
             // below the threshold clears it, so the sound plays again on the next crossing.
             if (!_isFul)
             {
-                SoundMgr.Instance.PlaySoundEffect(30010);
+                SoundMgr.Instance.PlaySoundEffect((int)SoundEffectId.Skill_Charge_Full);
                 _isFul = true;
             }
 
@@ -419,7 +419,7 @@ public class ObserverFightView : BaseView
             }
             if (!_isFul)
             {
-                SoundMgr.Instance.PlaySoundEffect(30010);
+                SoundMgr.Instance.PlaySoundEffect((int)SoundEffectId.Skill_Charge_Full);
                 _isFul = true;
             }
 
@@ -494,7 +494,7 @@ public class ObserverFightView : BaseView
             }
             if (!_isFul)
             {
-                SoundMgr.Instance.PlaySoundEffect(30010);
+                SoundMgr.Instance.PlaySoundEffect((int)SoundEffectId.Skill_Charge_Full);
                 _isFul = true;
             }
 
@@ -764,7 +764,7 @@ public class ObserverFightView : BaseView
 
     public void PlayRollAnim(pbRubikCube data)
     {
-        SoundMgr.Instance.PlaySoundEffect(60001);
+        SoundMgr.Instance.PlaySoundEffect((int)SoundEffectId.Roll);
         _root.Mask.SetActive(true);
         // The first point is read up front, which requires point to have at least one entry.
         int p = data.fight_cmd.point[0];
@@ -1252,7 +1252,7 @@ public class ObserverFightView : BaseView
                         _root.BigTurn.SetActive(true);
                     }
                     _root.BigTurnCount.SetNum(_model.RubikCube.round ?? 0);
-                    SoundMgr.Instance.PlaySoundEffect(30005);
+                    SoundMgr.Instance.PlaySoundEffect((int)SoundEffectId.Turn_Notice);
                 }
 
                 // Event items are rebuilt each round. Old items are cleared by their AutoDestroy
@@ -1507,7 +1507,7 @@ public class ObserverFightView : BaseView
                     }
                     if (curtime2 == 0)
                     {
-                        SoundMgr.Instance.PlaySoundEffect(30002);
+                        SoundMgr.Instance.PlaySoundEffect((int)SoundEffectId.Redlight);
                     }
                     else if (curtime2 == 5)
                     {
@@ -1548,7 +1548,7 @@ public class ObserverFightView : BaseView
                 if (p != null && !fp.HasOpenView())
                 {
                     p.DoCoundownEff();
-                    SoundMgr.Instance.PlaySoundEffect(30001);
+                    SoundMgr.Instance.PlaySoundEffect((int)SoundEffectId.Count_Down);
                 }
             }
         }
