@@ -1387,11 +1387,11 @@ namespace ELMEREX
             int numDice = 0;
             for (int i = 0; i < player.consume_prop_list.Count; i++)
             {
-                if (player.consume_prop_list[i].id == 500001 && player.consume_prop_list[i].id.HasValue)
+                if (player.consume_prop_list[i].id == ConsumePropDefine.Time && player.consume_prop_list[i].id.HasValue)
                 {
                     numTime = player.consume_prop_list[i].num.GetValueOrDefault();
                 }
-                if (player.consume_prop_list[i].id == 500002 && player.consume_prop_list[i].id.HasValue)
+                if (player.consume_prop_list[i].id == ConsumePropDefine.Dice && player.consume_prop_list[i].id.HasValue)
                 {
                     numDice = player.consume_prop_list[i].num.GetValueOrDefault();
                 }
@@ -1415,12 +1415,12 @@ namespace ELMEREX
             pbConsumeProp dice = null;
             for (int i = 0; i < player.consume_prop_list.Count; i++)
             {
-                if (player.consume_prop_list[i].id == 500001 && player.consume_prop_list[i].id.HasValue)
+                if (player.consume_prop_list[i].id == ConsumePropDefine.Time && player.consume_prop_list[i].id.HasValue)
                 {
                     time = player.consume_prop_list[i];
                 }
 
-                if (player.consume_prop_list[i].id == 500002 && player.consume_prop_list[i].id.HasValue)
+                if (player.consume_prop_list[i].id == ConsumePropDefine.Dice && player.consume_prop_list[i].id.HasValue)
                 {
                     dice = player.consume_prop_list[i];
                 }
@@ -1429,9 +1429,9 @@ namespace ELMEREX
 
             // These indexers throw if either consume prop is missing from the config; the values
             // themselves are not used.
-            config_consume_prop ct = Data.Consume_props[500001];
+            config_consume_prop ct = Data.Consume_props[ConsumePropDefine.Time];
             _root.Content.textList[0].text = (time == null) ? "0" : time.num + "";
-            config_consume_prop cd = Data.Consume_props[500002];
+            config_consume_prop cd = Data.Consume_props[ConsumePropDefine.Dice];
             _root.Content.textList[1].text = (dice == null) ? "0" : dice.num + "";
 
             bool isMyTurn = BattleManager.Instance.CurrentBattle.TM.IsMyTurn();
