@@ -76,7 +76,7 @@ namespace ELMEREX
             // A local stage-4 update is pushed so the fight model and turn manager move out of
             // loading without a server message.
             var rubikInfo = new pbRubikCube();
-            rubikInfo.game_stage = 4;
+            rubikInfo.game_stage = (int)GameStage.NewTurn;
 
             var presenter = PresenterMgr.Instance.GetPresenter("fight") as FightPresent;
             presenter.GetModel().S2C_FightUpdate(rubikInfo);

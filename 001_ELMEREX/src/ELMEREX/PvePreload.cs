@@ -134,7 +134,7 @@ namespace ELMEREX
             pbRubikCube rc = new pbRubikCube();
             rc.theme_id = Data.CurrLevelInitData.theme_id;
             // game_stage 6 is the same value TPreloadState uses for its cube.
-            rc.game_stage = 6;
+            rc.game_stage = (int)GameStage.StageStart;
             rc.battle_type = 99;
 
             pbRole p = new pbRole();

@@ -97,7 +97,7 @@ namespace ELMEREX
             anim.enabled = false;
 
             pbRubikCube rc = new pbRubikCube();
-            rc.game_stage = 6;
+            rc.game_stage = (int)GameStage.StageStart;
             _fsm.Owner.TM = new TTurnManager(rc);
             UserPresent up = PresenterMgr.Instance.GetPresenter<UserPresent>("user");
             UserModel um = up.GetModel();
