@@ -333,7 +333,7 @@ public class RewardHandler
                             {
                                 pbFightEffect feff = list1[i];
                                 // Only effects whose raw type is 2 become item rewards.
-                                if (feff.type.GetValueOrDefault() != 2) continue;
+                                if (feff.type.GetValueOrDefault() != (int)CommandEffType.AddProp) continue;
                                 if (!bb.IsLocal(feff.target_id)) continue;
 
                                 _defeatPlayer = bb.GetPlayer(feff.user_id.GetValueOrDefault());
@@ -884,7 +884,7 @@ public class RewardHandler
             {
                 pbFightEffect feff = list[i];
                 // type.Value throws if type is unset. Elsewhere the code uses GetValueOrDefault.
-                if (feff.type.Value == 3)
+                if (feff.type.Value == (int)CommandEffType.TriggerEventProp)
                 {
                     dex = i;
                     break;
@@ -910,7 +910,7 @@ public class RewardHandler
         for (int i = 0; i < list.Count; i++)
         {
             pbFightEffect feff = list[i];
-            if (feff.type.Value == 3)
+            if (feff.type.Value == (int)CommandEffType.TriggerEventProp)
             {
                 return true;
             }

@@ -135,16 +135,16 @@ namespace ELMEREX
             string GUID = null;
             for (int i = 0; i < list.Count; i++)
             {
-                if (list[i].type.Value == 22)
+                if (list[i].type.Value == (int)CommandEffType.Attack)
                 {
                     PierceHappend = true;
                     list2.Add(list[i]);
                 }
                 else
                 {
-                    if (list[i].type.Value == 5 ||
-                        list[i].type.Value == 6 ||
-                        list[i].type.Value == 8)
+                    if (list[i].type.Value == (int)CommandEffType.Hurt ||
+                        list[i].type.Value == (int)CommandEffType.DeSheild ||
+                        list[i].type.Value == (int)CommandEffType.AttackCube)
                     {
                         // GUID becomes the skill name, so the end callback can find its held-back
                         // effects. With several attack effects, only the last GUID is registered.
@@ -200,7 +200,7 @@ namespace ELMEREX
             int localFace = 8;
             Player localPlayer = BattleManager.Instance.CurrentBattle.LocalPlayer as Player;
 
-            if (fightEff.type.Value == 8)
+            if (fightEff.type.Value == (int)CommandEffType.AttackCube)
             {
                 Cube cube = RubikMgr.Instance.RubikInstance.GetCubeByCubeId(fightEff.args[0]);
                 distance = currentLayer.GetCubeIndex(cube._cubeMono);
@@ -210,8 +210,8 @@ namespace ELMEREX
                 Face face = currentLayer.GetFace(distance);
                 targetPos = face.ItemSurfacePos;
             }
-            else if (fightEff.type.Value == 5 ||
-                     fightEff.type.Value == 6)
+            else if (fightEff.type.Value == (int)CommandEffType.Hurt ||
+                     fightEff.type.Value == (int)CommandEffType.DeSheild)
             {
                 Player target = BattleManager.Instance.CurrentBattle.GetPlayer(fightEff.target_id.Value);
                 targetPos = target.Tower.transform.position;

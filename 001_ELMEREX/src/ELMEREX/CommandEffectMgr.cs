@@ -93,7 +93,7 @@ namespace ELMEREX
                     GameObject go = null;
                     // The hit effect only plays for record type 10, and only when the target
                     // already shows a shield object.
-                    if (data.type.Value == 10 && OppPlayer.Shield != null)
+                    if (data.type.Value == (int)CommandEffType.AddSheild && OppPlayer.Shield != null)
                     {
                         go = ResourceManager.Instance.LoadGameObject("effect/" + shieldEffName[1].ToString(),
                             shieldEffName[1].ToString());

@@ -37,7 +37,7 @@ namespace ELMEREX
                     {
                         // Type 3 effects only, and only those aimed at the first role's user in
                         // the same record.
-                        if ((list2[j].type == 3) && (list2[j].target_id.GetValueOrDefault() == item.role_list[0].user_id.Value))
+                        if ((list2[j].type == (int)CommandEffType.TriggerEventProp) && (list2[j].target_id.GetValueOrDefault() == item.role_list[0].user_id.Value))
                         {
                             // An id of 0 or less counts every such effect; otherwise only effects
                             // whose first argument equals the id.

@@ -57,7 +57,7 @@ namespace ELMEREX
 					// list order. When fewer than num remain, the extra passes add nothing.
 					for(int j = 0; j < list.Count; j++)
 					{
-						if(list[j].type.Value == 2)
+						if(list[j].type.Value == (int)CommandEffType.AddProp)
 						{
 							eff2 = list[j];
 							break;
@@ -99,7 +99,7 @@ namespace ELMEREX
 			// and the loop ends with [card, 5].
 			for(int i = 0; i < list.Count; )
 			{
-				if(list[i].type.Value == 2)
+				if(list[i].type.Value == (int)CommandEffType.AddProp)
 				{
 					eff = list[i];
 

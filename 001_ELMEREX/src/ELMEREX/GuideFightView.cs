@@ -495,7 +495,7 @@ namespace ELMEREX
                 {
                     pbFightEffect e = list[i];
                     // type must have a value; a null type throws here.
-                    if (e.type.Value == 3)
+                    if (e.type.Value == (int)CommandEffType.TriggerEventProp)
                     {
                         index = i;
                         break;
@@ -517,7 +517,7 @@ namespace ELMEREX
             for (int i = 0; i < list.Count; i++)
             {
                 pbFightEffect e = list[i];
-                if (e.type.Value == 3)
+                if (e.type.Value == (int)CommandEffType.TriggerEventProp)
                 {
                     return true;
                 }

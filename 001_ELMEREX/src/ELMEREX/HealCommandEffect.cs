@@ -27,7 +27,7 @@ namespace ELMEREX
             {
                 if (player.RoleData.hp.Value > 0)
                 {
-                    if (data.type.GetValueOrDefault() == 9)
+                    if (data.type.GetValueOrDefault() == (int)CommandEffType.Heal)
                     {
                         string effectName = Data.Props[100003].use_effect;
                         GameObject shield = ResourceManager.Instance.LoadGameObject("effect/" + effectName, effectName);

@@ -58,7 +58,7 @@ namespace ELMEREX
                     effect.user_id = step.act_player;
                     // Type 7 targets the acting player itself. Every other type targets
                     // step.target_id.
-                    if (effect.type == 7)
+                    if (effect.type == (int)CommandEffType.DeProp)
                     {
                         effect.target_id = step.act_player;
                     }
