@@ -99,7 +99,7 @@ public class RewardHandler
                         for (int i = templist.Count - 1; i >= 0; i--)
                         {
                             pbFightEffect feff = templist[i];
-                            if (feff.args[0] == 100005)
+                            if (feff.args[0] == (int)PropType.Random)
                             {   //款项
                                 RewardData data = new RewardData();
                                 data.RT = RewardType.Default;
@@ -467,7 +467,7 @@ public class RewardHandler
                         for (int i = skilllist.Count - 1; i >= 0; i--)
                         {
                             pbFightEffect feff = skilllist[i];
-                            if (feff.args[0] == 100005)
+                            if (feff.args[0] == (int)PropType.Random)
                             {   //款项
                                 RewardData data = new RewardData();
                                 data.RT = RewardType.SkillProp;
@@ -552,7 +552,7 @@ public class RewardHandler
                         for (int i = templist.Count - 1; i >= 0; i--)
                         {
                             pbFightEffect feff = templist[i];
-                            if (feff.args[0] == 100005)
+                            if (feff.args[0] == (int)PropType.Random)
                             {   //款项
                                 RewardData data = new RewardData();
                                 data.RT = RewardType.SkillProp;
@@ -651,7 +651,7 @@ public class RewardHandler
             for (int i = list.Count - 1; i >= 0; i--)
             {
                 pbFightEffect feff = list[i];
-                if (feff.args[0] == 100005)
+                if (feff.args[0] == (int)PropType.Random)
                 { //款项
                     RewardData data = new RewardData();
                     data.RT = RewardType.Default;

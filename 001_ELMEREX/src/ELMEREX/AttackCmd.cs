@@ -38,7 +38,7 @@ namespace ELMEREX
             // attack is not blocked here.
             for (var i = 0; i < localPlayer.RoleData.goods_list.Count; i++)
             {
-                if(localPlayer.RoleData.goods_list[i].key.Value == 100001)
+                if(localPlayer.RoleData.goods_list[i].key.Value == (int)PropType.Attack)
                 {
                     if(localPlayer.RoleData.goods_list[i].value.Value == 0)
                     {
@@ -331,7 +331,7 @@ namespace ELMEREX
             pbFightEffect ef = new pbFightEffect();
             ef.type = 7;
             ef.target_id = local_data.role_list[0].user_id;
-            ef.args.Add(100001);
+            ef.args.Add((int)PropType.Attack);
             ef.args.Add(1);
             local_data.fight_cmd.effect_list.list.Add(ef);
 

@@ -38,7 +38,7 @@ namespace ELMEREX
             {
                 if (fightEffect.type == (int)FightEffType.AddHp)
                 {
-                    string effName = Data.Props[100003].use_effect;
+                    string effName = Data.Props[(int)PropType.Heal].use_effect;
                     GameObject AddHp = ResourceManager.Instance.LoadGameObject("effect/" + effName, effName);
                     CubeMono tempCubeMono = oppPlayer.Tower.GetComponentInParent<CubeMono>();
                     AddHp.transform.position = oppPlayer.Tower.transform.position;

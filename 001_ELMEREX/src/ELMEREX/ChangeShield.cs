@@ -37,7 +37,7 @@ namespace ELMEREX
             // indexed by CreateType.
             if(shieldEffName == null)
             {
-                shieldEffName = fastJSON.JSON.Parse(Data.Props[100002].use_effect) as List<object>;
+                shieldEffName = fastJSON.JSON.Parse(Data.Props[(int)PropType.Sheild].use_effect) as List<object>;
             }
 
             if(fightEffect.target_id == null)

@@ -84,7 +84,7 @@ namespace ELMEREX
             {
                 // Parsed once and cached per instance. Index 0 is the base shield effect and index
                 // 1 is the hit effect (see the comment in CreateShieldCallBack).
-                shieldEffName = fastJSON.JSON.Parse(Data.Props[100002].use_effect) as List<object>;
+                shieldEffName = fastJSON.JSON.Parse(Data.Props[(int)PropType.Sheild].use_effect) as List<object>;
             }
             if (data.target_id.HasValue)
             {

@@ -45,7 +45,7 @@ namespace ELMEREX
             // The effect names are parsed once from prop 100002's use_effect JSON array. Index 0
             // is the shield, 2 and 3 are break effects, and 4 and 5 are pickup effects.
             if (shieldEffName == null)
-                shieldEffName = JSON.Parse(Data.Props[100002].use_effect) as List<object>;
+                shieldEffName = JSON.Parse(Data.Props[(int)PropType.Sheild].use_effect) as List<object>;
 
             if (data.target_id.HasValue)
             {

@@ -665,7 +665,7 @@ namespace ELMEREX
                         {
                             for (int i = 0; i < fe.args.Count; i++)
                             {
-                                int propId = 100006;
+                                int propId = (int)PropType.Energy;
                                 int value = fe.args[i];
                                 actionParam.Type = type;
                                 actionParam.id = propId;

@@ -216,7 +216,7 @@ namespace ELMEREX
             for (int i = 0; i < player.RoleData.goods_list.Count; i++)
             {
                 pbKv prop = player.RoleData.goods_list[i];
-                if (prop.key.GetValueOrDefault() == 100006)
+                if (prop.key.GetValueOrDefault() == (int)PropType.Energy)
                 {
                     cte += prop.value.GetValueOrDefault();
                 }
@@ -350,7 +350,7 @@ namespace ELMEREX
         public void AddEnergy()
         {
             config_prop prop = null;
-            Data.Props.TryGetValue(100006, out prop);
+            Data.Props.TryGetValue((int)PropType.Energy, out prop);
 
             _energy += 1;
             // The local counter is capped at the prop's bag_max. Example: with bag_max 5 and
@@ -420,14 +420,14 @@ namespace ELMEREX
             for (int i = 0; i < player.RoleData.goods_list.Count; i++)
             {
                 pbKv prop = player.RoleData.goods_list[i];
-                if (prop.key.GetValueOrDefault() == 100006)
+                if (prop.key.GetValueOrDefault() == (int)PropType.Energy)
                 {
                     _energy += prop.value.GetValueOrDefault();
                 }
             }
 
             config_prop prop1 = null;
-            Data.Props.TryGetValue(100006, out prop1);
+            Data.Props.TryGetValue((int)PropType.Energy, out prop1);
 
             _root.Skill.imgList[1].fillAmount = Mathf.Clamp01(_energy * 1f / prop1.bag_max);
             if (_energy >= _costEnergy)
@@ -486,7 +486,7 @@ namespace ELMEREX
             for (int i = 0; i < player.RoleData.goods_list.Count; i++)
             {
                 pbKv prop = player.RoleData.goods_list[i];
-                if (prop.key.GetValueOrDefault() == 100006)
+                if (prop.key.GetValueOrDefault() == (int)PropType.Energy)
                 {
                     cte += prop.value.GetValueOrDefault();
                 }
@@ -503,7 +503,7 @@ namespace ELMEREX
             _energy = cte;
 
             config_prop prop1 = null;
-            Data.Props.TryGetValue(100006, out prop1);
+            Data.Props.TryGetValue((int)PropType.Energy, out prop1);
 
             _root.Skill.imgList[1].fillAmount = Mathf.Clamp01(cte * 1f / prop1.bag_max);
             // The "not enough energy" overlay is switched on first. The branch below hides it
@@ -977,7 +977,7 @@ namespace ELMEREX
                         {
                             _root.Items[i].UpdateData(false);
                         }
-                        if (ap.id == 100006)
+                        if (ap.id == (int)PropType.Energy)
                         {
                             UdateSkill();
                         }
@@ -1729,7 +1729,7 @@ namespace ELMEREX
 
             // The slot order is fixed: slot i gets ids[i], so the Items array must have at least 4
             // entries.
-            List<int> ids = new List<int>() { 100002, 100003, 100001, 100004 };
+            List<int> ids = new List<int>() { (int)PropType.Sheild, (int)PropType.Heal, (int)PropType.Attack, (int)PropType.Rotation };
 
             for (int i = 0; i < ids.Count; i++)
             {
@@ -2003,7 +2003,7 @@ namespace ELMEREX
                     {
                         // 100022 is sent as an item-over command at the start of each of the local
                         // player's stages.
-                        FightCmdMgr.Instance.ExecuteCommand(FightCommand.OnSendItemOver, 100022);
+                        FightCmdMgr.Instance.ExecuteCommand(FightCommand.OnSendItemOver, (int)PropType.Ruminate);
                         _topDice.PlayBgAnim(DiceState.Start);
                     }
 

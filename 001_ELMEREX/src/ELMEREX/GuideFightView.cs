@@ -238,7 +238,7 @@ namespace ELMEREX
         /// </summary>
         void InitItems()
         {
-            List<int> ids = new List<int>() { 100002, 100003, 100001, 100004 };
+            List<int> ids = new List<int>() { (int)PropType.Sheild, (int)PropType.Heal, (int)PropType.Attack, (int)PropType.Rotation };
             for (int i = 0; i < ids.Count; i++)
             {
                 _root.Items[i].Init(ids[i], this);
@@ -439,7 +439,7 @@ namespace ELMEREX
             for (int i = list.Count-1; i >= 0; i--)
             {
                 pbFightEffect e = list[i];
-                if(e.args[0] == 100005)
+                if(e.args[0] == (int)PropType.Random)
                 {
                     RewardData rd = new RewardData();
                     rd.Id = e.args[0];
@@ -686,7 +686,7 @@ namespace ELMEREX
             for (int i = 0; i < p.RoleData.goods_list.Count; i++)
             {
                 pbKv item = p.RoleData.goods_list[i];
-                if (item.key == 100006)
+                if (item.key == (int)PropType.Energy)
                 {
                     num += item.value.GetValueOrDefault();
                 }
@@ -842,7 +842,7 @@ namespace ELMEREX
                 case FightEffType.AddProp:
                     if(_battle.IsLocal(ap.Uid))
                     {
-                        if (ap.id == 100006)
+                        if (ap.id == (int)PropType.Energy)
                         {
                             UdateSkill(false);
                         }
@@ -881,7 +881,7 @@ namespace ELMEREX
                     {
                         _root.Items[i].UpdateData(false);
                     }
-                    if (ap.id == 100006)
+                    if (ap.id == (int)PropType.Energy)
                     {
                         UdateSkill(false);
                     }

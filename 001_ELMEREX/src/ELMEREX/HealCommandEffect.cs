@@ -29,7 +29,7 @@ namespace ELMEREX
                 {
                     if (data.type.GetValueOrDefault() == (int)CommandEffType.Heal)
                     {
-                        string effectName = Data.Props[100003].use_effect;
+                        string effectName = Data.Props[(int)PropType.Heal].use_effect;
                         GameObject shield = ResourceManager.Instance.LoadGameObject("effect/" + effectName, effectName);
                         CubeMono mono = player.Tower.GetComponentInParent<CubeMono>();
                         shield.transform.position = player.Tower.transform.position;

@@ -815,7 +815,7 @@ namespace ELMEREX
 			{
 				return attackEffect.gameObject;
 			}
-			string Animation = Data.Props[100001].select_effect;
+			string Animation = Data.Props[(int)PropType.Attack].select_effect;
 			attackEffect = ResourceManager.Instance.LoadGameObject("effect/"+Animation,Animation).transform;
 			BattleBase battle = BattleManager.Instance.CurrentBattle;
 
@@ -834,7 +834,7 @@ namespace ELMEREX
 			// ends, is cancelled or is reset.
 			if(rotateEffect==null)
 			{
-				string Animation = Data.Props[100004].use_effect;
+				string Animation = Data.Props[(int)PropType.Rotation].use_effect;
 				rotateEffect = ResourceManager.Instance.LoadGameObject("effect/"+Animation,Animation).transform;
 				rotateEffect.position = _centerCube.CenterPos;
 				rotateEffect.rotation = Quaternion.identity;

@@ -235,7 +235,7 @@ public class ObserverFightView : BaseView
         for (int i = 0; i < local.RoleData.goods_list.Count; i++)
         {
             pbKv kv = local.RoleData.goods_list[i];
-            if (kv.key == 100006)
+            if (kv.key == (int)PropType.Energy)
             {
                 count += kv.value ?? 0;
             }
@@ -325,7 +325,7 @@ public class ObserverFightView : BaseView
     public void AddEnergy()
     {
         config_prop cp = null;
-        Data.Props.TryGetValue(100006, out cp);
+        Data.Props.TryGetValue((int)PropType.Energy, out cp);
 
         _energy++;
         // cp is dereferenced without a check, so a missing config for prop 100006 throws here. The
@@ -396,14 +396,14 @@ public class ObserverFightView : BaseView
         for (int i = 0; i < local.RoleData.goods_list.Count; i++)
         {
             pbKv kv = local.RoleData.goods_list[i];
-            if (kv.key == 100006)
+            if (kv.key == (int)PropType.Energy)
             {
                 _energy += kv.value ?? 0;
             }
         }
 
         config_prop cp = null;
-        Data.Props.TryGetValue(100006, out cp);
+        Data.Props.TryGetValue((int)PropType.Energy, out cp);
 
         _root.Skill.imgList[1].fillAmount = Mathf.Clamp01(_energy * 1f / cp.bag_max);
 
@@ -460,7 +460,7 @@ public class ObserverFightView : BaseView
         for (int i = 0; i < local.RoleData.goods_list.Count; i++)
         {
             pbKv kv = local.RoleData.goods_list[i];
-            if (kv.key == 100006)
+            if (kv.key == (int)PropType.Energy)
             {
                 count += kv.value ?? 0;
             }
@@ -477,7 +477,7 @@ public class ObserverFightView : BaseView
         _energy = count;
 
         config_prop cp = null;
-        Data.Props.TryGetValue(100006, out cp);
+        Data.Props.TryGetValue((int)PropType.Energy, out cp);
 
         _root.Skill.imgList[1].fillAmount = Mathf.Clamp01(count * 1f / cp.bag_max);
         _root.Skill.objList[0].SetActive(true);
@@ -882,7 +882,7 @@ public class ObserverFightView : BaseView
                 {
                     _root.Items[i].UpdateData(false);
                 }
-                if (ap.id == 100006)
+                if (ap.id == (int)PropType.Energy)
                 {
                     UdateSkill();
                 }
@@ -1057,7 +1057,7 @@ public class ObserverFightView : BaseView
     private void InitItems()
     {
         // Fixed item ids mapped to slots in order. Items must have at least four entries.
-        List<int> haveItems = new List<int>() { 100002, 100003, 100001, 100004 };
+        List<int> haveItems = new List<int>() { (int)PropType.Sheild, (int)PropType.Heal, (int)PropType.Attack, (int)PropType.Rotation };
         for (int i = 0; i < haveItems.Count; i++)
         {
             _root.Items[i].Init(haveItems[i], this);

@@ -601,7 +601,7 @@ namespace ELMEREX
             FightView view = present.GetView("fight") as FightView;
             if (view != null)
             {
-                view.UpdateBubble(new int?(base.NetViewId), 100021);
+                view.UpdateBubble(new int?(base.NetViewId), (int)PropType.Walk);
             }
         }
 
@@ -785,7 +785,7 @@ namespace ELMEREX
                 {
                     // The shield prefab name is the first entry in the use_effect JSON of prop
                     // 100002. A shield is only created when none exists.
-                    List<object> list = fastJSON.JSON.Parse(Data.Props[100002].use_effect) as List<object>;
+                    List<object> list = fastJSON.JSON.Parse(Data.Props[(int)PropType.Sheild].use_effect) as List<object>;
                     string str = list[0].ToString();
                     GameObject shield = ResourceManager.Instance.LoadGameObject("effect/" + str, str);
                     shield.transform.rotation = ChangeShield.GetObjectRotation(this);
@@ -893,28 +893,28 @@ namespace ELMEREX
                 {
                     if (((this._battle.TM != null) && (this._battle.TM.GameStage != GameStage.StagePrefinish)) && this.IsLocal)
                     {
-                        FightCmdMgr.Instance.ExecuteCommand(FightCommand.OnSendItemOver, new object[] { 100022 });
+                        FightCmdMgr.Instance.ExecuteCommand(FightCommand.OnSendItemOver, new object[] { (int)PropType.Ruminate });
                     }
                 }
                 else if (BattleManager.battleType == BattleType.Dungeon)
                 {
                     if (((this._battle.TM != null) && (this._battle.TM.GameStage != GameStage.StagePrefinish)) && this.IsLocal)
                     {
-                        FightCmdMgr.Instance.ExecuteCommand(FightCommand.OnSendItemOver, new object[] { 100022 });
+                        FightCmdMgr.Instance.ExecuteCommand(FightCommand.OnSendItemOver, new object[] { (int)PropType.Ruminate });
                     }
                 }
                 else if (BattleManager.battleType == BattleType.Guide)
                 {
                     if (((this._battle.TM != null) && (this._battle.TM.GameStage != GameStage.StagePrefinish)) && this.IsLocal)
                     {
-                        FightCmdMgr.Instance.ExecuteCommand(FightCommand.OnSendItemOver, new object[] { 100022 });
+                        FightCmdMgr.Instance.ExecuteCommand(FightCommand.OnSendItemOver, new object[] { (int)PropType.Ruminate });
                     }
                 }
                 else if (BattleManager.battleType == BattleType.Pve)
                 {
                     if (((this._battle.TM != null) && (this._battle.TM.GameStage != GameStage.StagePrefinish)) && this.IsLocal)
                     {
-                        FightCmdMgr.Instance.ExecuteCommand(FightCommand.OnSendItemOver, new object[] { 100022 });
+                        FightCmdMgr.Instance.ExecuteCommand(FightCommand.OnSendItemOver, new object[] { (int)PropType.Ruminate });
                     }
                 }
                 else if (BattleManager.battleType == BattleType.Observer)

@@ -127,7 +127,7 @@ namespace ELMEREX
                 return msg;
             }
 
-            int itemid = 100004;
+            int itemid = (int)PropType.Rotation;
             if (!IsPropEnough(itemid))
             {
                 msg = "fight_4";

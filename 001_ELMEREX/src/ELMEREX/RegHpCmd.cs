@@ -25,7 +25,7 @@ namespace ELMEREX
             FightPresent fp = PresenterMgr.Instance.GetPresenter<FightPresent>("fight");
 			for (var i = 0; i < localPlayer.RoleData.goods_list.Count; i++)
 			{
-				if (localPlayer.RoleData.goods_list[i].key.Value == 100003)
+				if (localPlayer.RoleData.goods_list[i].key.Value == (int)PropType.Heal)
 				{
 					if (localPlayer.RoleData.goods_list[i].value.Value == 0)
 					{

@@ -33,7 +33,7 @@ namespace ELMEREX
             // entry at all means allowed.
             for(int i = 0;i < localPlayer.RoleData.goods_list.Count;i++ )
             {
-                if(localPlayer.RoleData.goods_list[i].key.Value == 100004)
+                if(localPlayer.RoleData.goods_list[i].key.Value == (int)PropType.Rotation)
                 {
                     if (localPlayer.RoleData.goods_list[i].value.Value == 0)
                     {

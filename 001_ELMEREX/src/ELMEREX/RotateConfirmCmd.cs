@@ -117,7 +117,7 @@ namespace ELMEREX
             bef.type = (int)FightEffectType.UseItem;
             // Uses consume one 100004; the target is taken to be the first role.
             bef.target_id = newData.role_list[0].user_id;
-            bef.args.Add(100004);
+            bef.args.Add((int)PropType.Rotation);
             bef.args.Add(1);
             newData.fight_cmd.effect_list.list.Add(bef);
             if (layer < newData.square_list.Count)

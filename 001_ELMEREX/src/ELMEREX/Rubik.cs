@@ -786,7 +786,7 @@ namespace ELMEREX
                             // or missing.
                             if ((pb.role_list[i].shield ?? 0) > 0 && (p.Shield == null))
                             {
-                                List<object> effects = JSON.Parse(Data.Props[100002].use_effect) as List<object>;
+                                List<object> effects = JSON.Parse(Data.Props[(int)PropType.Sheild].use_effect) as List<object>;
                                 string effectName = effects[0].ToString();
                                 GameObject bubble = ResourceManager.Instance.LoadGameObject("effect/" + effectName, effectName);
                                 bubble.transform.rotation = ChangeShield.GetObjectRotation(p);
@@ -963,7 +963,7 @@ namespace ELMEREX
             // The effect object is loaded once and then only shown or hidden on later calls.
             if (rotateRubikEffect == null)
             {
-                string allEffectname = Data.Props[100004].select_effect;
+                string allEffectname = Data.Props[(int)PropType.Rotation].select_effect;
                 rotateRubikEffect = ResourceManager.Instance.LoadGameObject("effect/" + allEffectname, allEffectname);
                 rotateRubikEffect.transform.position = Vector3.zero;
             }

@@ -78,7 +78,7 @@ namespace ELMEREX
 
         public bool CheckSelectItemIsRotate()
         {
-            if(_itemid == 100004)
+            if(_itemid == (int)PropType.Rotation)
             {
                 return true;
             }
@@ -91,7 +91,7 @@ namespace ELMEREX
         /// </summary>
         private void LocalHandleSelect()
         {
-            if(_itemid == 100001)
+            if(_itemid == (int)PropType.Attack)
             {
                 BattleBase battle = BattleManager.Instance.CurrentBattle;
                 PlayerBase localPlayer = battle.LocalPlayer;
@@ -102,7 +102,7 @@ namespace ELMEREX
                 _lastid = _itemid;
 
             }
-            if (_itemid == 100002 || _itemid == 100003)
+            if (_itemid == (int)PropType.Sheild || _itemid == (int)PropType.Heal)
             {
                 string effName = Data.Props[_itemid].select_effect;
                 // An empty select_effect name shows nothing and leaves _lastid unchanged.
@@ -118,7 +118,7 @@ namespace ELMEREX
                 }
 
             }
-            if (_itemid == 100004)
+            if (_itemid == (int)PropType.Rotation)
             {
                 // 显示转盘特效
                 _SelectEff = RubikMgr.Instance.RubikInstance.ShowRubikRotateEffect();
@@ -140,7 +140,7 @@ namespace ELMEREX
                 {
                     // Rotation item 100004 disables tower recasting for all players; any other
                     // item re-enables it.
-                    if (itemid == 100004)
+                    if (itemid == (int)PropType.Rotation)
                     {
                         // 转动道具进行禁止放塔操作
                         BattleBase battle = BattleManager.Instance.CurrentBattle;

@@ -28,7 +28,7 @@ namespace ELMEREX
             // command. With no such entry the loop just falls through.
             for (int i = 0; i < player.RoleData.goods_list.Count; i++)
             {
-                if (player.RoleData.goods_list[i].key.Value == 100002)
+                if (player.RoleData.goods_list[i].key.Value == (int)PropType.Sheild)
                 {
                     if (player.RoleData.goods_list[i].value.Value == 0)
                     {
