@@ -19,7 +19,7 @@ namespace GameServer
         public int GatewayPort = 5556;
         public int GamePort = 5557;
         public int FightPort = 5558;
-        /// <summary>The game's StreamingAssets folder (version.txt); null finds 001_ELMEREX/Assets/StreamingAssets above the current or program folder.</summary>
+        /// <summary>The game's StreamingAssets folder (version.txt); null finds ELMEREX/Assets/StreamingAssets above the current or program folder.</summary>
         public string AssetsDir;
         /// <summary>Folder served as the CDN: /cdn/{version}/{file} is read from {CdnDir}/{file}. Default: AssetsDir.</summary>
         public string CdnDir;
@@ -269,7 +269,7 @@ namespace GameServer
             {
                 for (DirectoryInfo dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
                 {
-                    string candidate = Path.Combine(dir.FullName, "001_ELMEREX", "Assets", "StreamingAssets");
+                    string candidate = Path.Combine(dir.FullName, "ELMEREX", "Assets", "StreamingAssets");
                     if (Directory.Exists(candidate))
                         return candidate;
                 }

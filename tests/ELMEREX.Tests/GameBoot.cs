@@ -33,15 +33,15 @@ namespace ELMEREX.Tests
             get
             {
                 for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
-                    if (Directory.Exists(Path.Combine(dir.FullName, "001_ELMEREX", "Assets")))
+                    if (Directory.Exists(Path.Combine(dir.FullName, "ELMEREX", "Assets")))
                         return dir.FullName;
-                throw new DirectoryNotFoundException("001_ELMEREX/Assets");
+                throw new DirectoryNotFoundException("ELMEREX/Assets");
             }
         }
 
         private readonly bool mOwnsPersistentPath;
 
-        /// <param name="dataPath">Application.dataPath; default the repo's 001_ELMEREX/Assets.</param>
+        /// <param name="dataPath">Application.dataPath; default the repo's ELMEREX/Assets.</param>
         /// <param name="persistentPath">Application.persistentDataPath, kept after Dispose; default a new temp folder, deleted after.</param>
         public GameBoot(ServerOptions options = null, string dataPath = null, string persistentPath = null, string scene = null)
         {
@@ -52,7 +52,7 @@ namespace ELMEREX.Tests
             mOwnsPersistentPath = persistentPath == null;
             PersistentPath = persistentPath ?? Path.Combine(Path.GetTempPath(), "elmerex-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(PersistentPath);
-            Environment.SetEnvironmentVariable("UNITY_DATA_PATH", dataPath ?? Path.Combine(RepoDir, "001_ELMEREX", "Assets"));
+            Environment.SetEnvironmentVariable("UNITY_DATA_PATH", dataPath ?? Path.Combine(RepoDir, "ELMEREX", "Assets"));
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", PersistentPath);
             Environment.SetEnvironmentVariable("UNITY_URL_MAP", "https://dev.game.example:5555=http://127.0.0.1:" + Server.HttpPort);
             Environment.SetEnvironmentVariable("UNITY_STAND_IN_ASSETS", Path.Combine(RepoDir, "stubs", "StandIns"));

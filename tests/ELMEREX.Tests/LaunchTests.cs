@@ -16,7 +16,7 @@ namespace ELMEREX.Tests
             // On this platform the game updates its own StreamingAssets, so it runs on a copy.
             string temp = Path.Combine(Path.GetTempPath(), "elmerex-update-" + System.Guid.NewGuid().ToString("N"));
             string assets = Path.Combine(temp, "Assets"), cdn = Path.Combine(temp, "cdn");
-            string source = Path.Combine(GameBoot.RepoDir, "001_ELMEREX", "Assets");
+            string source = Path.Combine(GameBoot.RepoDir, "ELMEREX", "Assets");
             foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
             {
                 string copy = Path.Combine(assets, Path.GetRelativePath(source, file));
@@ -26,7 +26,7 @@ namespace ELMEREX.Tests
             Directory.CreateDirectory(Path.Combine(cdn, "extra"));
             byte[] news = System.Text.Encoding.UTF8.GetBytes("news of 1.0.1");
             File.WriteAllBytes(Path.Combine(cdn, "extra", "news.txt"), news);
-            string shipped = File.ReadAllText(Path.Combine(GameBoot.RepoDir, "001_ELMEREX", "Assets", "StreamingAssets", "files.txt")).TrimEnd();
+            string shipped = File.ReadAllText(Path.Combine(GameBoot.RepoDir, "ELMEREX", "Assets", "StreamingAssets", "files.txt")).TrimEnd();
             string md5 = string.Concat(MD5.HashData(news).Select(b => b.ToString("x2")));
             File.WriteAllText(Path.Combine(cdn, "files.txt"), shipped + "\nextra/news.txt|" + md5 + "|" + news.Length + "\n");
             File.WriteAllText(Path.Combine(cdn, "version.txt"), "1.0.1\n1.0.0\n");

@@ -13,10 +13,10 @@ namespace UnityEngine
     {
         static string s_DataPath, s_PersistentPath;
 
-        // UNITY_DATA_PATH, else 001_ELMEREX/Assets under the current folder.
+        // UNITY_DATA_PATH, else ELMEREX/Assets under the current folder.
         public static string dataPath
         {
-            get { return s_DataPath ?? (s_DataPath = FullPath(Environment.GetEnvironmentVariable("UNITY_DATA_PATH") ?? Path.Combine("001_ELMEREX", "Assets"))); }
+            get { return s_DataPath ?? (s_DataPath = FullPath(Environment.GetEnvironmentVariable("UNITY_DATA_PATH") ?? Path.Combine("ELMEREX", "Assets"))); }
         }
         public static string streamingAssetsPath { get { return dataPath + "/StreamingAssets"; } }
         // UNITY_PERSISTENT_DATA_PATH, else a folder under the user's home.
