@@ -77,15 +77,7 @@ namespace ELMEREX
             // Uses the axis chosen by LockAxis, not necessarily FD[0]'s axis, so LockAxis should
             // run first or the default axis is reported.
             directionInfo[0] = (int)_lockedAxis;
-            var best = FD[0];
-            for (int i = 0; i < FD.Count; i++)
-            {
-                if (FD[i].RA == _lockedAxis)
-                {
-                    best = FD[i];
-                    break;
-                }
-            }
+            var best = LockedAxisDirection();
             directionInfo[1] = (int)best.RotateDir;
             _rd = best.RotateDir;
             return directionInfo;

@@ -68,18 +68,10 @@ namespace ELMEREX
             // Sorting reorders FD by ascending Angle, so FD[0] is the best match and the order no
             // longer matches the build order.
             FD.Sort();
-            int best = 0;
-            for (int i = 0; i < FD.Count; i++)
-            {
-                if (FD[i].RA == _lockedAxis)
-                {
-                    best = i;
-                    break;
-                }
-            }
+            FaceDirection best = LockedAxisDirection();
             result[0] = (int)_lockedAxis;
-            result[1] = (int)FD[best].RotateDir;
-            _rd = FD[best].RotateDir;
+            result[1] = (int)best.RotateDir;
+            _rd = best.RotateDir;
             return result;
         }
 

@@ -32,6 +32,22 @@ namespace ELMEREX
 
         public abstract RotateAxis LockedRotateAxis { get; }
 
+        /// <summary>
+        /// The first direction in FD (the best match once sorted) that turns about the locked axis;
+        /// FD[0] when none does.
+        /// </summary>
+        protected FaceDirection LockedAxisDirection()
+        {
+            for (int i = 0; i < FD.Count; i++)
+            {
+                if (FD[i].RA == LockedRotateAxis)
+                {
+                    return FD[i];
+                }
+            }
+            return FD[0];
+        }
+
         public abstract int[] Caculate(Vector3 dragDir);
 
         //used to lock the swap axis

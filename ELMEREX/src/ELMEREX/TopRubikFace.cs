@@ -88,20 +88,12 @@ namespace ELMEREX
             // Sorting reorders FD, so FD[0] is the best match only for the latest Calculate call.
             FD.Sort();
 
-            int best = 0;
-            for (int i = 0; i < FD.Count; i++)
-            {
-                if (FD[i].RA == _lockedAxis)
-                {
-                    best = i;
-                    break;
-                }
-            }
+            FaceDirection best = LockedAxisDirection();
 
             res[0] = (int)_lockedAxis;
-            res[1] = (int)FD[best].RotateDir;
+            res[1] = (int)best.RotateDir;
 
-            _rd = FD[best].RotateDir;
+            _rd = best.RotateDir;
 
             return res;
         }
