@@ -243,14 +243,12 @@ public class ResourceManager : MonoBehaviour
 
     public void StopLoadGameObject(string abPath, string assetName, AssetBundleLoader.LoadGOCallBack func)
     {
-        AssetBundleLoader loader = GetLoader(abPath, true);
         StopGoLoad(abPath + ":" + assetName);
     }
 
     public void StopLoadGameObject(string pathname, AssetBundleLoader.LoadGOCallBack func)
     {
         string[] names = GetBundleFilename(pathname);
-        AssetBundleLoader loader = GetLoader(names[0], true);
         StopGoLoad(names[0] + ":" + names[1]);
     }
 
