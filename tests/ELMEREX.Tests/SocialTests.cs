@@ -129,6 +129,10 @@ namespace ELMEREX.Tests
                 boot.TypeText("ChatInput", "hello room");
                 boot.Click("SendBtn");
                 Shows(boot, "SelfMsg/Text", "hello room");
+                // Each banned word of the filter list is masked, not only the first one found.
+                boot.TypeText("ChatInput", "badword and rudeword");
+                boot.Click("SendBtn");
+                boot.RunUntil(() => Lines("ChatList/Content").Last() == "SelfMsg: ******* and ********", "both words masked");
 
                 boot.Click("InviteBtn");
                 Shows(boot, "FriendList/Content/#0/Name", friend.Info.nickname);

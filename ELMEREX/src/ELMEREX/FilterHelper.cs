@@ -41,11 +41,10 @@ namespace ELMEREX
                 {
                     continue;
                 }
-                if (src.Contains(_words[j]))
+                if (str.Contains(_words[j]))
                 {
                     string word = _words[j];
-                    str = src.Replace(_words[j], FillChar(word.Length));
-                    return str;
+                    str = str.Replace(_words[j], FillChar(word.Length));
                 }
             }
             string result = System.Text.RegularExpressions.Regex.Replace(str, @"\p{Cs}", string.Empty);
