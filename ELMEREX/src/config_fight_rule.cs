@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 using System;
 using ELMEREX;
 
@@ -6,7 +7,7 @@ using ELMEREX;
 /// Plain row of battle limits; nothing here checks that any value lies in a range.
 /// </summary>
 [System.Serializable]
-public class config_fight_rule {
+public class config_fight_rule : ISerializationCallbackReceiver {
 	public int id;
 	public int sub_id;
 	public int time;
@@ -30,4 +31,21 @@ public class config_fight_rule {
 	public int robot;
 	public int event_clear;
 	public int prop_clear;
+	
+	/// <summary>
+	/// item_limit is jagged, which Unity will not serialize; it round-trips through item_limit_list
+	/// via the two callbacks.
+	/// </summary>
+	[SerializeField]
+	private List<int> item_limit_list;
+	
+	public void OnBeforeSerialize () {
+		item_limit_list = GameUtil.arr2List(item_limit);
+		
+	}
+	
+	public void OnAfterDeserialize () {
+		item_limit = GameUtil.list2Arr(ref item_limit_list);
+		
+	}
 }
