@@ -34,6 +34,12 @@ namespace ELMEREX.Tests
             {
                 using (GameBoot boot = new GameBoot(new ServerOptions { AssetsDir = cdn }, assets))
                 {
+                    // The file list can't be had at first: the dialog's confirm asks for it again.
+                    string reachable = System.Environment.GetEnvironmentVariable("UNITY_URL_MAP");
+                    System.Environment.SetEnvironmentVariable("UNITY_URL_MAP", "http://127.0.0.1:" + boot.Server.HttpPort + "/cdn/=http://127.0.0.1:1/;" + reachable);
+                    Assert.Equal("Connection failed", boot.TextOn("DialogText"));
+                    System.Environment.SetEnvironmentVariable("UNITY_URL_MAP", reachable);
+                    boot.Click("DialogConfirmBt1");
                     boot.RunUntil(() => GameBoot.ViewMade("login", "login"), "the login view after the update");
                     Assert.StartsWith(assets, PathUtil.DataPath);
                     Assert.Equal("news of 1.0.1", File.ReadAllText(PathUtil.DataPath + "extra/news.txt"));

@@ -176,8 +176,19 @@ namespace ELMEREX
                 else
                 {
                     Debug.LogError(www.error);
+                    // The connection tip's confirm asks for the list again, as the version check does.
+                    TipsParam tParam = new TipsParam();
+                    tParam.Key = "net_tips_4";
+                    tParam.Type = TipsType.DialogWithConfirm;
+                    tParam.OnClickAction = Retry;
+                    PresenterMgr.Instance.GetPresenter<TipsPresent>("tips").ShowTip(tParam);
                 }
             }
+        }
+
+        private void Retry(int param)
+        {
+            _fsm.Owner.StartCoroutine(Begin());
         }
 
         private void OnDownChange(FileItem fi)
