@@ -153,6 +153,8 @@ namespace ELMEREX.Tests
                 boot.Click("CanGet");
                 string won = boot.TextOn("Reward/List/2/Num");
                 Assert.Equal(won, boot.TextOn("prefab/Reward/Num"));
+                // The draws left to the special round stay shown beside it.
+                Assert.Equal("9", boot.TextOn("prefab/Panel/RoundLeft"));
                 Assert.Equal((1000 + int.Parse(won)).ToString(), boot.TextOn("popmenu/Gold"));
                 boot.Click("notice/Close");
                 boot.Click("CanBuy");

@@ -745,7 +745,7 @@ namespace ELMEREX
             effect.transform.localPosition = Vector3.zero;
             effect.transform.localScale = Vector3.one;
             effect.transform.localRotation = Quaternion.identity;
-            root.allItemChildren[0].textList[3].text = reward.list[0].value.Value + string.Empty;
+            root.GetGO("Reward/Num").GetComponent<Text>().text = reward.list[0].value.Value + string.Empty;
             root.GetGO("Reward").SetActive(true);
         }
     }
