@@ -446,81 +446,17 @@ public class action_delete_effect : action_processor
 				return false;
 			}
 
-			// This indexes skill.Target while the count bound comes from st, so both lists must
-			// stay aligned in length.
-			var skillTarget = _effect.skill.Target[skillTargetIndex];
+			// Steps through the "effect" targets that st holds, removing the named effect from each
+			// target's object (a GameObject in param[0] first), as GetAllValue does all at once.
+			var skillTarget = intervalTarget[skillTargetIndex];
 			skillTargetIndex++;
 
-			// Here the frame data is read as config_action_create_effect, so data is null unless
-			// the frame carries that config type.
-			config_action_create_effect data = this.frame.data as config_action_create_effect;
-			GameObject effect = null;
-
-			// The temporary object only exists to compute an axis rotation, and every exit path
-			// below destroys it.
-			var axisRotateObj = new GameObject();
-			axisRotateObj.transform.rotation = Quaternion.identity;
-
-			Vector3 newPos = Vector3.zero;
-			Quaternion faceRot = Quaternion.identity;
-			if (null != skillTarget.param || skillTarget.param.Count == 0)
+			GameObject te = skillTarget.param.Count > 0 && skillTarget.param[0] is GameObject ? (GameObject)skillTarget.param[0] : skillTarget.go;
+			Transform tr = te != null ? te.transform.Find(data.name) : null;
+			if (tr != null)
 			{
-				effect = ResourceManager.Instance.LoadGameObject("effect/" + data.name, data.name);
-				if (effect == null)
-				{
-					end();
-					return false;
-				}
-				newPos = skillTarget.go.transform.TransformPoint(data.positionOffset);
-				effect.transform.position = newPos;
-				effect.transform.rotation = Quaternion.identity;
-				if (data.rotByAxis)
-				{
-					axisRotateObj.transform.rotation = Quaternion.identity;
-					CubeMono mono = skillTarget.go.GetComponentInParent<CubeMono>();
-					if (mono == null)
-					{
-						UnityEngine.Object.Destroy(axisRotateObj);
-						end();
-						return false;
-					}
-
-					faceRot = RubikUtils.RotateGameobject(axisRotateObj,
-						RubikMgr.Instance.RubikInstance.GetLayer(RubikDefine.Cube_Layer[mono.CubeID]).Axis);
-					effect.transform.rotation = Quaternion.Euler(
-						effect.transform.rotation.eulerAngles + faceRot.eulerAngles + data.rotationOffset);
-				}
+				ResourceManager.Instance.DestroyGameObject(tr.gameObject);
 			}
-			else
-			{
-				if (data.rotByAxis)
-				{
-					if (skillTarget.param == null || skillTarget.param.Count == 0)
-					{
-						UnityEngine.Object.Destroy(axisRotateObj);
-						return false;
-					}
-					var cube = RubikMgr.Instance.RubikInstance.GetCubeByCubeObj(skillTarget.go);
-					if (cube == null)
-					{
-						UnityEngine.Object.Destroy(axisRotateObj);
-						end();
-						return false;
-					}
-
-					for (var i = 0; i < skillTarget.param.Count; i++)
-					{
-						var face = cube.GetFace((int)skillTarget.param[i]);
-						axisRotateObj.transform.rotation = Quaternion.identity;
-						faceRot = RubikUtils.RotateGameobject(axisRotateObj,
-							RubikMgr.Instance.RubikInstance.GetLayer(face.FaceType).Axis);
-						effect.transform.rotation = Quaternion.Euler(
-							effect.transform.rotation.eulerAngles + faceRot.eulerAngles + data.rotationOffset);
-					}
-				}
-			}
-
-			UnityEngine.Object.Destroy(axisRotateObj);
 		}
 		catch (Exception)
 		{
