@@ -150,8 +150,12 @@ namespace ELMEREX
             Vector3 firePos = player.Tower.transform.TransformPoint(firePoint);
             string effectName = towerConfig.attack_effect;
             GameObject particlePrefab = ResourceManager.Instance.LoadGameObject("Effect/" + effectName, effectName);
+            // The fire package as AttackCmd picks it: a random one for the front face (8), else the
+            // first, and "2_0" when the tower lists none.
+            string firePackage = towerConfig.fireId.Length == 0 ? "2_0" : towerConfig.fireId[hitIndex == 8 ? Random.Range(0, towerConfig.fireId.Length) : 0];
+            fireParamScript = RubikUtils.CreateFireScript(firePackage + "_" + hitIndex, player.SquareId, player.TowerToward, targetPos, player.Tower.transform);
 
-            SkillTarget parObj = new SkillTarget(player.Model, "attack", new object[] { fireParamScript });
+            SkillTarget parObj = new SkillTarget(player.Model, "attack", new object[] { fireParamScript, particlePrefab });
             SkillTarget particleObj = new SkillTarget(player.Model, "effect", new object[] { player },"player");
             SkillTarget fireBaseObj = new SkillTarget(player.Model, "effect", new object[] { player }, "firebase");
             // The ballistic skill is only created here. It runs when group 2 plays its
