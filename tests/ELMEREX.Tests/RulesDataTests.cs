@@ -124,9 +124,11 @@ namespace ELMEREX.Tests
             string saved = JsonUtility.ToJson(task);
             Assert.Contains("\"award_list\":[1,5,3,6,7,8]", saved);
             Assert.Equal(task.award, JsonUtility.FromJson<config_task>(saved).award);
-            // A battle rule's item limits as well.
+            // A battle rule's item limits and a level's rewards as well.
             config_fight_rule rule = new config_fight_rule { item_limit = new[] { new[] { 100001, 2 } } };
             Assert.Equal(rule.item_limit, JsonUtility.FromJson<config_fight_rule>(JsonUtility.ToJson(rule)).item_limit);
+            config_user_lv level = new config_user_lv { rewards = new[] { new[] { 1, 100 } } };
+            Assert.Equal(level.rewards, JsonUtility.FromJson<config_user_lv>(JsonUtility.ToJson(level)).rewards);
         }
     }
 }
